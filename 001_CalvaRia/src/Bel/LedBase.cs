@@ -1,0 +1,7 @@
+namespace CalvaRia.Bel
+{
+    internal interface LedBase
+    {
+        int OpenDap(int gid);
+    }
+}

@@ -1,0 +1,8 @@
+using CalvaRia.Bel;
+namespace CalvaRia.Model
+{
+    public class BaseModel
+    {
+        public string bendian { get; set; } = GlobalSetting.bendian;
+    }
+}
