@@ -1,0 +1,120 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace WarehouseAutomation.Tests
+{
+    /// <summary>Libraries 002 and 003: files, ini settings, SQL Server helper, licence check.</summary>
+    public class LibraryTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "wa-lib-" + Guid.NewGuid().ToString("N"));
+        private readonly string oldCwd = Directory.GetCurrentDirectory();
+
+        public LibraryTests()
+        {
+            Directory.CreateDirectory(dir);
+            Directory.SetCurrentDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.SetCurrentDirectory(oldCwd);
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void DataAndFile_WriteAppendReadMove_RoundTrip()
+        {
+            Directory.CreateDirectory("temp");
+            Directory.CreateDirectory("Errortemp");
+            var dt = new DataTable();
+            dt.Columns.Add("Code");
+            dt.Columns.Add("Qty");
+            dt.Rows.Add(" A1 ", "3");
+            ContectSQL.Class.DataAndFile.DataSetToFile(dt, "task");
+            dt.Rows[0][1] = "5^";
+            ContectSQL.Class.DataAndFile.DataRowInToFile(dt, "task");
+
+            DataTable back = ContectSQL.Class.DataAndFile.FileToDataTable("task");
+            Assert.Equal(new[] { "Code", "Qty" }, new[] { back.Columns[0].ColumnName, back.Columns[1].ColumnName });
+            Assert.Equal(2, back.Rows.Count);
+            Assert.Equal("A1", back.Rows[0]["Code"]);
+            Assert.Equal("5", back.Rows[1]["Qty"]);  // the last field loses its '^'
+
+            ContectSQL.Class.DataAndFile.MoveFile("task");
+            Assert.False(ContectSQL.Class.DataAndFile.isFileExists("task"));
+            Assert.True(File.Exists("Errortemp/task.txt "));
+        }
+
+        [Fact]
+        public void StringFilters_DefusesScriptMarkup()
+        {
+            Assert.Null(ContectSQL.Class.DataAndFile.StringFilters(null));
+            Assert.Equal("Jaｖasｃript:go()", ContectSQL.Class.DataAndFile.StringFilters("JavaScript:go()"));
+            Assert.Equal("Vbscｒiｐt:go()", ContectSQL.Class.DataAndFile.StringFilters("j a v a script:go()"));
+            Assert.Equal("S:yle&＃60;Script", ContectSQL.Class.DataAndFile.StringFilters("<style>&#60;script"));
+        }
+
+        [Fact]
+        public void Ini003_WriteThenRead()
+        {
+            var ini = new ContectSQL.Class.Ini(Path.Combine(dir, "a.ini"));
+            ini.Writue("setting", "ip", "10.0.0.1");
+            ini.Writue("setting", "userid", "仓库");
+            ini.Writue("setting", "ip", "127.0.0.1");
+            ini.Writue("other", "ip", new string('x', 300));
+            Assert.Equal("127.0.0.1", ini.ReadValue("SETTING", "ip"));
+            Assert.Equal("仓库", ini.ReadValue("setting", "userid"));
+            Assert.Equal("", ini.ReadValue("setting", "password"));
+            Assert.Equal(254, ini.ReadValue("other", "ip").Length);
+        }
+
+        [Fact]
+        public void Ini002_WriteReadDelete()
+        {
+            var ini = new CalvaRia.Del.Ini(Path.Combine(dir, "b.ini"));
+            ini.Writue("LongRaster", "Ip", "192.168.1.5");
+            ini.Writue("LongRaster", "名称", "光幕");
+            Assert.Equal("192.168.1.5", ini.ReadValue("LongRaster", "Ip"));
+            Assert.Equal("光幕", ini.ReadValue("LongRaster", "名称"));
+            ini.DeleteKey("LongRaster", "Ip");
+            Assert.Equal("", ini.ReadValue("LongRaster", "Ip"));
+            Assert.Equal("光幕", ini.ReadValue("LongRaster", "名称"));
+        }
+
+        [Fact]
+        public void SqlExec_FromSettingSection_FailsWithServerError()
+        {
+            // DataBaseInfo reads Setting.ini beside the program: under dotnet test that is the test host's folder.
+            string path = Path.Combine(Application.StartupPath, "Setting.ini");
+            bool had = File.Exists(path);
+            var ini = new ContectSQL.Class.Ini(path);
+            ini.Writue("testdb", "ip", "127.0.0.1,41902");
+            ini.Writue("testdb", "database", "sugar_test");
+            ini.Writue("testdb", "userid", "sa");
+            ini.Writue("testdb", "password", "x");
+            try
+            {
+                var ex = Assert.Throws<Exception>(() => new SqlRun.SqlExec("testdb"));
+                Assert.IsAssignableFrom<SqlException>(ex.InnerException);
+                Assert.Equal(ex.InnerException.Message, ex.Message);
+            }
+            finally
+            {
+                if (!had) File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void Register_NoLicenceServer_Refuses()
+        {
+            var reg = new CalvaRia.Del.Register { IP = "127.0.0.1", Port = "41901" };
+            Assert.False(reg.GetRegJPS());
+            Assert.False(reg.GetRegDPS());
+            Assert.False(reg.GetRegWCS());
+        }
+    }
+}
