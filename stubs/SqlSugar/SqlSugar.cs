@@ -416,7 +416,7 @@ namespace SqlSugar
     {
         private readonly SqlSugarClient client;
         private readonly List<T> entities;
-        private List<PropertyInfo> columns;
+        private List<string> columns;
         private Func<T, T> values;
         private Func<T, bool> where;
 
@@ -425,7 +425,7 @@ namespace SqlSugar
         /// <summary>Only the members set in the initializer are written.</summary>
         public Updateable<T> UpdateColumns(Expression<Func<T, T>> expression)
         {
-            columns = ((MemberInitExpression)expression.Body).Bindings.Select(b => (PropertyInfo)b.Member).ToList();
+            columns = ((MemberInitExpression)expression.Body).Bindings.Select(b => b.Member.Name).ToList(); // by name: an inherited member's PropertyInfo differs
             values = expression.Compile();
             return this;
         }
@@ -443,7 +443,7 @@ namespace SqlSugar
             {
                 // Rows chosen by the condition, each written back under all its old values (or its key).
                 int count = 0;
-                var set = info.Columns.Where(c => columns.Contains(c.Prop)).ToList();
+                var set = info.Columns.Where(c => columns.Contains(c.Prop.Name)).ToList();
                 foreach (var row in client.Queryable<T>().ToList().Where(where ?? (d => true)))
                 {
                     var newValues = values(row);
@@ -458,7 +458,7 @@ namespace SqlSugar
             }
             var pk = info.Keys.ToList();
             if (pk.Count == 0) throw new Exception(info.Table + " has no primary key to update by");
-            var cols = info.Columns.Where(c => !c.Key && (columns == null || columns.Contains(c.Prop))).ToList();
+            var cols = info.Columns.Where(c => !c.Key && (columns == null || columns.Contains(c.Prop.Name))).ToList();
             int n = 0;
             foreach (var e in entities)
             {
