@@ -9,7 +9,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using WarehouseControlSystem.CalvaRia.Del;
+using CalvaRia.Del;
 
 namespace WarehouseControlSystem.Bel
 {
@@ -80,14 +80,14 @@ namespace WarehouseControlSystem.Bel
                 string msg = "";
                 SMQList.ForEach(d =>
                 {
-                    if (d.FbkType == (int)EFbkType.BBK || d.FbkType == (int)EFbkType.RKK)
+                    if (d.FbkType == (int)EFbkType.拣货口 || d.FbkType == (int)EFbkType.入库口)
                     {
                         // FBKYs is never filled in this class and Stop clears it, so this check
                         // passes only if other code fills the map before Start; otherwise any BBK
                         // or RKK scanner stops startup.
-                        if (!FBKYs.ContainsKey(d.Fbk))
+                        if (!FBKYs.ContainsKey(d.FeedbackPort))
                         {
-                            msg += string.Format("扫描器编号{0}未检测到对应的分拨口映射\r\n",d.Fbk);
+                            msg += string.Format("扫描器编号{0}未检测到对应的分拨口映射\r\n",d.FeedbackPort);
                         }
                     }
                 });
@@ -144,7 +144,7 @@ namespace WarehouseControlSystem.Bel
 
                 // Every scanner uses the same ServerPort; only the IP comes from its row.
                 // ServerPort defaults to 0 and must be set before Start.
-                IPEndPoint host = new IPEndPoint(IPAddress.Parse(smq.SMQIP), ServerPort);
+                IPEndPoint host = new IPEndPoint(IPAddress.Parse(smq.SmqIp), ServerPort);
 
                 Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
@@ -152,7 +152,7 @@ namespace WarehouseControlSystem.Bel
 
                 if (socket.Connected)
                 {
-                    SetTips(string.Format("扫描器【{0}】【{1}】已连接", smq.SMQXh, host.Address));
+                    SetTips(string.Format("扫描器【{0}】【{1}】已连接", smq.SmqSerialNo, host.Address));
 
                     while (!token.IsCancellationRequested)
                     {
@@ -172,11 +172,11 @@ namespace WarehouseControlSystem.Bel
                                 // tail; CR and LF are removed as well so that comparisons see only
                                 // the payload.
                                 strReceiveData = strReceiveData.Replace("\0", "").Replace("\r", "").Replace("\n", "");
-                                SetTips(string.Format("接收【{0}】号扫描器【{1}】返回信息:【{2}】", smq.SMQXh, socket.RemoteEndPoint, strReceiveData));
+                                SetTips(string.Format("接收【{0}】号扫描器【{1}】返回信息:【{2}】", smq.SmqSerialNo, socket.RemoteEndPoint, strReceiveData));
 
                                 if (strReceiveData == "")
                                 {
-                                    SetTips(string.Format("接收【{0}】号扫描器【{1}】接收信息不能是空", smq.SMQXh, socket.RemoteEndPoint));
+                                    SetTips(string.Format("接收【{0}】号扫描器【{1}】接收信息不能是空", smq.SmqSerialNo, socket.RemoteEndPoint));
                                     continue;
                                 }
                                 #region 检测扫描中内容的合法性
@@ -196,7 +196,7 @@ namespace WarehouseControlSystem.Bel
 
                                 #region 派箱口调用存储过程检测派箱任务
                                 //扫描器类型，0-派箱、1-拣货、2-复核、3-集货、4-入库
-                                if (eFbkType == EFbkType.PXK)
+                                if (eFbkType == EFbkType.派箱)
                                 {
                                     SqlSugarClient db = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
                                     string msg = "";
@@ -228,33 +228,33 @@ namespace WarehouseControlSystem.Bel
                                             msgTxt = " 箱子获取到新任务，是加急任务;";
                                             break;
                                     }
-                                    SetTips(string.Format("派箱口{0}检测派箱任务结果【{1}】", smq.Fbk, msgTxt));
+                                    SetTips(string.Format("派箱口{0}检测派箱任务结果【{1}】", smq.FeedbackPort, msgTxt));
                                     //返回值“000”代表找到任务，后面的可以强行处理
                                     if (msg.Trim() == "000")
                                     {
-                                        wCS.Write(DeviceID, (ushort)smq.Fbk, "1");
+                                        wCS.Write(DeviceID, (ushort)smq.FeedbackPort, "1");
                                     }
                                     else
                                     {
-                                        wCS.Write(DeviceID, (ushort)smq.Fbk, "0");
+                                        wCS.Write(DeviceID, (ushort)smq.FeedbackPort, "0");
                                     }
                                 }
                                 #endregion
 
                                 #region 分拨口调用存储过程检测拣货任务
-                                if (eFbkType == EFbkType.BBK)
+                                if (eFbkType == EFbkType.拣货口)
                                 {
                                     string msg = "99";
                                     // Code "98" tells the conveyor to rescan; each port type uses
                                     // it when the read is "NG".
                                     if (strReceiveData.ToUpper() == "NG")
                                     {
-                                        wCS.Write(DeviceID, (ushort)smq.Fbk, "98");
+                                        wCS.Write(DeviceID, (ushort)smq.FeedbackPort, "98");
                                     }
                                     else
                                     {
                                         //检测某个扫描器关联的分拨口的值
-                                        int fbk = FBKYs[smq.Fbk];
+                                        int fbk = FBKYs[smq.FeedbackPort];
 
                                         //检测状态口标识
                                         string zt = strReceiveData.Substring(0, 1);
@@ -264,7 +264,7 @@ namespace WarehouseControlSystem.Bel
                                         if (zt.ToLower() == "n" || zt.ToLower() == "m")
                                         {
                                             SetTips(string.Format("分拨口{0}检测拣货口任务结果【{1}】", fbk, (msg == "99" ? "异常口" : msg == "98" ? "重新扫描" : msg)));
-                                            wCS.Write(DeviceID, (ushort)smq.Fbk, "2");
+                                            wCS.Write(DeviceID, (ushort)smq.FeedbackPort, "2");
                                             //跳出循环，人工处理
                                             continue;
                                         }
@@ -295,7 +295,7 @@ namespace WarehouseControlSystem.Bel
                                         SetTips(string.Format("分拨口{0}检测拣货口任务结果【{1}】", fbk, (msg == "99" ? "异常口" : msg == "98" ? "重新扫描" : msg)));
                                         if (msg.Trim() == "1")
                                         {
-                                            wCS.Write(DeviceID, (ushort)smq.Fbk, "1");
+                                            wCS.Write(DeviceID, (ushort)smq.FeedbackPort, "1");
                                             //存储过程执行成功后要根据条码和分拨口更新数据库信息：箱子分拣到某个分拨口了
                                             db.Updateable<Jk_wcs_xjrwd>()
                                                 .UpdateColumns(d => new Jk_wcs_xjrwd
@@ -308,7 +308,7 @@ namespace WarehouseControlSystem.Bel
                                         }
                                         else
                                         {
-                                            wCS.Write(DeviceID, (ushort)smq.Fbk, "2");
+                                            wCS.Write(DeviceID, (ushort)smq.FeedbackPort, "2");
                                         }
                                     }
                                 }
@@ -318,11 +318,11 @@ namespace WarehouseControlSystem.Bel
 
                                 #region 复核口调用存储过程检测复核台任务
                                 //扫描器类型，0-派箱、1-拣货、2-复核、3-集货、4-入库
-                                if (eFbkType == EFbkType.FHK)
+                                if (eFbkType == EFbkType.复核口)
                                 {
                                     if (strReceiveData.ToUpper() == "NG")
                                     {
-                                        wCS.Write(DeviceID, (ushort)smq.Fbk, "98");
+                                        wCS.Write(DeviceID, (ushort)smq.FeedbackPort, "98");
                                     }
                                     else
                                     {
@@ -332,10 +332,10 @@ namespace WarehouseControlSystem.Bel
                                         db.Ado.UseStoredProcedure().ExecuteCommand("P_WcsFhk",
                                             new SugarParameter("@ZZXID", strReceiveData), p_out_msg);
                                         msg = (string)p_out_msg.Value;
-                                        SetTips(string.Format("复核口{0}检测复核台任务结果【{1}】", smq.Fbk, msg));
+                                        SetTips(string.Format("复核口{0}检测复核台任务结果【{1}】", smq.FeedbackPort, msg));
                                         // The procedure's output is written to the register as it
                                         // is, so it must be text that the write can parse.
-                                        wCS.Write(DeviceID, (ushort)smq.Fbk, msg);
+                                        wCS.Write(DeviceID, (ushort)smq.FeedbackPort, msg);
                                     }
                                 }
                                 #endregion
@@ -343,11 +343,11 @@ namespace WarehouseControlSystem.Bel
 
                                 #region 集货口检测集货要求的任务
                                 //扫描器类型，0-派箱、1-拣货、2-复核、3-集货、4-入库
-                                if (eFbkType == EFbkType.JHK)
+                                if (eFbkType == EFbkType.集货口)
                                 {
                                     if (strReceiveData.ToUpper() == "NG")
                                     {
-                                        wCS.Write(DeviceID, (ushort)smq.Fbk, "98");
+                                        wCS.Write(DeviceID, (ushort)smq.FeedbackPort, "98");
                                     }
                                     else
                                     {
@@ -365,27 +365,27 @@ namespace WarehouseControlSystem.Bel
                                         {
                                             msg = strReceiveData.Substring(1, 2);
                                         }
-                                        SetTips(string.Format("集货口{0}检测集货任务结果【{1}】", smq.Fbk, msg == "99" ? "异常口" : msg == "98" ? "重新扫描" : msg));
+                                        SetTips(string.Format("集货口{0}检测集货任务结果【{1}】", smq.FeedbackPort, msg == "99" ? "异常口" : msg == "98" ? "重新扫描" : msg));
                                         // int.Parse removes the leading zero; a non-numeric code
                                         // throws and the error is logged, with nothing written for
                                         // that box.
-                                        wCS.Write(DeviceID, (ushort)smq.Fbk, int.Parse(msg).ToString());
+                                        wCS.Write(DeviceID, (ushort)smq.FeedbackPort, int.Parse(msg).ToString());
                                     }
                                 }
                                 #endregion
 
                                 #region 入库口调用存储过程检测入库任务
                                 //扫描器类型，0-派箱、1-拣货、2-复核、3-集货、4-入库
-                                if (eFbkType == EFbkType.RKK)
+                                if (eFbkType == EFbkType.入库口)
                                 {
                                     if (strReceiveData.ToUpper() == "NG")
                                     {
-                                        wCS.Write(DeviceID, (ushort)smq.Fbk, "98");
+                                        wCS.Write(DeviceID, (ushort)smq.FeedbackPort, "98");
                                     }
                                     else
                                     {
                                         //检测某个扫描器关联的分拨口的值
-                                        int fbk = FBKYs[smq.Fbk];
+                                        int fbk = FBKYs[smq.FeedbackPort];
                                         //取第一个字符
                                         string zt = strReceiveData.Substring(0, 1);
                                         string toRow = "";
@@ -415,21 +415,21 @@ namespace WarehouseControlSystem.Bel
                                         {
                                             msg = "2";
                                         }
-                                        SetTips(string.Format("入库口{0}检测集货任务结果【{1}】", smq.Fbk, msg == "99" ? "异常口" : msg == "98" ? "重新扫描" : msg));
-                                        wCS.Write(DeviceID, (ushort)smq.Fbk, msg);
+                                        SetTips(string.Format("入库口{0}检测集货任务结果【{1}】", smq.FeedbackPort, msg == "99" ? "异常口" : msg == "98" ? "重新扫描" : msg));
+                                        wCS.Write(DeviceID, (ushort)smq.FeedbackPort, msg);
                                     }
                                 }
                                 #endregion
                             }
                             else
                             {
-                                SetTips(string.Format("扫描器【{0}】【{1}】连接已断开", smq.SMQXh, host.Address));
+                                SetTips(string.Format("扫描器【{0}】【{1}】连接已断开", smq.SmqSerialNo, host.Address));
                             }
 
                         }
                         catch (Exception ex)
                         {
-                            SetTips(string.Format("接收【{0}】号扫描器【{1}】返回信息发生异常:【{2}】", smq.SMQXh, socket.RemoteEndPoint, ex.Message));
+                            SetTips(string.Format("接收【{0}】号扫描器【{1}】返回信息发生异常:【{2}】", smq.SmqSerialNo, socket.RemoteEndPoint, ex.Message));
                         }
 
                     }

@@ -153,7 +153,7 @@ namespace WarehouseControlSystem.Bel
                     thread.Start(smq);
                     // The name is set after Start, but StartReContract finds threads by this exact
                     // name, so it must stay "ThreadSMQ" followed by SMQXh.
-                    thread.Name = "ThreadSMQ"+smq.SMQXh;
+                    thread.Name = "ThreadSMQ"+smq.SmqSerialNo;
                     ThreadList.Add(thread);
                     SMQNeedRestartList.Add(smq);
                     // Scanners with FbkType 5 get a weight slot keyed by their SMQXh. Scanners of
@@ -161,7 +161,7 @@ namespace WarehouseControlSystem.Bel
                     // one of these keys.
                     if (smq.FbkType == 5)
                     {
-                        DzcValueDic.Add(smq.SMQXh, "");
+                        DzcValueDic.Add(smq.SmqSerialNo, "");
                     }
                 }
 
@@ -181,7 +181,7 @@ namespace WarehouseControlSystem.Bel
                     thread.SetApartmentState(ApartmentState.MTA);
                     thread.IsBackground = true;
                     thread.Start(tsj);
-                    thread.Name = "ThreadTsj" + tsj.TsjBh;
+                    thread.Name = "ThreadTsj" + tsj.LiftUpgradeNo;
                     TsjNeedRestartList.Add(tsj);
                     TsjThreadList.Add(thread);
 
@@ -246,34 +246,34 @@ namespace WarehouseControlSystem.Bel
 
                 var msg = "";
                 int addr3L = 0;
-                ETsjHttpState ssHttpState = ETsjHttpState.成功;
+                ETsjHttpState ssHttpState = ETsjHttpState.Ok;
                 // A value of -1 for SanLPLC or ErLPLC turns off that entrance. Its value is then
                 // reported as 0 in the status line.
-                if (tsj.SanLPLC != -1)
+                if (tsj.ThirdLevelPlc != -1)
                 {
-                    addr3L = wCS.Read(DeviceID, (ushort) tsj.SanLPLC, 1)[0];
+                    addr3L = wCS.Read(DeviceID, (ushort) tsj.ThirdLevelPlc, 1)[0];
                     ssHttpState = SendHttp(tsj.Url, "0", ref msg, 3, addr3L.ToString());
                     // A duplicate upload is treated as success. Only real failures are shown as
                     // errors.
-                    if (ssHttpState != ETsjHttpState.成功 && ssHttpState != ETsjHttpState.重复上传)
+                    if (ssHttpState != ETsjHttpState.Ok && ssHttpState != ETsjHttpState.Empty)
                     {
-                        SetTips(tsj.TsjBh, "发生异常", "入口2HTTP返回异常：" + msg, false, "", EMsgType.TsjSc);
+                        SetTips(tsj.LiftUpgradeNo, "发生异常", "入口2HTTP返回异常：" + msg, false, "", EMsgType.TsjSc);
                     }
                 }
 
                 int addr2L = 0;
-                if (tsj.ErLPLC != -1)
+                if (tsj.SecondLevelPlc != -1)
                 {
-                    addr2L = wCS.Read(DeviceID, (ushort) tsj.ErLPLC, 1)[0];
+                    addr2L = wCS.Read(DeviceID, (ushort) tsj.SecondLevelPlc, 1)[0];
                     msg = "";
                     ssHttpState = SendHttp(tsj.Url, "0", ref msg, 2, addr2L.ToString());
-                    if (ssHttpState != ETsjHttpState.成功 && ssHttpState != ETsjHttpState.重复上传)
+                    if (ssHttpState != ETsjHttpState.Ok && ssHttpState != ETsjHttpState.Empty)
                     {
-                        SetTips(tsj.TsjBh, "发生异常", "入口1HTTP返回异常：" + msg, false, "", EMsgType.TsjSc);
+                        SetTips(tsj.LiftUpgradeNo, "发生异常", "入口1HTTP返回异常：" + msg, false, "", EMsgType.TsjSc);
                     }
                 }
 
-                SetTips(tsj.TsjBh, $"3L:{addr3L};2L:{addr2L}", "提升机入口状态正常", true, "", EMsgType.TsjSc);
+                SetTips(tsj.LiftUpgradeNo, $"3L:{addr3L};2L:{addr2L}", "提升机入口状态正常", true, "", EMsgType.TsjSc);
                 string tsjSmqStr = "";
                 // The scan is peeked at first and removed only after the web service accepts it. A
                 // failed or throwing upload leaves it at the head of the queue to retry on the
@@ -286,18 +286,18 @@ namespace WarehouseControlSystem.Bel
                     try
                     {
                         ssHttpState = SendHttp(tsj.Url, "1", ref msg, 0, tsjSmqStr);
-                        SetTips(tsj.TsjBh, tsjSmqStr,
-                            $"{tsj.TsjBh}号提升机扫码器返回结果:【" + (ssHttpState != ETsjHttpState.失败 ? "正常执行" : msg) + "】",
-                            ssHttpState != ETsjHttpState.失败,
+                        SetTips(tsj.LiftUpgradeNo, tsjSmqStr,
+                            $"{tsj.LiftUpgradeNo}号提升机扫码器返回结果:【" + (ssHttpState != ETsjHttpState.Err ? "正常执行" : msg) + "】",
+                            ssHttpState != ETsjHttpState.Err,
                             "", EMsgType.TsjSmq);
                         // Both 成功 and 重复上传 count as delivered, so a scan the server already holds
                         // is not sent again.
-                        IsDequeue = ssHttpState != ETsjHttpState.失败;
+                        IsDequeue = ssHttpState != ETsjHttpState.Err;
                     }
                     catch (Exception ex)
                     {
-                        SetTips(tsj.TsjBh, "发生异常",
-                            $"{tsj.TsjBh}号提升机扫码器返回异常:【" + ex.Message + "】",
+                        SetTips(tsj.LiftUpgradeNo, "发生异常",
+                            $"{tsj.LiftUpgradeNo}号提升机扫码器返回异常:【" + ex.Message + "】",
                             false,
                             "", EMsgType.TsjSmq);
                     }
@@ -308,13 +308,13 @@ namespace WarehouseControlSystem.Bel
                     }
                 }
 
-                var data = wCS.Read(DeviceID, (ushort) tsj.YiLPLC, 1);
+                var data = wCS.Read(DeviceID, (ushort) tsj.FirstLevelPlc, 1);
                 var str = data[0];
-                SetTips(tsj.TsjBh, str.ToString(), "提升机出口状态正常", true, "", EMsgType.TsjXc);
+                SetTips(tsj.LiftUpgradeNo, str.ToString(), "提升机出口状态正常", true, "", EMsgType.TsjXc);
                 ssHttpState = SendHttp(tsj.Url, "0", ref msg, 1, str.ToString());
-                if (ssHttpState != ETsjHttpState.成功 && ssHttpState != ETsjHttpState.重复上传)
+                if (ssHttpState != ETsjHttpState.Ok && ssHttpState != ETsjHttpState.Empty)
                 {
-                    SetTips(tsj.TsjBh, "发生异常", "HTTP返回异常：" + msg, false, "", EMsgType.TsjXc);
+                    SetTips(tsj.LiftUpgradeNo, "发生异常", "HTTP返回异常：" + msg, false, "", EMsgType.TsjXc);
                 }
 
             }
@@ -334,14 +334,14 @@ namespace WarehouseControlSystem.Bel
             {
                 // The scanner is the TCP server. This side connects out to its IP on the shared
                 // ServerPort.
-                var endPoint = new IPEndPoint(IPAddress.Parse(tsj.SmqIP), ServerPort);
+                var endPoint = new IPEndPoint(IPAddress.Parse(tsj.SmqIp), ServerPort);
 
                 var ss = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 ss.Connect(endPoint);
                 SocketList.Add(ss);
                 if (ss.Connected)
                 {
-                    SetTips(tsj.TsjBh, "已连接", $"{tsj.TsjBh}号提升机扫码器已连接【{endPoint.Address}】", true, "",
+                    SetTips(tsj.LiftUpgradeNo, "已连接", $"{tsj.LiftUpgradeNo}号提升机扫码器已连接【{endPoint.Address}】", true, "",
                         EMsgType.TsjSmq);
 
                     while (!token.IsCancellationRequested)
@@ -355,7 +355,7 @@ namespace WarehouseControlSystem.Bel
                                 // and the thread ends, so the reconnect timer can start a new one.
                                 if (ss.Receive(buffer) == 0)
                                 {
-                                    SetTips(tsj.TsjBh, "已断开", $"{tsj.TsjBh}号扫码器连接断开【{endPoint.Address}】", true,
+                                    SetTips(tsj.LiftUpgradeNo, "已断开", $"{tsj.LiftUpgradeNo}号扫码器连接断开【{endPoint.Address}】", true,
                                         "", EMsgType.TsjSmq);
                                     ss.Close();
                                     StartReContract();
@@ -386,8 +386,8 @@ namespace WarehouseControlSystem.Bel
                         }
                         catch (Exception ex)
                         {
-                            SetTips(tsj.TsjBh, "发生异常",
-                                $"{tsj.TsjBh}号扫码器链接异常:【" + ex.Message + "】" + $"【{endPoint.Address}】", false,
+                            SetTips(tsj.LiftUpgradeNo, "发生异常",
+                                $"{tsj.LiftUpgradeNo}号扫码器链接异常:【" + ex.Message + "】" + $"【{endPoint.Address}】", false,
                                 "", EMsgType.TsjSmq);
                             ss.Close();
                             StartReContract();
@@ -401,14 +401,14 @@ namespace WarehouseControlSystem.Bel
             }
             catch (SocketException ex)
             {
-                SetTips(tsj.TsjBh, "发生异常", tsj.TsjBh + "号扫码器链接异常:【" + ex.Message + "】", false, "",
+                SetTips(tsj.LiftUpgradeNo, "发生异常", tsj.LiftUpgradeNo + "号扫码器链接异常:【" + ex.Message + "】", false, "",
                     EMsgType.TsjSmq);
 
                 StartReContract();
             }
             catch (Exception ex)
             {
-                SetTips(tsj.TsjBh, "发生异常", tsj.TsjBh + "号扫码器线程:【" + ex.Message + "】", false, "",
+                SetTips(tsj.LiftUpgradeNo, "发生异常", tsj.LiftUpgradeNo + "号扫码器线程:【" + ex.Message + "】", false, "",
                     EMsgType.TsjSmq);
             }
         }
@@ -437,23 +437,23 @@ namespace WarehouseControlSystem.Bel
                 // any exception, sets msg and returns 失败.
                 if (data.Msg_code == 0)
                 {
-                    return ETsjHttpState.成功;
+                    return ETsjHttpState.Ok;
                 }
                 else
                 {
                     if (data.Msg_code == 4003)
                     {
-                        return ETsjHttpState.重复上传;
+                        return ETsjHttpState.Empty;
                     }
 
                     msg = "提升机发送Http任务出错：" + data.Msg_info;
-                    return ETsjHttpState.失败;
+                    return ETsjHttpState.Err;
                 }
             }
             catch (Exception ex)
             {
                 msg = "提升机发送Http任务出错：" + ex.Message;
-                return ETsjHttpState.失败;
+                return ETsjHttpState.Err;
             }
         }
         /// <summary>
@@ -502,14 +502,14 @@ namespace WarehouseControlSystem.Bel
             var smq = (ElroLia.WCSModel.SMQTable) obj;
             try
             {
-                var endPoint = new IPEndPoint(IPAddress.Parse(smq.SMQIP), ServerPort);
+                var endPoint = new IPEndPoint(IPAddress.Parse(smq.SmqIp), ServerPort);
 
                 var ss = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 ss.Connect(endPoint);
                 SocketList.Add(ss);
                 if (ss.Connected)
                 {
-                    SetTips(smq.SMQXh, "已连接", $"{smq.SMQXh}号扫码器已连接【{endPoint.Address}】", true, "", EMsgType.Smq);
+                    SetTips(smq.SmqSerialNo, "已连接", $"{smq.SmqSerialNo}号扫码器已连接【{endPoint.Address}】", true, "", EMsgType.Smq);
 
                     while (!token.IsCancellationRequested)
                     {
@@ -520,7 +520,7 @@ namespace WarehouseControlSystem.Bel
                                 byte[] buffer = new byte[1024];
                                 if (ss.Receive(buffer) == 0)
                                 {
-                                    SetTips(smq.SMQXh, "已断开", $"{smq.SMQXh}号扫码器连接断开【{endPoint.Address}】",
+                                    SetTips(smq.SmqSerialNo, "已断开", $"{smq.SmqSerialNo}号扫码器连接断开【{endPoint.Address}】",
                                         true, "", EMsgType.Smq);
                                     ss.Close();
                                     StartReContract();
@@ -552,7 +552,7 @@ namespace WarehouseControlSystem.Bel
                                 }
                                 catch (Exception ex)
                                 {
-                                    SetTips(smq.SMQXh, "发生异常", smq.SMQXh + "号扫码器返回异常:【" + ex.Message + "】",
+                                    SetTips(smq.SmqSerialNo, "发生异常", smq.SmqSerialNo + "号扫码器返回异常:【" + ex.Message + "】",
                                         false, "", EMsgType.Smq);
                                 }
                             }
@@ -563,8 +563,8 @@ namespace WarehouseControlSystem.Bel
                         }
                         catch (Exception ex)
                         {
-                            SetTips(smq.SMQXh, "发生异常",
-                                $"{smq.SMQXh}号扫码器链接异常:【" + ex.Message + "】" + $"【{endPoint.Address}】", false,
+                            SetTips(smq.SmqSerialNo, "发生异常",
+                                $"{smq.SmqSerialNo}号扫码器链接异常:【" + ex.Message + "】" + $"【{endPoint.Address}】", false,
                                 "", EMsgType.Smq);
                             ss.Close();
                             StartReContract();
@@ -577,19 +577,19 @@ namespace WarehouseControlSystem.Bel
             }
             catch (SocketException ex)
             {
-                SetTips(smq.SMQXh, "发生异常", smq.SMQXh + "号扫码器链接异常:【" + ex.Message + "】", false, "",
+                SetTips(smq.SmqSerialNo, "发生异常", smq.SmqSerialNo + "号扫码器链接异常:【" + ex.Message + "】", false, "",
                     EMsgType.Smq);
 
                 StartReContract();
             }
             catch (Exception ex)
             {
-                SetTips(smq.SMQXh, "发生异常", smq.SMQXh + "号扫码器线程:【" + ex.Message + "】", false, "", EMsgType.Smq);
+                SetTips(smq.SmqSerialNo, "发生异常", smq.SmqSerialNo + "号扫码器线程:【" + ex.Message + "】", false, "", EMsgType.Smq);
             }
         }
         /// <summary>
         /// Routes one read by the scanner's FbkType. It calls the stored procedure (smq.Proc, or
-        /// the default for that type), writes ResultCode to the PLC register smq.Fbk, and posts a
+        /// the default for that type), writes ResultCode to the PLC register smq.FeedbackPort, and posts a
         /// status message. ResultCode "98" means no barcode was read, and "99" means the exception
         /// exit.
         /// </summary>
@@ -613,7 +613,7 @@ namespace WarehouseControlSystem.Bel
                 db.Ado.UseStoredProcedure().ExecuteCommand(
                     string.IsNullOrWhiteSpace(smq.Proc)
                         ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
-                        : smq.Proc, new SqlSugar.SugarParameter("@SMQ", smq.SMQXh), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
+                        : smq.Proc, new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
                     outValue);
                 outValue1 = outValue.Value?.ToString();
 
@@ -655,7 +655,7 @@ namespace WarehouseControlSystem.Bel
             }
 
             //分流
-            if (type == ElroLia.WCSModel.EFbkType.分流)
+            if (type == ElroLia.WCSModel.EFbkType.拣货口)
             {
                 // NG, NOREAD and NO READ are the scanner's no-read replies. The procedure is still
                 // called so the missed read is recorded, but its output is ignored and the PLC
@@ -670,7 +670,7 @@ namespace WarehouseControlSystem.Bel
                         string.IsNullOrWhiteSpace(smq.Proc)
                             ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
                             : smq.Proc, new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
-                        new SqlSugar.SugarParameter("@SMQ", smq.SMQXh), outValue);
+                        new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), outValue);
                 }
                 else
                 {
@@ -680,7 +680,7 @@ namespace WarehouseControlSystem.Bel
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         string.IsNullOrWhiteSpace(smq.Proc)
                             ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
-                            : smq.Proc, new SqlSugar.SugarParameter("@SMQ", smq.SMQXh), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
+                            : smq.Proc, new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
                         outValue);
                     outValue1 = outValue.Value?.ToString();
                     // A result of "3" means right transfer, "1" means transfer, and anything else,
@@ -692,7 +692,7 @@ namespace WarehouseControlSystem.Bel
             }
 
             //复核台
-            if (type == ElroLia.WCSModel.EFbkType.复核台)
+            if (type == ElroLia.WCSModel.EFbkType.复核口)
             {
               
                 var procName = string.IsNullOrWhiteSpace(smq.Proc)
@@ -706,7 +706,7 @@ namespace WarehouseControlSystem.Bel
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         procName, new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
-                        new SqlSugar.SugarParameter("@SMQ", smq.SMQXh), outValue);
+                        new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), outValue);
                 }
                 else
                 {
@@ -715,7 +715,7 @@ namespace WarehouseControlSystem.Bel
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         procName,
-                        new SqlSugar.SugarParameter("@SMQ", smq.SMQXh), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
+                        new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
                         outValue);
                     outValue1 = outValue.Value?.ToString();
                     guocheng = "获得结果是【" + outValue1 + "】,将去往【" + outValue1 + "】号复核台";
@@ -725,7 +725,7 @@ namespace WarehouseControlSystem.Bel
             }
 
             //核查
-            if (type == ElroLia.WCSModel.EFbkType.核查)
+            if (type == ElroLia.WCSModel.EFbkType.入库口)
             {
                 if (strReceiveData.ToUpper() == "NG" || strReceiveData.ToUpper()=="NOREAD" ||
                     strReceiveData.ToUpper()=="NO READ")
@@ -737,7 +737,7 @@ namespace WarehouseControlSystem.Bel
                         string.IsNullOrWhiteSpace(smq.Proc)
                             ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
                             : smq.Proc, new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
-                        new SqlSugar.SugarParameter("@SMQ", smq.SMQXh), outValue);
+                        new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), outValue);
                 }
                 else
                 {
@@ -748,7 +748,7 @@ namespace WarehouseControlSystem.Bel
                         string.IsNullOrWhiteSpace(smq.Proc)
                             ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
                             : smq.Proc,
-                        new SqlSugar.SugarParameter("@SMQ", smq.SMQXh), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
+                        new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
                         outValue);
                     outValue1 = outValue.Value?.ToString();
                     guocheng = "获得结果是【" + outValue1 + "】," + (outValue1 == "3" ? "右移载" : outValue1 == "1" ? "移载" : "直行");
@@ -757,7 +757,7 @@ namespace WarehouseControlSystem.Bel
                 }
             }
             
-            if (type == ElroLia.WCSModel.EFbkType.登高集货口查询)
+            if (type == ElroLia.WCSModel.EFbkType.集货口)
             {
                 if (strReceiveData.ToUpper() == "NG" || strReceiveData.ToUpper()=="NOREAD" ||
                     strReceiveData.ToUpper()=="NO READ")
@@ -769,7 +769,7 @@ namespace WarehouseControlSystem.Bel
                         string.IsNullOrWhiteSpace(smq.Proc)
                             ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
                             : smq.Proc, new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
-                        new SqlSugar.SugarParameter("@SMQ", smq.SMQXh), outValue);
+                        new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), outValue);
                 }
                 else
                 {
@@ -780,7 +780,7 @@ namespace WarehouseControlSystem.Bel
                         string.IsNullOrWhiteSpace(smq.Proc)
                             ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
                             : smq.Proc,
-                        new SqlSugar.SugarParameter("@SMQ", smq.SMQXh), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
+                        new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
                         outValue);
                     outValue1 = outValue.Value?.ToString();
                     guocheng = "获得结果是【" + outValue1 + "】," + (outValue1 == "3" ? "右移载" : outValue1 == "1" ? "移载" : "直行");
@@ -789,7 +789,7 @@ namespace WarehouseControlSystem.Bel
                 }
             }
 
-            if (type == ElroLia.WCSModel.EFbkType.称重器)
+            if (type == ElroLia.WCSModel.EFbkType.TCP电子秤)
             {
                 if (strReceiveData.ToUpper() == "NG" || strReceiveData.ToUpper()=="NOREAD" ||
                     strReceiveData.ToUpper()=="NO READ")
@@ -801,20 +801,20 @@ namespace WarehouseControlSystem.Bel
                         string.IsNullOrWhiteSpace(smq.Proc)
                             ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
                             : smq.Proc, new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
-                        new SqlSugar.SugarParameter("@SMQ", smq.SMQXh), outValue);
+                        new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), outValue);
                 }
                 else
                 {
                     // Only the latest weight is stored for this scanner. A later 登高集货口查询1 scanner
                     // reads it through its Remark and clears it.
-                    DzcValueDic[smq.SMQXh] = strReceiveData;
-                    SetTips(smq.SMQXh, "【称重中...】", smq.SMQXh + "号称重器正在称重",
+                    DzcValueDic[smq.SmqSerialNo] = strReceiveData;
+                    SetTips(smq.SmqSerialNo, "【称重中...】", smq.SmqSerialNo + "号称重器正在称重",
                         true,
                         strReceiveData, EMsgType.Smq);
                 }
             }
 
-            if (type == ElroLia.WCSModel.EFbkType.登高集货口查询1)
+            if (type == ElroLia.WCSModel.EFbkType.TCP电子秤集货口)
             {
                 if (strReceiveData.ToUpper() == "NG" || strReceiveData.ToUpper()=="NOREAD" ||
                     strReceiveData.ToUpper()=="NO READ")
@@ -826,7 +826,7 @@ namespace WarehouseControlSystem.Bel
                         string.IsNullOrWhiteSpace(smq.Proc)
                             ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
                             : smq.Proc, new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
-                        new SqlSugar.SugarParameter("@SMQ", smq.SMQXh), outValue);
+                        new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), outValue);
                 }
                 else
                 {
@@ -841,7 +841,7 @@ namespace WarehouseControlSystem.Bel
                         string.IsNullOrWhiteSpace(smq.Proc)
                             ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
                             : smq.Proc,
-                        new SqlSugar.SugarParameter("@ZZXID", strReceiveData), new SqlSugar.SugarParameter("@SMQ", smq.SMQXh),
+                        new SqlSugar.SugarParameter("@ZZXID", strReceiveData), new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo),
                         new SqlSugar.SugarParameter("@ZZXZL", string.IsNullOrWhiteSpace(value)?"0":value),
                         outValue);
                     // The weight is cleared after use, so the next box does not reuse it.
@@ -853,7 +853,7 @@ namespace WarehouseControlSystem.Bel
                 }
             }
 
-            if (type == ElroLia.WCSModel.EFbkType.品种分流)
+            if (type == ElroLia.WCSModel.EFbkType.自动分配复核口)
             {
                 if (strReceiveData.ToUpper() == "NG" || strReceiveData.ToUpper()=="NOREAD" ||
                     strReceiveData.ToUpper()=="NO READ")
@@ -865,7 +865,7 @@ namespace WarehouseControlSystem.Bel
                         string.IsNullOrWhiteSpace(smq.Proc)
                             ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
                             : smq.Proc, new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
-                        new SqlSugar.SugarParameter("@SMQ", smq.SMQXh), outValue);
+                        new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), outValue);
                 }
                 else
                 {
@@ -892,7 +892,7 @@ namespace WarehouseControlSystem.Bel
                     // non-numeric station leaves ResultCode empty and nothing is written.
                     if (!int.TryParse(fhtd,out fhintfhtd))
                     {
-                        SetTips(smq.SMQXh, "发生异常", smq.SMQXh + "号扫码器对应复核台编号必须是数字",
+                        SetTips(smq.SmqSerialNo, "发生异常", smq.SmqSerialNo + "号扫码器对应复核台编号必须是数字",
                             false,
                             strReceiveData, EMsgType.Smq);
                     }
@@ -904,7 +904,7 @@ namespace WarehouseControlSystem.Bel
                             string.IsNullOrWhiteSpace(smq.Proc)
                                 ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
                                 : smq.Proc,
-                            new SqlSugar.SugarParameter("@ZZXID", strReceiveData), new SqlSugar.SugarParameter("@SMQ", smq.SMQXh),
+                            new SqlSugar.SugarParameter("@ZZXID", strReceiveData), new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo),
                             new SqlSugar.SugarParameter("@FHTBH", fhtd));
                         guocheng = "获得结果是【" + fhtd + "】,去往【" + fhtd + "】号复核台";
                         zzzDisPath = fhtd + "号台";
@@ -912,7 +912,7 @@ namespace WarehouseControlSystem.Bel
                 }
             }
 
-            if (type == ElroLia.WCSModel.EFbkType.称重)
+            if (type == ElroLia.WCSModel.EFbkType.PLC电子秤集货口)
             {
                 if (strReceiveData.ToUpper() == "NG" || strReceiveData.ToUpper()=="NOREAD" ||
                     strReceiveData.ToUpper()=="NO READ")
@@ -924,7 +924,7 @@ namespace WarehouseControlSystem.Bel
                         string.IsNullOrWhiteSpace(smq.Proc)
                             ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
                             : smq.Proc, new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
-                        new SqlSugar.SugarParameter("@ZZXZL", "0"), new SqlSugar.SugarParameter("@SMQ", smq.SMQXh), outValue);
+                        new SqlSugar.SugarParameter("@ZZXZL", "0"), new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), outValue);
                 }
                 else
                 {
@@ -938,7 +938,7 @@ namespace WarehouseControlSystem.Bel
                     var ctxPlc = smq.Remark.Split('_')[1];
                     if (!int.TryParse(ctxPlc, out plcAddr))
                     {
-                        SetTips(smq.SMQXh, "地址异常", smq.SMQXh + "号电子秤PLC地址异常",
+                        SetTips(smq.SmqSerialNo, "地址异常", smq.SmqSerialNo + "号电子秤PLC地址异常",
                             false,
                             strReceiveData, EMsgType.Smq);
                         return;
@@ -971,7 +971,7 @@ namespace WarehouseControlSystem.Bel
                                 ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
                                 : smq.Proc,
                             new SqlSugar.SugarParameter("@ZZXID", s),
-                            new SqlSugar.SugarParameter("@SMQ", smq.SMQXh),
+                            new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo),
                             new SqlSugar.SugarParameter("@ZZXZL", string.IsNullOrWhiteSpace(zl)?"0":zl),
                             outValue);
                         outValue1 = outValue.Value?.ToString();
@@ -1012,18 +1012,18 @@ namespace WarehouseControlSystem.Bel
             //发送PLC
             if (!string.IsNullOrWhiteSpace(ResultCode))
             {
-                // Each comma-separated value is written in turn to the same register smq.Fbk, and
+                // Each comma-separated value is written in turn to the same register smq.FeedbackPort, and
                 // only the outcome of the last write is kept in res.
                 var codeArr = ResultCode.Split(',');
                 foreach (var s in codeArr)
                 {
-                    res = wCS.Write(DeviceID, (ushort)smq.Fbk, s);
+                    res = wCS.Write(DeviceID, (ushort)smq.FeedbackPort, s);
                 }
             }
 
             if (!string.IsNullOrWhiteSpace(guocheng))
             {
-                SetTips(smq.SMQXh, zzzDisPath, "扫码器扫描结果：" + yuanShiShuju + "," + guocheng, true, strReceiveData, EMsgType.Smq);
+                SetTips(smq.SmqSerialNo, zzzDisPath, "扫码器扫描结果：" + yuanShiShuju + "," + guocheng, true, strReceiveData, EMsgType.Smq);
             }
             // res stays false when nothing was written, such as an empty result or the weighing
             // branch of 称重器, so the Modbus connection is rebuilt in those cases too.
@@ -1057,7 +1057,7 @@ namespace WarehouseControlSystem.Bel
                 {
                     foreach (var item in SMQNeedRestartList)
                     {
-                        var th = ThreadList.FirstOrDefault(n => n.Name=="ThreadSMQ"+item.SMQXh);
+                        var th = ThreadList.FirstOrDefault(n => n.Name=="ThreadSMQ"+item.SmqSerialNo);
                         // Only dead threads are replaced. A thread that is still blocked in
                         // Receive is left running.
                         if (th!=null && !th.IsAlive)
@@ -1068,14 +1068,14 @@ namespace WarehouseControlSystem.Bel
                             thread.SetApartmentState(ApartmentState.MTA);
                             thread.IsBackground = true;
                             thread.Start(item);
-                            thread.Name = "ThreadSMQ" + item.SMQXh;
+                            thread.Name = "ThreadSMQ" + item.SmqSerialNo;
                             ThreadList.Add(thread);
                         }
                     }
 
                     foreach (var item in TsjNeedRestartList)
                     {
-                        var th = TsjThreadList.FirstOrDefault(n => n.Name=="ThreadTsj"+item.TsjBh);
+                        var th = TsjThreadList.FirstOrDefault(n => n.Name=="ThreadTsj"+item.LiftUpgradeNo);
                         if (th!=null && !th.IsAlive)
                         {
                             TsjThreadList.Remove(th);
@@ -1084,7 +1084,7 @@ namespace WarehouseControlSystem.Bel
                             thread.SetApartmentState(ApartmentState.MTA);
                             thread.IsBackground = true;
                             thread.Start(item);
-                            thread.Name = "ThreadTsj"+item.TsjBh;
+                            thread.Name = "ThreadTsj"+item.LiftUpgradeNo;
                             TsjThreadList.Add(thread);
                         }
                     }

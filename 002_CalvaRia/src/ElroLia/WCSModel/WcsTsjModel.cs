@@ -56,4 +56,11 @@ namespace ElroLia.WCSModel
         //是否实际出去（1为是，0为否）              
         public string Issm { get; set; }    
     }
+
+    /// <summary>
+    /// WMS 下架任务接口表，成员同 InspectionTaskInterface
+    /// </summary>
+    public class Jk_wcs_xjrwd : InspectionTaskInterface
+    {
+    }
 }

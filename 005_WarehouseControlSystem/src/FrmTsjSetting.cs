@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace WarehouseControlSystem
+{
+    public class FrmTsjSetting : Form
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System.Windows.Forms;
+
+namespace WarehouseControlSystem
+{
+    public class FrmWorkStyle : Form
+    {
+        public int FangHuoKQt { get; set; }
+        public int AutoRun { get; set; }
+    }
+}
