@@ -74,6 +74,7 @@ namespace WarehouseControlSystem.Bel
                 SqlSugarClient db = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
 
                 SMQList = db.Queryable<SMQTable>().ToList();
+                FBKYs = db.Queryable<FenBoKouTable>().ToList().ToDictionary(d => int.Parse(d.Fht), d => int.Parse(d.Fbk));
 
 
                 //检测每个两个口的分拨口和拣货口映射关系
@@ -82,9 +83,6 @@ namespace WarehouseControlSystem.Bel
                 {
                     if (d.FbkType == (int)EFbkType.拣货口 || d.FbkType == (int)EFbkType.入库口)
                     {
-                        // FBKYs is never filled in this class and Stop clears it, so this check
-                        // passes only if other code fills the map before Start; otherwise any BBK
-                        // or RKK scanner stops startup.
                         if (!FBKYs.ContainsKey(d.FeedbackPort))
                         {
                             msg += string.Format("扫描器编号{0}未检测到对应的分拨口映射\r\n",d.FeedbackPort);
@@ -149,6 +147,7 @@ namespace WarehouseControlSystem.Bel
                 Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
                 socket.Connect(host);
+                SocketList.Add(socket);
 
                 if (socket.Connected)
                 {
@@ -302,7 +301,7 @@ namespace WarehouseControlSystem.Bel
                                                 {
                                                     smTime = DateTime.Now
                                                 })
-                                                .Where(d => d.Zzxid == strReceiveData && d.Tckid == fbk.ToString())
+                                                .Where(d => d.Zzxid == strReceiveData && int.Parse(d.Tckid) <= fbk)
                                                 .ExecuteCommand();
                                             SetTips(string.Format("分拨口{0}状态已回写", fbk));
                                         }
@@ -434,10 +433,6 @@ namespace WarehouseControlSystem.Bel
 
                     }
                 }
-
-                // The socket is added only after the loop ends, so while a thread is running Stop
-                // cannot shut its socket down.
-                SocketList.Add(socket);
             }
             catch (Exception ex)
             {
@@ -457,8 +452,7 @@ namespace WarehouseControlSystem.Bel
             });
             SocketList.Clear();
 
-            // Throws if Start never got far enough to create wCS.
-            wCS.Dispose();
+            wCS?.Dispose();
             wCS = null;
             ThreadList.ForEach(d =>
             {
