@@ -443,7 +443,7 @@ namespace SqlSugar
             {
                 // Rows chosen by the condition, each written back under all its old values (or its key).
                 int count = 0;
-                var set = info.Columns.Where(c => columns.Contains(c.Prop)).ToList();
+                var set = info.Columns.Where(c => columns.Any(m => m.Name == c.Prop.Name)).ToList();
                 foreach (var row in client.Queryable<T>().ToList().Where(where ?? (d => true)))
                 {
                     var newValues = values(row);
@@ -458,7 +458,7 @@ namespace SqlSugar
             }
             var pk = info.Keys.ToList();
             if (pk.Count == 0) throw new Exception(info.Table + " has no primary key to update by");
-            var cols = info.Columns.Where(c => !c.Key && (columns == null || columns.Contains(c.Prop))).ToList();
+            var cols = info.Columns.Where(c => !c.Key && (columns == null || columns.Any(m => m.Name == c.Prop.Name))).ToList();
             int n = 0;
             foreach (var e in entities)
             {
