@@ -14,7 +14,8 @@ namespace WarehouseControlSystem
     /// </summary>
     public class FrmSMQ : Form
     {
-        private readonly DataGridView dgvSmq = new DataGridView { Name = "dgvSmq", Dock = DockStyle.Fill, AutoGenerateColumns = false };
+        private readonly DataGridView dgvSmq = new DataGridView { Name = "dgvSmq", Dock = DockStyle.Fill, AutoGenerateColumns = false, AllowUserToAddRows = false };
+        private readonly Button btnAdd = new Button { Name = "btnAdd", Text = "新增", Dock = DockStyle.Bottom };
         private readonly Button btnSave = new Button { Name = "btnSave", Text = "保存", Dock = DockStyle.Bottom };
         private BindingList<SMQTable> list = new BindingList<SMQTable>();
 
@@ -37,8 +38,10 @@ namespace WarehouseControlSystem
             dgvSmq.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Remark", HeaderText = "备注" });
             dgvSmq.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Proc", HeaderText = "存储过程" });
             this.Controls.Add(dgvSmq);
+            this.Controls.Add(btnAdd);
             this.Controls.Add(btnSave);
             this.Load += FrmSMQ_Load;
+            btnAdd.Click += (s, e) => list.Add(new SMQTable());
             btnSave.Click += btnSave_Click;
         }
 

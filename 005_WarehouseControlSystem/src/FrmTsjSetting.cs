@@ -15,7 +15,8 @@ namespace WarehouseControlSystem
     /// </summary>
     public class FrmTsjSetting : Form
     {
-        private readonly DataGridView dgvFbk = new DataGridView { Name = "dgvFbk", Dock = DockStyle.Fill, AutoGenerateColumns = false };
+        private readonly DataGridView dgvFbk = new DataGridView { Name = "dgvFbk", Dock = DockStyle.Fill, AutoGenerateColumns = false, AllowUserToAddRows = false };
+        private readonly Button btnAdd = new Button { Name = "btnAdd", Text = "新增", Dock = DockStyle.Bottom };
         private readonly Button btnSave = new Button { Name = "btnSave", Text = "保存", Dock = DockStyle.Bottom };
         private BindingList<FenBoKouTable> list = new BindingList<FenBoKouTable>();
 
@@ -29,8 +30,10 @@ namespace WarehouseControlSystem
             dgvFbk.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "XuHao", HeaderText = "序号" });
             dgvFbk.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Remark", HeaderText = "备注" });
             this.Controls.Add(dgvFbk);
+            this.Controls.Add(btnAdd);
             this.Controls.Add(btnSave);
             this.Load += FrmTsjSetting_Load;
+            btnAdd.Click += (s, e) => list.Add(new FenBoKouTable());
             btnSave.Click += btnSave_Click;
         }
 

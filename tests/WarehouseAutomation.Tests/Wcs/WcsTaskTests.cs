@@ -97,7 +97,14 @@ namespace WarehouseAutomation.Tests.Wcs
         {
             var px = Scanner(2, 30, EFbkType.派箱);
             WcsFixture.Exec("INSERT INTO Wms_Zxrw (Jj) VALUES (1)");
-            WCSTaskHelper.FangHuoKQt = 1;
+            using (var frm = new WarehouseControlSystem.FrmWorkStyle { FangHuoKQt = WCSTaskHelper.FangHuoKQt })
+            {
+                // 作业相关设置 -> 循环任务, as FrmMain's menu takes it
+                frm.Show();
+                ((System.Windows.Forms.RadioButton)frm.Controls.Find("rbLoop", true)[0]).Checked = true;
+                ((System.Windows.Forms.Button)frm.Controls.Find("btnSure", true)[0]).PerformClick();
+                WCSTaskHelper.FangHuoKQt = frm.FangHuoKQt;
+            }
             StartAndConnect();
 
             Assert.True(WcsFixture.WaitFor(() => plc.WritesTo(0).Contains(1)));
