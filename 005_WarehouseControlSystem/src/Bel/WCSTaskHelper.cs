@@ -164,8 +164,12 @@ namespace WarehouseControlSystem.Bel
                                 // Reads one block of up to 1024 bytes, with no framing, so two
                                 // scans that arrive together are handled as one string and a long
                                 // one can be split. Receive returns 0 when the peer closes, which
-                                // leaves the buffer empty and loops on the empty-data branch.
-                                socket.Receive(recByteArray);
+                                // ends this scanner's thread.
+                                if (socket.Receive(recByteArray) == 0)
+                                {
+                                    SetTips(string.Format("扫描器【{0}】【{1}】连接已断开", smq.SmqSerialNo, host.Address));
+                                    break;
+                                }
                                 string strReceiveData = Encoding.ASCII.GetString(recByteArray);
                                 // The buffer is zero-filled, so removing NUL cuts off the unused
                                 // tail; CR and LF are removed as well so that comparisons see only

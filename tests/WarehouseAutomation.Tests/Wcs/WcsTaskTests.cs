@@ -80,7 +80,7 @@ namespace WarehouseAutomation.Tests.Wcs
         }
 
         [Fact]
-        public void NG_asks_for_a_rescan_and_the_dispatch_gets_no_task()
+        public void NG_asks_for_a_rescan_the_dispatch_gets_no_task_and_a_hang_up_ends_the_scanner()
         {
             var px = Scanner(2, 20, EFbkType.派箱);
             var fh = Scanner(4, 22, EFbkType.复核口);
@@ -90,6 +90,11 @@ namespace WarehouseAutomation.Tests.Wcs
             Assert.Equal(98, fh.Scan(plc, 22, "NG"));
             Assert.Equal(0, px.Scan(plc, 20, "NG"));
             Assert.Equal(1L, WcsFixture.Scalar("SELECT COUNT(*) FROM Wms_Zxrw WHERE Xh IS NULL"));
+            // a scanner that hangs up is reported once, not read as endless empty scans
+            fh.Dispose();
+            Assert.True(WcsFixture.WaitFor(() => WcsFixture.Tips().Contains("扫描器【4】【127.0.0.4】连接已断开")));
+            System.Threading.Thread.Sleep(300);
+            Assert.DoesNotContain("接收信息不能是空", WcsFixture.Tips());
         }
 
         [Fact]
