@@ -89,6 +89,7 @@ namespace WarehouseControlSystem.Bel
         /// </summary>
         private byte[] Request(byte deviceId, byte function, ushort addr, ushort value)
         {
+            byte[] pdu;
             try
             {
                 if (client == null || !client.Connected)
@@ -101,25 +102,25 @@ namespace WarehouseControlSystem.Bel
                     (byte)(addr >> 8), (byte)addr, (byte)(value >> 8), (byte)value };
                 stream.Write(frame, 0, frame.Length);
                 byte[] head = ReadExactly(7);
-                int length = head[4] << 8 | head[5];
-                byte[] pdu = ReadExactly(length - 1);
+                pdu = ReadExactly((head[4] << 8 | head[5]) - 1);
                 if ((head[0] << 8 | head[1]) != tid)
                 {
                     throw new Exception("PLC应答序号不符");
                 }
-                if (pdu[0] != function)
-                {
-                    throw new Exception("PLC返回异常码" + (pdu.Length > 1 ? pdu[1] : 0));
-                }
-                byte[] res = new byte[pdu.Length - 1];
-                Array.Copy(pdu, 1, res, 0, res.Length);
-                return res;
             }
-            catch (Exception ex) when (!(ex.Message.StartsWith("PLC返回异常码")))
+            catch
             {
+                // 连接出错后丢弃，下次调用时重连
                 Close();
                 throw;
             }
+            if (pdu[0] != function)
+            {
+                throw new Exception("PLC返回异常码" + pdu[1]);
+            }
+            byte[] res = new byte[pdu.Length - 1];
+            Array.Copy(pdu, 1, res, 0, res.Length);
+            return res;
         }
 
         private byte[] ReadExactly(int count)
