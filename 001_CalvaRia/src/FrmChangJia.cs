@@ -22,22 +22,22 @@ namespace CalvaRia
         private void FrmChangJia_Load(object sender, EventArgs e)
         {
             // A value matching no option leaves every button unchecked.
-            rbSs.Checked = cj == EBqCj.SS;
-            rbHs.Checked = cj == EBqCj.HS; 
-            rbHangFang.Checked = cj == EBqCj.HangFang;
+            rbSs.Checked = cj == EBqCj.ShangShang;
+            rbHs.Checked = cj == EBqCj.FenveDex; 
+            rbHangFang.Checked = cj == EBqCj.HzHaoFang;
             rbCALRILIN.Checked = cj == EBqCj.CALRILIN;
-            rbRyb.Checked = cj == EBqCj.RYB;
+            rbRyb.Checked = cj == EBqCj.SzRyb;
         }
 
         private void btnSure_Click(object sender, EventArgs e)
         {
             // With nothing checked, the result falls back to SS.
-            cj = rbSs.Checked ? EBqCj.SS :
-                rbHs.Checked ? EBqCj.HS :
-                rbHangFang.Checked ? EBqCj.HangFang :
-                rbRyb.Checked ? EBqCj.RYB : 
+            cj = rbSs.Checked ? EBqCj.ShangShang :
+                rbHs.Checked ? EBqCj.FenveDex :
+                rbHangFang.Checked ? EBqCj.HzHaoFang :
+                rbRyb.Checked ? EBqCj.SzRyb : 
                 rbCALRILIN.Checked ? EBqCj.CALRILIN :
-                EBqCj.SS;
+                EBqCj.ShangShang;
 
             DialogResult = DialogResult.OK;
             Close();

@@ -79,7 +79,7 @@ namespace CalvaRia
                             // loop, and later rows stay unconnected.
                             int id = Convert.ToInt32(dr.Cells[dgvcID.Name].Value);
                             dr.Cells[dgvcState.Name].Value = "正在连接";
-                            if (Bel.GlobalSetting.cj == Bel.EBqCj.朗德万斯)
+                            if (Bel.GlobalSetting.cj == Bel.EBqCj.ShangShang)
                             {
                                 // An id already in GatewayState is not opened again; its stored
                                 // code is shown instead. Rows repeating an id also land here and
@@ -125,7 +125,7 @@ namespace CalvaRia
                                         dr.Cells[dgvcState.Name].Value = "控制器状态异常：返回状态码是" + state;
                                 }
                             }
-                            if (Bel.GlobalSetting.cj == Bel.EBqCj.汉钟)
+                            if (Bel.GlobalSetting.cj == Bel.EBqCj.FenveDex)
                             {
                                 if (!Bel.LightTaskHelper.GatewayState.ContainsKey(id))
                                 {
@@ -164,14 +164,14 @@ namespace CalvaRia
                             }
                             // These last three brands are registered on every pass, not cached in
                             // GatewayState.
-                            if (Bel.GlobalSetting.cj == Bel.EBqCj.普天)
+                            if (Bel.GlobalSetting.cj == Bel.EBqCj.HzHaoFang)
                             {
                                 var ip = dr.Cells[dgvcIP.Name].Value.ToString();
                                 Bel.LightTaskHelper.pTL.xGatesAdd(id, ip);
 
                                 dr.Cells[dgvcState.Name].Value = "控制器等待链接";
                             }
-                            if (Bel.GlobalSetting.cj == Bel.EBqCj.瑞银柏)
+                            if (Bel.GlobalSetting.cj == Bel.EBqCj.SzRyb)
                             {
                                 var ip = dr.Cells[dgvcIP.Name].Value.ToString();
                                 var port = Convert.ToInt32(dr.Cells[dgvcPort.Name].Value);
@@ -179,7 +179,7 @@ namespace CalvaRia
 
                                 dr.Cells[dgvcState.Name].Value = "控制器等待链接";
                             }
-                            if (Bel.GlobalSetting.cj == Bel.EBqCj.聚合用新协议)
+                            if (Bel.GlobalSetting.cj == Bel.EBqCj.CALRILIN)
                             {
                                 var ip = dr.Cells[dgvcIP.Name].Value.ToString();
                                 var port = Convert.ToInt32(dr.Cells[dgvcPort.Name].Value);
@@ -211,7 +211,7 @@ namespace CalvaRia
                 var row = dgvMain.Rows[e.RowIndex];
                 int id = Convert.ToInt32(row.Cells[dgvcID.Name].Value);
                 row.Cells[dgvcState.Name].Value = "正在连接";
-                if (Bel.GlobalSetting.cj == Bel.EBqCj.朗德万斯)
+                if (Bel.GlobalSetting.cj == Bel.EBqCj.ShangShang)
                 {
                     var state0 = Bel.LightTaskHelper.LED.Dap_Open(id);
                     switch (state0)
@@ -239,7 +239,7 @@ namespace CalvaRia
                     // refreshes the entry that the load pass reads.
                     Bel.LightTaskHelper.GatewayState[id] = state;
                 }
-                else if (Bel.GlobalSetting.cj == Bel.EBqCj.汉钟)
+                else if (Bel.GlobalSetting.cj == Bel.EBqCj.FenveDex)
                 {
                     var ip = row.Cells[dgvcIP.Name].Value.ToString();
                     var port = Convert.ToInt32(row.Cells[dgvcPort.Name].Value);
@@ -251,14 +251,14 @@ namespace CalvaRia
                         row.Cells[dgvcState.Name].Value = "控制器状态异常：返回状态码是" + state;
                     Bel.LightTaskHelper.GatewayState[id] = state;
                 }
-                else if (Bel.GlobalSetting.cj == Bel.EBqCj.普天)
+                else if (Bel.GlobalSetting.cj == Bel.EBqCj.HzHaoFang)
                 {
                     var ip = row.Cells[dgvcIP.Name].Value.ToString();
                     Bel.LightTaskHelper.pTL.xGatesAdd(id, ip);
 
                     row.Cells[dgvcState.Name].Value = "控制器等待链接";
                 }
-                else if (Bel.GlobalSetting.cj == Bel.EBqCj.瑞银柏)
+                else if (Bel.GlobalSetting.cj == Bel.EBqCj.SzRyb)
                 {
                     var ip = row.Cells[dgvcIP.Name].Value.ToString();
                     var port = Convert.ToInt32(row.Cells[dgvcPort.Name].Value);
@@ -269,7 +269,7 @@ namespace CalvaRia
 
                 // This is a separate if rather than else if, but cj holds one brand, so at most
                 // one branch runs.
-                if (Bel.GlobalSetting.cj == Bel.EBqCj.聚合用新协议)
+                if (Bel.GlobalSetting.cj == Bel.EBqCj.CALRILIN)
                 {
                     var ip = row.Cells[dgvcIP.Name].Value.ToString();
                     var port = Convert.ToInt32(row.Cells[dgvcPort.Name].Value);

@@ -16,7 +16,6 @@ using CalvaRia.Del;
 using System.IO;
 using CalvaRia.Model;
 using CalvaRia.LongRaster;
-using static CalvaRia.Del.LogByFile;
 
 namespace CalvaRia
 {
@@ -129,7 +128,7 @@ namespace CalvaRia
             }
             FrmControllerOperate frm = new FrmControllerOperate();
             frm.ShowDialog();
-            if (GlobalSetting.cj == EBqCj.寄存器)
+            if (GlobalSetting.cj == EBqCj.ShangShang)
             {
                 LightTaskHelper.LED.ClearGWQuene();
                 LightTaskHelper.LED.Tag_Clear(ltHelper.GatewayIDs);
@@ -336,7 +335,7 @@ namespace CalvaRia
             }
             else
             {
-                GlobalSetting.cj = EBqCj.寄存器;
+                GlobalSetting.cj = EBqCj.ShangShang;
             }
             if (File.Exists("BenDian"))
             {
@@ -1000,7 +999,7 @@ namespace CalvaRia
             // These two choices need a gateway entry, so one with ID 1 and state 1 is seeded when
             // there is none. Any other choice empties GatewayState, which also lets tsmBzStart
             // pass its state check.
-            if (frm.cj == EBqCj.开发板 || frm.cj == EBqCj.寄存器)
+            if (frm.cj == EBqCj.FenveDex || frm.cj == EBqCj.ShangShang)
             {
                 if (Bel.LightTaskHelper.GatewayState.Count == 0)
                 {

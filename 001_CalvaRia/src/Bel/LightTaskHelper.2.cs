@@ -1,6 +1,4 @@
 using CalvaRia.Model;
-using CalvaRia.Service;
-using OnlyOne;
 using ElroLia;
 using SqlSugar;
 using System;
@@ -35,7 +33,7 @@ namespace CalvaRia.Bel
                     }
 
                     FenZuTask temptask = OnlyOne.Intence.JPSFactory[fenzu];
-                    if (temptask.TaskState == EFzTState.Start)
+                    if (temptask.TaskState == EFzTState.NeedSendToWork)
                     {
                         List<string> orderQuyu = new List<string>();
 
@@ -218,7 +216,7 @@ namespace CalvaRia.Bel
                         // The state moves on only after all frames are queued. Each task is lit
                         // once, not on every tick. If an exception is thrown before this line, the
                         // state stays Start and the whole group is queued again on the next tick.
-                        temptask.TaskState = EFzTState.AllLiang;
+                        temptask.TaskState = EFzTState.SendToWork;
 
 
 
@@ -226,7 +224,7 @@ namespace CalvaRia.Bel
                     }
                     // This is a separate if rather than an else if, so a group whose state becomes
                     // LightFht is handled on the same pass.
-                    if (temptask.TaskState == EFzTState.LightFht)
+                    if (temptask.TaskState == EFzTState.ToShowFht)
                     {
                         //发初始化亮灯回报
                         if (Last_FM == 1)
@@ -258,7 +256,7 @@ namespace CalvaRia.Bel
                         ChuLiLdFht(temptask, fenzu);
 
                     }
-                    else if (temptask.TaskState == EFzTState.LightTaskFht)
+                    else if (temptask.TaskState == EFzTState.PaiMieFht)
                     {
                         LempMieData tieme = LastFenZuLemp[fenzu];
                         //灯联特殊逻辑补货区分，分拣直接灭灯，优先灭灯，便于确认不显示后进行下一步
@@ -287,7 +285,7 @@ namespace CalvaRia.Bel
                             }
                         }
                             //处理已显示复核台完成后的灭灯--区域内全灭
-                        temptask.TaskState = EFzTState.AllLightOver;
+                        temptask.TaskState = EFzTState.TaskOver;
                             // The result of Trans is queued for reporting instead of the live
                             // JPSFactory entry.
                             FenZuTask tempTask = ElroLia.Model.TransClass<FenZuTask, FenZuTask>.Trans(OnlyOne.Intence.JPSFactory[fenzu]);

@@ -1,6 +1,4 @@
 using CalvaRia.Model;
-using Model;
-using Ptltask;
 using RYB_PTL_API;
 using SocketServer;
 using System;
@@ -64,7 +62,7 @@ namespace CalvaRia.Bel
                     // With mode 0 only the order displays show the station, so the task is closed
                     // here. Modes 1 to 3 close it in their own branches.
                     if (this.FhtShowBs == 0)
-                        task.TaskState = EFzTState.EOver;
+                        task.TaskState = EFzTState.ShowFht;
                 }
                 if (this.FhtShowBs == 1)
                 {
@@ -94,7 +92,7 @@ namespace CalvaRia.Bel
                             Information = string.Format("拍灯任务完成F，区域内全部电子标签显示复核台编号{0}=G:{1}N:{2}", fenzu, item.GatewayID, item.NodeAddr)
                         });
                     }
-                    task.TaskState = EFzTState.EOver;
+                    task.TaskState = EFzTState.ShowFht;
                 }
                 if (this.FhtShowBs == 2)
                 {
@@ -114,7 +112,7 @@ namespace CalvaRia.Bel
                         ThirdAddr = dataModel.ThirdAddr,
                         Information = string.Format("拍灯任务完成F，最后一个拍灯标签显示复核台编号{0}=G:{1}N:{2}", fenzu, dataModel.GatewayID, dataModel.NodeAddr)
                     });
-                    task.TaskState = EFzTState.EOver;
+                    task.TaskState = EFzTState.ShowFht;
                 }
                 if (this.FhtShowBs == 3)
                 {
@@ -140,7 +138,7 @@ namespace CalvaRia.Bel
                             Information = string.Format("拍灯任务完成F，区域内标记的电子标签显示复核台编号{0}=G:{1}N:{2}", fenzu, item.GatewayID, item.NodeAddr)
                         });
                     }
-                    task.TaskState = EFzTState.EOver;
+                    task.TaskState = EFzTState.ShowFht;
                 }
 
             }
@@ -226,14 +224,14 @@ namespace CalvaRia.Bel
                                             // so a device exception still leaves the tag marked
                                             // with the new state.
                                             GateLemp[item.GatewayID.ToString() + item.NodeAddr.ToString()].State = item.Interval == -3 ? 0 : 1;
-                                            if (GlobalSetting.cj == EBqCj.Relylux)
+                                            if (GlobalSetting.cj == EBqCj.HzHaoFang)
                                             {
                                                 if (LempType == 4)
                                                 {
                                                     pTL.DisplayLemp(item.GatewayID, item.NodeAddr, item.CaseUnit, item.PieceUnit, item.Ldbs, item.ThirdAddr, item.Interval, LightDataModel.Color ?? 0);
                                                 }
                                             }
-                                            else if (GlobalSetting.cj == EBqCj.AtLed)
+                                            else if (GlobalSetting.cj == EBqCj.ShangShang)
                                             {
                                                 if (LempType == 0)
                                                 {
@@ -293,7 +291,7 @@ namespace CalvaRia.Bel
                                                     LED.Tag_ShowData_Two_33(item.GatewayID, item.NodeAddr, item.Ldbs, item.CaseUnit, item.PieceUnit, item.Dot, item.Interval, (byte)LightDataModel.Color, item.DwSign);
                                                 }
                                             }
-                                            else if (GlobalSetting.cj == EBqCj.HS)
+                                            else if (GlobalSetting.cj == EBqCj.FenveDex)
                                             {
                                                 if (LempType == 8)
                                                 {
@@ -333,7 +331,7 @@ namespace CalvaRia.Bel
                                 if (IsLangDeng(LempType))
                                 {
                                     GateLemp[item.GatewayID.ToString() + item.NodeAddr.ToString()].State = item.Interval == -3 ? 0 : 1;
-                                    if (GlobalSetting.cj == EBqCj.AtLed)
+                                    if (GlobalSetting.cj == EBqCj.ShangShang)
                                     {
                                         if (LempType == 3)
                                         {
@@ -342,7 +340,7 @@ namespace CalvaRia.Bel
                                         else if (LempType == 7)
                                             LED.AB_DIO_SetDO(item.GatewayID, item.NodeAddr, item.ThirdAddr, item.Interval);
                                     }
-                                    else if (GlobalSetting.cj == EBqCj.HS)
+                                    else if (GlobalSetting.cj == EBqCj.FenveDex)
                                     {
                                         if (LempType == 9)
                                         {
@@ -352,7 +350,7 @@ namespace CalvaRia.Bel
                                             hsLed.ShowLangDeng(item.GatewayID, item.NodeAddr, item.Interval);
                                         }
                                     }
-                                    else if (GlobalSetting.cj == EBqCj.Relylux)
+                                    else if (GlobalSetting.cj == EBqCj.HzHaoFang)
                                     {
                                         pTL.AB_LB_DspNum(item.GatewayID, item.NodeAddr, item.ThirdAddr, item.Interval);
                                     }
@@ -392,25 +390,25 @@ namespace CalvaRia.Bel
                             }
                             if (IsFhtType(LightDataModel.TaskType))
                             {
-                                if (GlobalSetting.cj == EBqCj.AtLed)
+                                if (GlobalSetting.cj == EBqCj.ShangShang)
                                 {
                                     LED.Tag_ShowData_One(item.GatewayID, item.NodeAddr, item.CaseUnit, item.PieceUnit, item.Ldbs, item.Interval, (byte)LightDataModel.Color, item.Dot, item.DwSign);
                                 }
-                                if (GlobalSetting.cj == EBqCj.RuiYiBao)
+                                if (GlobalSetting.cj == EBqCj.SzRyb)
                                 {
                                     if (LempType == 4)
                                     {
                                         rYb.DisplayLemp(item.GatewayID, item.NodeAddr, item.CaseUnit, item.PieceUnit, item.Ldbs, item.ThirdAddr, item.Interval, LightDataModel.Color ?? 1);
                                     }
                                 }
-                                if (GlobalSetting.cj == EBqCj.PL)
+                                if (GlobalSetting.cj == EBqCj.CALRILIN)
                                 {
                                     if (LempType == 4)
                                     {
                                         Calrilin.DisplayLemp(item.GatewayID, item.NodeAddr, item.CaseUnit, item.PieceUnit, item.Ldbs, item.ThirdAddr, item.Interval, LightDataModel.Color ?? 1);
                                     }
                                 }
-                                if (GlobalSetting.cj == EBqCj.Relylux)
+                                if (GlobalSetting.cj == EBqCj.HzHaoFang)
                                 {
                                     if (LempType == 4)
                                     {
@@ -445,19 +443,19 @@ namespace CalvaRia.Bel
                 int GatewayID = 0, NodeAddr = 0;
                 string Data = "", UID = "", cmdType = "";
                 int retLSMg = 0;
-                if (GlobalSetting.cj == EBqCj.AtLed)
+                if (GlobalSetting.cj == EBqCj.ShangShang)
                 {
                     retLSMg = LED.NewRcvMsg(ref GatewayID, ref NodeAddr, ref Data, ref UID, ref cmdType);
                 }
-                else if (GlobalSetting.cj == EBqCj.Relylux)
+                else if (GlobalSetting.cj == EBqCj.HzHaoFang)
                 {
                     retLSMg = pTL.NewRcvMsg(ref GatewayID, ref NodeAddr, ref Data, ref UID, ref cmdType);
                 }
-                else if (GlobalSetting.cj == EBqCj.RuiYiBao)
+                else if (GlobalSetting.cj == EBqCj.SzRyb)
                 {
                     retLSMg = rYb.NewRcvMsg(ref GatewayID, ref NodeAddr, ref Data, ref UID, ref cmdType);
                 }
-                else if (GlobalSetting.cj == EBqCj.PL)
+                else if (GlobalSetting.cj == EBqCj.CALRILIN)
                 {
                     retLSMg = Calrilin.NewRcvMsg(ref GatewayID, ref NodeAddr, ref Data, ref UID, ref cmdType);
                 }

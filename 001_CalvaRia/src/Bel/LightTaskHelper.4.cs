@@ -529,7 +529,7 @@ namespace CalvaRia.Bel
 
 
                             //检查拍灭任务结束
-                            if (OnlyOne.Intence.JPSFactory[fenzu].MxCount == 0 && OnlyOne.Intence.JPSFactory[fenzu].TaskState == EFzTState.Execute)
+                            if (OnlyOne.Intence.JPSFactory[fenzu].MxCount == 0 && OnlyOne.Intence.JPSFactory[fenzu].TaskState == EFzTState.SendToWork)
                             {
                                 //拍灭该分组最后一个项
                                 lemp.ThirdAddr = readLemp.ThirdAddr;
@@ -537,15 +537,15 @@ namespace CalvaRia.Bel
                                 // from the configured tag, before the group moves to TagClear. The
                                 // return skips the LedState check below.
                                 LastFenZuLemp.AddOrUpdate(fenzu, lemp, (string s, LempMieData c) => lemp);
-                                OnlyOne.Intence.JPSFactory[fenzu].TaskState = EFzTState.TagClear;
+                                OnlyOne.Intence.JPSFactory[fenzu].TaskState = EFzTState.ToShowFht;
                                 return;
                             }
                         }
                         // Any other accepted press on a group still in LedState moves it to
                         // SnedOver.
-                        if (OnlyOne.Intence.JPSFactory[fenzu].TaskState == EFzTState.LedState)
+                        if (OnlyOne.Intence.JPSFactory[fenzu].TaskState == EFzTState.ShowFht)
                         {
-                            OnlyOne.Intence.JPSFactory[fenzu].TaskState = EFzTState.SnedOver;
+                            OnlyOne.Intence.JPSFactory[fenzu].TaskState = EFzTState.PaiMieFht;
                         }
                     }
                     #endregion

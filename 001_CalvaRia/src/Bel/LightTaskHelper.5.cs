@@ -113,7 +113,7 @@ namespace CalvaRia.Bel
                                 tms = backTask.dzbqHz.tms,
                                 up_bj = backTask.dzbqHz.up_bj,
                                 MxCount = backTask.dzbqMx.Count,
-                                TaskState = EFzTState.等待整理,
+                                TaskState = EFzTState.Default,
                                 Details = temp
                             }
                         );
@@ -125,7 +125,7 @@ namespace CalvaRia.Bel
                     // The zone accepts a new basket only once its current task is 整理完成 or the zone
                     // has no entry. Otherwise the labels show "E" plus the current basket number
                     // and the scan is refused.
-                    if (OnlyOne.Intence.JPSFactory.ContainsKey(fenzu) && OnlyOne.Intence.JPSFactory[fenzu].TaskState != EFzTState.整理完成)
+                    if (OnlyOne.Intence.JPSFactory.ContainsKey(fenzu) && OnlyOne.Intence.JPSFactory[fenzu].TaskState != EFzTState.TaskOver)
                     {
                         if (hasOrderShine && GetTaskType == 1)
                         {
@@ -334,7 +334,7 @@ namespace CalvaRia.Bel
                         tms = matchTaskData.dzbqHz.tms,
                         up_bj = matchTaskData.dzbqHz.up_bj,
                         MxCount = details.Where(d => d.jkbs == 4).Count(),
-                        TaskState = EFzTState.等待整理,
+                        TaskState = EFzTState.Default,
                         Details = details
                     };
      
@@ -348,16 +348,16 @@ namespace CalvaRia.Bel
                     // TaskState is set on it straight after.
                     if (OnlyOne.Intence.JPSFactory.ContainsKey(fenzu))
                     {
-                        if (OnlyOne.Intence.JPSFactory[fenzu].TaskState == EFzTState.整理完成)
+                        if (OnlyOne.Intence.JPSFactory[fenzu].TaskState == EFzTState.TaskOver)
                         {
                             OnlyOne.Intence.AddTask(fenzu, task);
-                            OnlyOne.Intence.JPSFactory[fenzu].TaskState = EFzTState.电子标签已亮;
+                            OnlyOne.Intence.JPSFactory[fenzu].TaskState = EFzTState.NeedSendToWork;
                         }
                     }
                     else
                     {
                         OnlyOne.Intence.AddTask(fenzu, task);
-                        OnlyOne.Intence.JPSFactory[fenzu].TaskState = EFzTState.电子标签已亮;
+                        OnlyOne.Intence.JPSFactory[fenzu].TaskState = EFzTState.NeedSendToWork;
                     }
 
                     // The buzzer command is sent on every assignment that gets this far, whether
@@ -393,8 +393,8 @@ namespace CalvaRia.Bel
                 if (GetTaskType == 2)
                 {
                     if (!OnlyOne.Intence.JPSFactory.ContainsKey(fenzu) ||
-                        OnlyOne.Intence.JPSFactory[fenzu].TaskState == EFzTState.整理完成 ||
-                    OnlyOne.Intence.JPSFactory[fenzu].TaskState == EFzTState.等待整理)
+                        OnlyOne.Intence.JPSFactory[fenzu].TaskState == EFzTState.TaskOver ||
+                    OnlyOne.Intence.JPSFactory[fenzu].TaskState == EFzTState.Default)
                     {
                         return;
                     }

@@ -458,11 +458,11 @@ namespace CalvaRia.Bel
                     }
 
 
-               if(GlobalSetting.cj== EBqCj.拓实)
+               if(GlobalSetting.cj== EBqCj.HzHaoFang)
                     pTL.Start();
-                if (GlobalSetting.cj == EBqCj.加菱)
+                if (GlobalSetting.cj == EBqCj.SzRyb)
                     rYb.Start();
-                if (GlobalSetting.cj == EBqCj.中图)
+                if (GlobalSetting.cj == EBqCj.CALRILIN)
                     Calrilin.StartListen();
 
 

@@ -187,7 +187,7 @@ namespace CalvaRia.Bel
             {
                 foreach (int gatewayID in FHTLemp.Values.Select(d => d.GatewayID).Distinct().ToList())
                 {
-                    if (GlobalSetting.cj == EBqCj.德施曼)
+                    if (GlobalSetting.cj == EBqCj.ShangShang)
                     {
                         LED.Tag_Reset(gatewayID, 0);//复位指令
                     }
@@ -197,7 +197,7 @@ namespace CalvaRia.Bel
             {
                 foreach (int gatewayID in FHTLemp.Values.Select(d => d.GatewayID).Distinct().ToList())
                 {
-                    if (GlobalSetting.cj == EBqCj.德施曼)
+                    if (GlobalSetting.cj == EBqCj.ShangShang)
                     {
                         LED.Tag_GetAddr(gatewayID, 0);//获取灯地址
                     }
@@ -207,7 +207,7 @@ namespace CalvaRia.Bel
             {
                 foreach (int gatewayID in FHTLemp.Values.Select(d => d.GatewayID).Distinct().ToList())
                 {
-                    if (GlobalSetting.cj == EBqCj.德施曼)
+                    if (GlobalSetting.cj == EBqCj.ShangShang)
                     {
                         LED.Tag_Clear(gatewayID, 0);//清除指令
                     }
@@ -418,15 +418,15 @@ namespace CalvaRia.Bel
                     tiReciveMsg = null;
                 }
 
-                if (GlobalSetting.cj == EBqCj.普天)
+                if (GlobalSetting.cj == EBqCj.HzHaoFang)
                 {
                     pTL.Stop();
                 }
-                if (GlobalSetting.cj == EBqCj.日友表)
+                if (GlobalSetting.cj == EBqCj.SzRyb)
                 {
                     rYb.Stop();
                 }
-                if (GlobalSetting.cj == EBqCj.普蓝格)
+                if (GlobalSetting.cj == EBqCj.CALRILIN)
                 {
                     Calrilin.Close();
                 }

@@ -89,7 +89,7 @@ namespace CalvaRia.Bel
                             tms = item.dzbqHz.tms,
                             up_bj = item.dzbqHz.up_bj,
                             MxCount = 1,
-                            TaskState = EFzTState.等待回写仓库,
+                            TaskState = EFzTState.Default,
                             Details = list
                         });
 
@@ -429,7 +429,7 @@ namespace CalvaRia.Bel
                                         tms = item.dzbqHz.tms,
                                         up_bj = item.dzbqHz.up_bj,
                                         MxCount = 1,
-                                        TaskState = EFzTState.等待回写仓库,
+                                        TaskState = EFzTState.Default,
                                         Details = models
                                     });
                                 }
@@ -531,7 +531,7 @@ namespace CalvaRia.Bel
                                                         tms = item.dzbqHz.tms,
                                                         up_bj = item.dzbqHz.up_bj,
                                                         MxCount = tag ? 1 : 0,
-                                                        TaskState = EFzTState.等待回写仓库,
+                                                        TaskState = EFzTState.Default,
                                                         Details = new List<JobMx>() { jobmx }
                                                     });
                                                 }
@@ -552,7 +552,7 @@ namespace CalvaRia.Bel
                                                     tms = item.dzbqHz.tms,
                                                     up_bj = item.dzbqHz.up_bj,
                                                     MxCount = tag ? 1 : 0,
-                                                    TaskState = EFzTState.等待回写仓库,
+                                                    TaskState = EFzTState.Default,
                                                     Details = new List<JobMx>() { jobmx }
                                                 } });
                                             }

@@ -1,4 +1,3 @@
-using CalvaRia.Bel.LempBll;
 using CalvaRia.Del;
 using CalvaRia.Model;
 using DataBaseConnectionString;
@@ -337,7 +336,7 @@ namespace CalvaRia.Bel
                                     DzyNameList.TryAdd(item2.UID, item2.DzyName);
                                 }
                             }
-                            if (GlobalSetting.cj == EBqCj.LEDControl)
+                            if (GlobalSetting.cj == EBqCj.ShangShang)
                             {
                                 var wgList = (from d in lempsInWarehouse
                                               where d.LempType == 10
@@ -371,11 +370,11 @@ namespace CalvaRia.Bel
                                     }
                                 }
                             }
-                            if (GlobalSetting.cj == EBqCj.Ptl)
+                            if (GlobalSetting.cj == EBqCj.HzHaoFang)
                             {
                                 pTL.Start();
                             }
-                            if (GlobalSetting.cj == EBqCj.RYBPtl)
+                            if (GlobalSetting.cj == EBqCj.SzRyb)
                             {
                                 rYb.Start();
                             }
@@ -505,11 +504,11 @@ namespace CalvaRia.Bel
                     tiReciveMsg = null;
                 }
 
-                if (GlobalSetting.cj == EBqCj.Ptl)
+                if (GlobalSetting.cj == EBqCj.HzHaoFang)
                 {
                     pTL.Stop();
                 }
-                if (GlobalSetting.cj == EBqCj.RYBPtl)
+                if (GlobalSetting.cj == EBqCj.SzRyb)
                 {
                     rYb.Stop();
                 }
@@ -543,7 +542,7 @@ namespace CalvaRia.Bel
 
         public void ClearGateway()
         {
-            if (GlobalSetting.cj == EBqCj.LEDControl)
+            if (GlobalSetting.cj == EBqCj.ShangShang)
             {
                 // The driver's clear runs only if some gateway reports state 7. With other devices
                 // the FenveDex driver is stopped instead.
@@ -710,7 +709,7 @@ namespace CalvaRia.Bel
                             });
                         }
                     }
-                    OnlyOne.Intence.JPSFactory[fenzu].TaskState = TSKSTATE.重取灭灯;
+                    OnlyOne.Intence.JPSFactory[fenzu].TaskState = TSKSTATE.ToShowFht;
                 }
                 else
                 {
@@ -728,7 +727,7 @@ namespace CalvaRia.Bel
                      });
                     // Setting the state back to 备货任务 lets the lighting side treat the reset
                     // details as a fresh task.
-                    OnlyOne.Intence.JPSFactory[fenzu].TaskState = TSKSTATE.备货任务;
+                    OnlyOne.Intence.JPSFactory[fenzu].TaskState = TSKSTATE.NeedSendToWork;
                 }
                 SetJPSTips("任务重送完成");
             }
@@ -786,7 +785,7 @@ namespace CalvaRia.Bel
                         // A queued task is handed over only while the current task for this zone
                         // is in one of these two states. In any other state the zone's queue is
                         // left alone, so a zone never holds more than one active task.
-                        if (OnlyOne.Intence.JPSFactory[fenzu].TaskState == TSKSTATE.是否取样 || OnlyOne.Intence.JPSFactory[fenzu].TaskState == TSKSTATE.任务完成)
+                        if (OnlyOne.Intence.JPSFactory[fenzu].TaskState == TSKSTATE.Default || OnlyOne.Intence.JPSFactory[fenzu].TaskState == TSKSTATE.TaskOver)
                         {
                             // TryDequeue leaves result null when the queue is empty, so the null
                             // check below is what skips idle zones.
@@ -799,7 +798,7 @@ namespace CalvaRia.Bel
                             // so AddTask must have created or replaced that entry before this line
                             // returns.
                             OnlyOne.Intence.AddTask(fenzu, result);
-                            OnlyOne.Intence.JPSFactory[fenzu].TaskState = TSKSTATE.备货任务;
+                            OnlyOne.Intence.JPSFactory[fenzu].TaskState = TSKSTATE.NeedSendToWork;
                         }
                     }
                     else
@@ -810,7 +809,7 @@ namespace CalvaRia.Bel
                             continue;
                         }
                         OnlyOne.Intence.AddTask(fenzu, result);
-                        OnlyOne.Intence.JPSFactory[fenzu].TaskState = TSKSTATE.备货任务;
+                        OnlyOne.Intence.JPSFactory[fenzu].TaskState = TSKSTATE.NeedSendToWork;
                     }
                 }
             }
