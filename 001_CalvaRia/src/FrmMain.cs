@@ -350,7 +350,7 @@ namespace CalvaRia
             // With BzwNum 2 and FhtNum 3 that is Max2, Min2, Max1, Min1 and six FHT keys, from
             // FHT2_3 down to FHT1_1, all added in descending order. Any missing or non-numeric
             // count throws.
-            if (File.Exists("LongRaster.ini"))
+            if (File.Exists(Application.StartupPath + "/LongRaster.ini"))
             {
                 Ini ini = new Ini(Application.StartupPath + "/LongRaster.ini");
                 ltHelper.BzwNum = int.Parse(ini.ReadValue("LongRaster", "BzwNum"));
@@ -437,6 +437,7 @@ namespace CalvaRia
             ltHelper.GetTaskType = frm.TaskType;
             ltHelper.ShowPihao = frm.ShowPiHao;
             ltHelper.taskInterval = frm.TaskInterval;
+            ltHelper.LanZiType = frm.LanZiType;
             ltHelper.FhtShowBs = frm.FhtShowBs;
             ltHelper.RFIDLockTask = frm.RFIDLockTask;
             ltHelper.Last_FM = frm.LastFm;
@@ -750,6 +751,7 @@ namespace CalvaRia
                 LempLink = LempLink,
                 TaskLink = TaskLink,
             };
+            CreateConnection.LempSqlIsOracle = LempLink.LinkType == "Oracle";
             File.WriteAllText("TaskLink", JsonConvert.SerializeObject(lempTaskLink));
             CreateConnection.LempSqlStr = LinkModel.GetLinkStr(LempLink);
         }
