@@ -15,7 +15,8 @@ namespace CalvaRia
     /// </summary>
     public class FrmFenZu : Form
     {
-        internal readonly DataGridView dgvMain = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false };
+        internal readonly DataGridView dgvMain = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false, AllowUserToAddRows = false };
+        internal readonly Button btnAdd = new Button { Text = "新增", Dock = DockStyle.Top };
         internal readonly Button btnSave = new Button { Text = "保存", Dock = DockStyle.Top };
         internal readonly Label lblMsg = new Label { Dock = DockStyle.Bottom, Height = 20 };
         internal BindingList<LempFenZuTable> rows = new BindingList<LempFenZuTable>();
@@ -27,8 +28,9 @@ namespace CalvaRia
             dgvMain.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "FenZu", HeaderText = "分组" });
             dgvMain.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "XuHao", HeaderText = "序号" });
             dgvMain.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Remark", HeaderText = "备注", Width = 250 });
-            this.Controls.AddRange(new Control[] { dgvMain, btnSave, lblMsg });
+            this.Controls.AddRange(new Control[] { dgvMain, btnSave, btnAdd, lblMsg });
             this.Load += FrmFenZu_Load;
+            btnAdd.Click += (s, e) => rows.AddNew();
             btnSave.Click += btnSave_Click;
         }
 

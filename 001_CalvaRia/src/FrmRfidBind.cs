@@ -15,7 +15,8 @@ namespace CalvaRia
     /// </summary>
     public class FrmRfidBind : Form
     {
-        internal readonly DataGridView dgvMain = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false };
+        internal readonly DataGridView dgvMain = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false, AllowUserToAddRows = false };
+        internal readonly Button btnAdd = new Button { Text = "新增", Dock = DockStyle.Top };
         internal readonly Button btnSave = new Button { Text = "保存", Dock = DockStyle.Top };
         internal readonly Label lblMsg = new Label { Dock = DockStyle.Bottom, Height = 20 };
         internal BindingList<RfidBindHumanTable> rows = new BindingList<RfidBindHumanTable>();
@@ -29,8 +30,9 @@ namespace CalvaRia
             dgvMain.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "UID", HeaderText = "RFID卡号", Width = 150 });
             dgvMain.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "FenZu", HeaderText = "分组" });
             dgvMain.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Index", HeaderText = "序号" });
-            this.Controls.AddRange(new Control[] { dgvMain, btnSave, lblMsg });
+            this.Controls.AddRange(new Control[] { dgvMain, btnSave, btnAdd, lblMsg });
             this.Load += FrmRfidBind_Load;
+            btnAdd.Click += (s, e) => rows.AddNew();
             btnSave.Click += btnSave_Click;
         }
 

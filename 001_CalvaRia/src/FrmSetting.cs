@@ -17,7 +17,8 @@ namespace CalvaRia
     /// </summary>
     public class FrmSetting : Form
     {
-        internal readonly DataGridView dgvMain = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false };
+        internal readonly DataGridView dgvMain = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false, AllowUserToAddRows = false };
+        internal readonly Button btnAdd = new Button { Text = "新增", Dock = DockStyle.Top };
         internal readonly Button btnSave = new Button { Text = "保存", Dock = DockStyle.Top };
         internal readonly Label lblMsg = new Label { Dock = DockStyle.Bottom, Height = 20 };
         internal BindingList<LempContectTable> rows = new BindingList<LempContectTable>();
@@ -41,8 +42,9 @@ namespace CalvaRia
             AddText("Hang", "行");
             AddText("Lie", "列");
             dgvMain.DataError += (s, e) => { e.ThrowException = false; };
-            this.Controls.AddRange(new Control[] { dgvMain, btnSave, lblMsg });
+            this.Controls.AddRange(new Control[] { dgvMain, btnSave, btnAdd, lblMsg });
             this.Load += FrmSetting_Load;
+            btnAdd.Click += (s, e) => rows.AddNew();
             btnSave.Click += btnSave_Click;
         }
 
