@@ -330,7 +330,7 @@ namespace CalvaRia
             {
                 string text = File.ReadAllText("GlobalSetting");
                 // The file holds an EBqCj member name. Enum.Parse throws on any other text.
-                // Without the file the default is 寄存器.
+                // Without the file the default is ShangShang.
                 GlobalSetting.cj = (EBqCj)Enum.Parse(typeof(EBqCj), text);
             }
             else
