@@ -22,6 +22,12 @@ namespace CalvaRia
         internal readonly Button btnSave = new Button { Text = "保存", Dock = DockStyle.Top };
         internal readonly Label lblMsg = new Label { Dock = DockStyle.Bottom, Height = 20 };
         internal BindingList<LempContectTable> rows = new BindingList<LempContectTable>();
+        /// <summary>
+        /// 下拉选择（标签类型、任务类型、颜色、闪烁方式）在表格上方，作用于当前行；表格中显示“值 名称”
+        /// </summary>
+        internal readonly Dictionary<string, ComboBox> choices = new Dictionary<string, ComboBox>();
+        private readonly FlowLayoutPanel pnlChoice = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
+        private bool showingRow = false;
 
         public FrmSetting()
         {
@@ -42,7 +48,9 @@ namespace CalvaRia
             AddText("Hang", "行");
             AddText("Lie", "列");
             dgvMain.DataError += (s, e) => { e.ThrowException = false; };
-            this.Controls.AddRange(new Control[] { dgvMain, btnSave, btnAdd, lblMsg });
+            dgvMain.CellFormatting += dgvMain_CellFormatting;
+            dgvMain.CurrentCellChanged += (s, e) => ShowChoices();
+            this.Controls.AddRange(new Control[] { dgvMain, pnlChoice, btnSave, btnAdd, lblMsg });
             this.Load += FrmSetting_Load;
             btnAdd.Click += (s, e) => rows.AddNew();
             btnSave.Click += btnSave_Click;
@@ -55,7 +63,41 @@ namespace CalvaRia
 
         private void AddCombo(string name, string header, List<KeyValuePair<int, string>> items)
         {
-            dgvMain.Columns.Add(new DataGridViewComboBoxColumn { Name = name, DataPropertyName = name, HeaderText = header, Width = 160, DataSource = items, ValueMember = "Key", DisplayMember = "Value" });
+            dgvMain.Columns.Add(new DataGridViewTextBoxColumn { Name = name, DataPropertyName = name, HeaderText = header, Width = 160, ReadOnly = true });
+            ComboBox cmb = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 160, DataSource = items, DisplayMember = "Value", ValueMember = "Key" };
+            cmb.SelectedIndexChanged += (s, e) =>
+            {
+                if (showingRow || cmb.SelectedIndex < 0 || !(dgvMain.CurrentRow?.DataBoundItem is LempContectTable row)) return;
+                TypeDescriptor.GetProperties(row)[name].SetValue(row, cmb.SelectedValue);
+                dgvMain.InvalidateRow(dgvMain.CurrentRow.Index);
+            };
+            pnlChoice.Controls.Add(new Label { Text = header + "：", AutoSize = true, Margin = new Padding(8, 6, 0, 0) });
+            pnlChoice.Controls.Add(cmb);
+            choices[name] = cmb;
+        }
+
+        /// <summary>
+        /// 下拉框显示当前行的值（颜色为空时不选）
+        /// </summary>
+        private void ShowChoices()
+        {
+            if (!(dgvMain.CurrentRow?.DataBoundItem is LempContectTable row)) return;
+            showingRow = true;
+            foreach (var kv in choices)
+            {
+                object value = TypeDescriptor.GetProperties(row)[kv.Key].GetValue(row);
+                kv.Value.SelectedIndex = ((List<KeyValuePair<int, string>>)kv.Value.DataSource).FindIndex(d => value != null && d.Key == (int)value);
+            }
+            showingRow = false;
+        }
+
+        private void dgvMain_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            if (e.Value is int value && choices.TryGetValue(dgvMain.Columns[e.ColumnIndex].Name, out ComboBox cmb))
+            {
+                e.Value = value + " " + ((List<KeyValuePair<int, string>>)cmb.DataSource).FirstOrDefault(d => d.Key == value).Value;
+                e.FormattingApplied = true;
+            }
         }
 
         private void FrmSetting_Load(object sender, EventArgs e)

@@ -1,7 +1,7 @@
 // Stand-in for the HzHaoFang (昊方) vendor SDK Ptl.Device (EBqCj.HzHaoFang): gateways (XGate) with
 // RS485 buses holding Ptl900U tags and PtlMXP1O5 IO units. No hardware here: each device keeps what the
-// program displayed on it; a test finds a gateway in XGate.Opened by its "ip:port" text and feeds a press
-// (Ptl900U.Press) or a scan (PtlMXP1O5.Scanner.Scan), raised as the SDK's events.
+// program displayed on it; a test finds a gateway in XGate.Opened by the address the program gave it (the
+// IPINDEX ip) and feeds a press (Ptl900U.Press) or a scan (PtlMXP1O5.Scanner.Scan), raised as the SDK's events.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -61,7 +61,7 @@ namespace Ptl.Device
     /// <summary>网关</summary>
     public class XGate : IDisposable
     {
-        /// <summary>Gateways created by the program, by their "ip:port" text.</summary>
+        /// <summary>Gateways created by the program, by the address it gave them.</summary>
         public static ConcurrentDictionary<string, XGate> Opened = new ConcurrentDictionary<string, XGate>();
 
         public string Address { get; }

@@ -69,11 +69,13 @@ namespace WarehouseAutomation.Tests
         {
             GlobalSetting.cj = EBqCj.SzRyb;
             var frm = Open<FrmSetting>();
-            var colours = (List<KeyValuePair<int, string>>)((DataGridViewComboBoxColumn)frm.dgvMain.Columns["Color"]).DataSource;
-            var types = (List<KeyValuePair<int, string>>)((DataGridViewComboBoxColumn)frm.dgvMain.Columns["LempType"]).DataSource;
-            Assert.Equal((7, 4), (colours.Count, types.Single().Key));
-            frm.rows.Add(new LempContectTable { FenZu = "A1", XiangDao = "X1", GatewayID = 1, NodeAddr = "12", Jwh = "A-01", TaskType = 1, LempType = 4, Color = 2, Interval = 100 });
+            Assert.Equal((7, 1), (frm.choices["Color"].Items.Count, frm.choices["LempType"].Items.Count));
+            frm.rows.Add(new LempContectTable { FenZu = "A1", XiangDao = "X1", GatewayID = 1, NodeAddr = "12", Jwh = "A-01", TaskType = 1, LempType = 4 });
             frm.rows.Add(new LempContectTable { FenZu = "A1", XiangDao = "X1", GatewayID = 1, NodeAddr = "13", Jwh = "A-02", TaskType = 6, LempType = 4, IsRfid = true });
+            frm.dgvMain.CurrentCell = frm.dgvMain.Rows[0].Cells[0];
+            frm.choices["Color"].SelectedValue = 2;
+            frm.choices["Interval"].SelectedValue = 100;
+            Assert.Equal("2 绿色", frm.dgvMain.Rows[0].Cells["Color"].FormattedValue);
             frm.btnSave.PerformClick();
             Assert.Equal("保存成功", frm.lblMsg.Text);
 
