@@ -16,7 +16,6 @@ using CalvaRia.Del;
 using System.IO;
 using CalvaRia.Model;
 using CalvaRia.LongRaster;
-using static CalvaRia.Del.LogByFile;
 
 namespace CalvaRia
 {
@@ -129,7 +128,7 @@ namespace CalvaRia
             }
             FrmControllerOperate frm = new FrmControllerOperate();
             frm.ShowDialog();
-            if (GlobalSetting.cj == EBqCj.寄存器)
+            if (GlobalSetting.cj == EBqCj.ShangShang)
             {
                 LightTaskHelper.LED.ClearGWQuene();
                 LightTaskHelper.LED.Tag_Clear(ltHelper.GatewayIDs);
@@ -331,12 +330,12 @@ namespace CalvaRia
             {
                 string text = File.ReadAllText("GlobalSetting");
                 // The file holds an EBqCj member name. Enum.Parse throws on any other text.
-                // Without the file the default is 寄存器.
+                // Without the file the default is ShangShang.
                 GlobalSetting.cj = (EBqCj)Enum.Parse(typeof(EBqCj), text);
             }
             else
             {
-                GlobalSetting.cj = EBqCj.寄存器;
+                GlobalSetting.cj = EBqCj.ShangShang;
             }
             if (File.Exists("BenDian"))
             {
@@ -351,7 +350,7 @@ namespace CalvaRia
             // With BzwNum 2 and FhtNum 3 that is Max2, Min2, Max1, Min1 and six FHT keys, from
             // FHT2_3 down to FHT1_1, all added in descending order. Any missing or non-numeric
             // count throws.
-            if (File.Exists("LongRaster.ini"))
+            if (File.Exists(Application.StartupPath + "/LongRaster.ini"))
             {
                 Ini ini = new Ini(Application.StartupPath + "/LongRaster.ini");
                 ltHelper.BzwNum = int.Parse(ini.ReadValue("LongRaster", "BzwNum"));
@@ -438,6 +437,7 @@ namespace CalvaRia
             ltHelper.GetTaskType = frm.TaskType;
             ltHelper.ShowPihao = frm.ShowPiHao;
             ltHelper.taskInterval = frm.TaskInterval;
+            ltHelper.LanZiType = frm.LanZiType;
             ltHelper.FhtShowBs = frm.FhtShowBs;
             ltHelper.RFIDLockTask = frm.RFIDLockTask;
             ltHelper.Last_FM = frm.LastFm;
@@ -751,6 +751,7 @@ namespace CalvaRia
                 LempLink = LempLink,
                 TaskLink = TaskLink,
             };
+            CreateConnection.LempSqlIsOracle = LempLink.LinkType == "Oracle";
             File.WriteAllText("TaskLink", JsonConvert.SerializeObject(lempTaskLink));
             CreateConnection.LempSqlStr = LinkModel.GetLinkStr(LempLink);
         }
@@ -1000,7 +1001,7 @@ namespace CalvaRia
             // These two choices need a gateway entry, so one with ID 1 and state 1 is seeded when
             // there is none. Any other choice empties GatewayState, which also lets tsmBzStart
             // pass its state check.
-            if (frm.cj == EBqCj.开发板 || frm.cj == EBqCj.寄存器)
+            if (frm.cj == EBqCj.FenveDex || frm.cj == EBqCj.ShangShang)
             {
                 if (Bel.LightTaskHelper.GatewayState.Count == 0)
                 {
