@@ -468,12 +468,14 @@ namespace CalvaRia
             this.tsmBzStart.Name = "tsmBzStart";
             this.tsmBzStart.Size = new System.Drawing.Size(218, 34);
             this.tsmBzStart.Text = "播种任务执行";
+            this.tsmBzStart.Click += new System.EventHandler(this.tsmBzStart_Click);
             // 
             // tsmBzStop
             // 
             this.tsmBzStop.Name = "tsmBzStop";
             this.tsmBzStop.Size = new System.Drawing.Size(218, 34);
             this.tsmBzStop.Text = "播种任务结束";
+            this.tsmBzStop.Click += new System.EventHandler(this.tsmBzStop_Click);
             // 
             // 帮助ToolStripMenuItem
             // 

@@ -154,7 +154,7 @@ namespace CalvaRia.Bel
         /// </summary>
         private void tiLiangDeng_Tick(object obj)
         {
-            if (tokenJPS.IsCancellationRequested)
+            if (tokenTotall.IsCancellationRequested)
             {
                 return;
             }

@@ -20,9 +20,9 @@ namespace CalvaRia.Bel
         /// </summary>
         private void tiChuLiJieGuo_Tick(object obj)
         {
-            // Once the job token is cancelled, nothing more is taken from the queue, so pending
-            // tag data stays queued.
-            if (tokenJPS.IsCancellationRequested)
+            // Once the shared token is cancelled (picking and sowing both stopped), nothing more is
+            // taken from the queue, so pending tag data stays queued.
+            if (tokenTotall.IsCancellationRequested)
                 return;
             // Each tick handles at most one queued tag message. A backlog drains one message per
             // tick.

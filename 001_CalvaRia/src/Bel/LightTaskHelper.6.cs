@@ -425,9 +425,9 @@ namespace CalvaRia.Bel
                 {
 
                     ServerIP = comIpTxt;
-                    // Persists ports and address as "port_port_ip" before binding, so the file is
-                    // written even if the bind below fails.
-                    File.WriteAllText("SocketSetting", $"{ServerPort}_{ClientPort}_{ServerIP}");
+                    // Persists ports, address and curtain use as FrmMain_Load reads them, before
+                    // binding, so the file is written even if the bind below fails.
+                    File.WriteAllText("SocketSetting", $"{ServerPort}_{ClientPort}_{ServerIP}_{UseLongRaster}");
                     IPEndPoint ipEndPoint = new IPEndPoint(IPAddress.Parse(ServerIP), ServerPort);
 
                     serverSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
@@ -517,10 +517,9 @@ namespace CalvaRia.Bel
                                         {
                                             row += string.Format("{0:x2}", buffer[i * 13 + j]) + " ";
                                         }
-                                        // The frame is hex text with a trailing space, so this
-                                        // comparison never matches exactly and that frame is not
-                                        // filtered out.
-                                        if(row!= "aa 00 ff 00 00 00 00 00 00 00 00 00 55")
+                                        // The frame is hex text with a trailing space; the
+                                        // heartbeat frame is filtered out.
+                                        if(row!= "aa 00 ff 00 00 00 00 00 00 00 00 00 55 ")
                                         rows.Add(row);
                                     }
                                     foreach (var item in rows)
