@@ -15,7 +15,7 @@ using CalvaRia.Bel;
 using MySqlConnector;
 using Xunit;
 
-namespace WarehouseAutomation.Tests.Sowing
+namespace WarehouseAutomation.Tests.CalvaRiaSowing
 {
     /// <summary>
     /// Sowing (DPS) as FrmMain runs it: database dps_lemp with the checking-station tags, the setting files FrmMain_Load
