@@ -65,7 +65,9 @@ namespace WarehouseAutomation.Tests.CalvaRiaSowing
                                            "Min1=0\nMax1=9\nMin2=10\nMax2=19\nFHT1_1=A01\nFHT2_1=A02\n");
             }
             if (brand == EBqCj.SzRyb) RYBHelper.Add(1, "127.0.0.1", basePort + 2); // as FrmControllerOperate registers it
-            OnlyOne.Intence.DPSFactory.Clear();
+            OnlyOne.Intence.DPSFactory.Clear(); // a fresh program and fresh tags
+            LEDControl.Tags.Clear();
+            RYB_PTL_API.RYB_PTL.Tags.Clear();
             while (QueTips.Tips.TryDequeue(out _)) { }
 
             notices = new TcpListener(IPAddress.Loopback, ClientPort);
