@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -19,15 +18,14 @@ namespace WarehouseAutomation.Tests.CalvaRiaSowing
 {
     /// <summary>
     /// Sowing (DPS) as FrmMain runs it: database dps_lemp with the checking-station tags, the setting files FrmMain_Load
-    /// reads (working directory; LongRaster.ini beside Application.StartupPath), a FrmMain loaded, its LightTaskHelper
-    /// started with StartDPS. Plays the sowing client (messages in, completion notices on ClientPort) and the curtain.
+    /// reads (a fresh working directory; LongRaster.ini beside Application.StartupPath), FrmMain started as Program
+    /// starts it, its LightTaskHelper started with StartDPS. Plays the sowing client (messages in, completion notices on ClientPort) and the curtain.
     /// Slots: group DPSA A01 (1-11), A02 (1-12); group DPSB B01 (1-21); task type 6, tag type 4.
     /// </summary>
     public sealed class DpsRig : IDisposable
     {
         public const string Conn = "Server=127.0.0.1;Port=3306;User ID=wms;Password=wms;";
-        static readonly string[] Files = { "TaskLink", "SocketSetting", "GlobalSetting", "IPINDEX", "BenDian" };
-        readonly Dictionary<string, byte[]> saved = new Dictionary<string, byte[]>();
+        readonly string dir = Path.Combine(Path.GetTempPath(), "dps-" + Guid.NewGuid().ToString("N")), oldCwd = Directory.GetCurrentDirectory();
         readonly string iniPath = Path.Combine(Application.StartupPath, "LongRaster.ini");
         readonly TcpListener notices, curtain;
         readonly Socket client;
@@ -49,8 +47,8 @@ namespace WarehouseAutomation.Tests.CalvaRiaSowing
                 Exec(c, "INSERT INTO LempContectTable (FenZu, GatewayID, NodeAddr, Jwh, TaskType, LempType, Color, bendian) VALUES " +
                         "('DPSA',1,'11','A01',6,4,1,'WMS'),('DPSA',1,'12','A02',6,4,1,'WMS'),('DPSB',1,'21','B01',6,4,1,'WMS')");
             }
-            foreach (var f in Files.Where(File.Exists)) saved[f] = File.ReadAllBytes(f);
-            File.Delete("BenDian");
+            Directory.CreateDirectory(dir);
+            Directory.SetCurrentDirectory(dir);
             string link = "\"LinkType\":\"SqlServer\",\"LinkIp\":\"127.0.0.1\",\"LinkPort\":\"3306\",\"LinkUser\":\"wms\",\"LinkPassword\":\"wms\"";
             File.WriteAllText("TaskLink", "{\"LempLink\":{" + link + ",\"LinkDataBase\":\"dps_lemp\"},\"TaskLink\":{" + link + ",\"LinkDataBase\":\"dps_task\"}}");
             File.WriteAllText("IPINDEX", "1 " + (basePort + 2) + " 127.0.0.1");
@@ -88,9 +86,8 @@ namespace WarehouseAutomation.Tests.CalvaRiaSowing
                 catch { }
             });
 
-            Form = new FrmMain();
-            typeof(FrmMain).GetMethod("FrmMain_Load", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Form, new object[] { Form, EventArgs.Empty });
-            Helper = (LightTaskHelper)typeof(FrmMain).GetField("ltHelper", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form);
+            Form = CalvaRiaDb.StartMain();
+            Helper = CalvaRiaDb.Get<LightTaskHelper>(Form, "ltHelper");
             Helper.StartDPS("127.0.0.1"); // 播种任务执行 passes the chosen local address
             if (useCurtain)
             {
@@ -157,7 +154,8 @@ namespace WarehouseAutomation.Tests.CalvaRiaSowing
             try { curtainPeer?.Close(); curtain?.Stop(); } catch { }
             Form.Dispose();
             if (curtain != null) File.Delete(iniPath);
-            foreach (var f in Files) if (saved.ContainsKey(f)) File.WriteAllBytes(f, saved[f]); else File.Delete(f);
+            Directory.SetCurrentDirectory(oldCwd);
+            Directory.Delete(dir, true);
         }
     }
 }
