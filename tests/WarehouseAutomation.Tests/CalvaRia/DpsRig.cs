@@ -148,7 +148,7 @@ namespace WarehouseAutomation.Tests.CalvaRiaSowing
 
         public void Dispose()
         {
-            Helper.StopDPS();
+            Form.Close(); // FrmMain_FormClosing clicks 播种任务结束 (StopDPS)
             try { client.Close(); } catch { }
             notices.Stop();
             try { curtainPeer?.Close(); curtain?.Stop(); } catch { }
