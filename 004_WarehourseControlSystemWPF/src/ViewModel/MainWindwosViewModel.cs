@@ -649,53 +649,53 @@ namespace WarehourseControlSystemWPF.ViewModel
                     EFbkType enumType = (EFbkType)item.FbkType;
                     switch (enumType)
                     {
-                        case EFbkType.Error:
-                            SaoMaModel model5 = new SaoMaModel() {  SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SMQXh,Tiaoma="", Tips = "等待链接",FbkType=item.FbkType };
+                        case EFbkType.派箱:
+                            SaoMaModel model5 = new SaoMaModel() {  SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SmqSerialNo,Tiaoma="", Tips = "等待链接",FbkType=item.FbkType };
                             PaiXList.Add(model5);
                             // Dictionary.Add throws on a repeated SMQXh. The catch below then
                             // shows the error, leaving the lists partly filled and the layout not
                             // recomputed.
-                            smqDic.Add(item.SMQXh, model5);
+                            smqDic.Add(item.SmqSerialNo, model5);
                             break;
-                        case EFbkType.FenBo:
-                            SaoMaModel model6 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SMQXh, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
+                        case EFbkType.拣货口:
+                            SaoMaModel model6 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SmqSerialNo, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
                             FenBoList.Add(model6);
-                            smqDic.Add(item.SMQXh, model6);
+                            smqDic.Add(item.SmqSerialNo, model6);
                             break;
-                        case EFbkType.Fuhe:
-                            SaoMaModel model1 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SMQXh, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
+                        case EFbkType.复核口:
+                            SaoMaModel model1 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SmqSerialNo, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
                             FuHeList.Add(model1);
-                            smqDic.Add(item.SMQXh, model1);
+                            smqDic.Add(item.SmqSerialNo, model1);
                             break;
-                        case EFbkType.FuheBet:
-                            SaoMaModel model2 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SMQXh, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
+                        case EFbkType.自动分配复核口:
+                            SaoMaModel model2 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SmqSerialNo, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
                             FuHeList.Add(model2);
-                            smqDic.Add(item.SMQXh, model2);
+                            smqDic.Add(item.SmqSerialNo, model2);
                             break;
-                        case EFbkType.Jihuo:
-                            SaoMaModel model3 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SMQXh, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
+                        case EFbkType.集货口:
+                            SaoMaModel model3 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SmqSerialNo, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
                             JiHuoList.Add(model3);
-                            smqDic.Add(item.SMQXh, model3);
+                            smqDic.Add(item.SmqSerialNo, model3);
                             break;
-                        case EFbkType.RuKU:
-                            SaoMaModel model4 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SMQXh, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
+                        case EFbkType.入库口:
+                            SaoMaModel model4 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SmqSerialNo, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
                             RuKuList.Add(model4);
-                            smqDic.Add(item.SMQXh, model4);
+                            smqDic.Add(item.SmqSerialNo, model4);
                             break;
-                        case EFbkType.JiHuoBuMoGuan:
-                            SaoMaModel model7 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SMQXh, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
+                        case EFbkType.TCP电子秤:
+                            SaoMaModel model7 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SmqSerialNo, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
                             JiHuoList.Add(model7);
-                            smqDic.Add(item.SMQXh, model7);
+                            smqDic.Add(item.SmqSerialNo, model7);
                             break;
-                        case EFbkType.JiHuoMoGuan:
-                            SaoMaModel model8 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SMQXh, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
+                        case EFbkType.TCP电子秤集货口:
+                            SaoMaModel model8 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SmqSerialNo, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
                             JiHuoList.Add(model8);
-                            smqDic.Add(item.SMQXh, model8);
+                            smqDic.Add(item.SmqSerialNo, model8);
                             break;
-                        case EFbkType.JihuobetPet:
-                            SaoMaModel model9 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SMQXh, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
+                        case EFbkType.PLC电子秤集货口:
+                            SaoMaModel model9 = new SaoMaModel() { SaoMaTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), IsSelected = false, Bh = item.SmqSerialNo, Tiaoma = "", Tips = "等待链接", FbkType = item.FbkType };
                             JiHuoList.Add(model9);
-                            smqDic.Add(item.SMQXh, model9);
+                            smqDic.Add(item.SmqSerialNo, model9);
                             break;
                     }
                 }
