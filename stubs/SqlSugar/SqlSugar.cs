@@ -245,12 +245,31 @@ namespace SqlSugar
                         cmd.Parameters.Add(mp);
                         pairs.Add((p, mp));
                     }
+                    if (proc) AddOmittedParameters(cmd);
                     var result = run(cmd);
                     foreach (var (p, mp) in pairs)
                         if (p.Direction != ParameterDirection.Input) p.Value = mp.Value == DBNull.Value ? null : mp.Value;
                     return result;
                 }
             });
+        }
+
+        /// <summary>
+        /// SQL Server procedure parameters may have defaults and callers leave them out; MariaDB's have none, so every
+        /// declared parameter the caller did not pass is bound as NULL (MySqlConnector ignores passed ones not declared).
+        /// </summary>
+        private static void AddOmittedParameters(MySqlCommand cmd)
+        {
+            var declared = new List<(string Name, string Mode)>();
+            using (var q = new MySqlCommand("SELECT PARAMETER_NAME, PARAMETER_MODE FROM information_schema.PARAMETERS WHERE SPECIFIC_SCHEMA = DATABASE() AND SPECIFIC_NAME = @name AND PARAMETER_NAME IS NOT NULL", cmd.Connection, cmd.Transaction))
+            {
+                q.Parameters.AddWithValue("@name", cmd.CommandText);
+                using (var r = q.ExecuteReader())
+                    while (r.Read()) declared.Add((r.GetString(0), r.GetString(1)));
+            }
+            foreach (var (name, mode) in declared)
+                if (!cmd.Parameters.Contains("@" + name) && !cmd.Parameters.Contains(name))
+                    cmd.Parameters.Add(new MySqlParameter("@" + name, DBNull.Value) { Direction = mode == "IN" ? ParameterDirection.Input : ParameterDirection.InputOutput, MySqlDbType = MySqlDbType.VarChar });
         }
 
         public int ExecuteCommand(string sql, params SugarParameter[] parameters)

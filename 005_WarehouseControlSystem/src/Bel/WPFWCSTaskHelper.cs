@@ -108,12 +108,13 @@ namespace WarehouseControlSystem.Bel
                 FhtList = db.Queryable<ElroLia.WCSModel.FhtTable>().Where(d=>d.FhtState=="启用").ToList();
                 foreach (var VARIABLE in FhtList)
                 {
-                    FhtState.TryAdd(VARIABLE.Fht, 0);
+                    FhtState[VARIABLE.Fht] = 0;
                 }
                 // fhtNum is the wrap point for nowFhtIndex in the round-robin of DoMsg. With zero
                 // enabled stations, FhtList[nowFhtIndex] there throws, and the exception is caught
                 // by the scanner thread.
                 fhtNum = FhtList.Count();
+                nowFhtIndex = 0;
                 if (YjJkList.Count > 0)
                 {
                     // Every Plc value must parse as an integer, or int.Parse throws and the catch
@@ -797,6 +798,7 @@ namespace WarehouseControlSystem.Bel
                     ResultCode = "98";
                     var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
+                    if (!string.IsNullOrWhiteSpace(smq.Proc))
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         string.IsNullOrWhiteSpace(smq.Proc)
                             ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
@@ -870,10 +872,12 @@ namespace WarehouseControlSystem.Bel
                 else
                 {
                     // Round-robin over the enabled stations. Stations whose state is 1 are
-                    // skipped, and the index wraps at fhtNum. For 3 stations and nowFhtIndex 2,
+                    // skipped (one pass at most: when all are busy the last one tried is
+                    // taken), and the index wraps at fhtNum. For 3 stations and nowFhtIndex 2,
                     // station 2 is tried, and the index then wraps to 0.
                     string fhtd;
                     int fhtdState;
+                    int tries = 0;
                     do
                     {
                         fhtd = FhtList[nowFhtIndex].Fht;
@@ -885,7 +889,7 @@ namespace WarehouseControlSystem.Bel
                         {
                             nowFhtIndex = 0;
                         }
-                    } while (fhtdState == 1);
+                    } while (fhtdState == 1 && ++tries < fhtNum);
 
                     int fhintfhtd;
                     // The station number is written to a PLC register, so it must be numeric. A
@@ -1051,7 +1055,7 @@ namespace WarehouseControlSystem.Bel
         /// </summary>
         private void StartReContract()
         {
-            if (tiSocketReContect == null)
+            if (tiSocketReContect == null && !token.IsCancellationRequested)
             {
                 tiSocketReContect = new Timer(d =>
                 {
@@ -1099,9 +1103,10 @@ namespace WarehouseControlSystem.Bel
                 // Cancelling first lets the receive loops exit at their next check. Closing the
                 // sockets wakes any thread blocked in Receive.
                 cts.Cancel();
-                // Clearing this list keeps the reconnect timer, if it fires once more, from
-                // restarting scanner threads.
+                // Clearing these lists keeps the reconnect timer, if it fires once more, from
+                // restarting scanner and lift threads.
                 SMQNeedRestartList.Clear();
+                TsjNeedRestartList.Clear();
                 SocketList.ForEach(d =>
                 {
                     if (d.Connected)
@@ -1112,7 +1117,7 @@ namespace WarehouseControlSystem.Bel
                 });
                 SocketList.Clear();
             
-                ThreadList.ForEach(d =>
+                ThreadList.Concat(TsjThreadList).ToList().ForEach(d =>
                 {
                     if (d.IsAlive)
                     {
@@ -1121,6 +1126,7 @@ namespace WarehouseControlSystem.Bel
                     }
                 });
                 ThreadList.Clear();
+                TsjThreadList.Clear();
                 DzcValueDic.Clear();
 
                 if (tiCheckTaskFromSQL!=null)
@@ -1160,6 +1166,7 @@ namespace WarehouseControlSystem.Bel
                 if (wCS!=null)
                 {
                     wCS.Dispose();
+                    wCS = null;
                 }
             // Pending messages are dropped so that "服务已停止" is the last message shown.
             QueueWpfModel model;
@@ -1296,6 +1303,7 @@ namespace WarehouseControlSystem.Bel
                 {
                     if (wCS == null)
                     {
+                        Interlocked.Exchange(ref tiFhtHlxQtFlag, 0);
                         return;
                     }
 
@@ -1333,6 +1341,7 @@ namespace WarehouseControlSystem.Bel
                     Dictionary<string, int> dicResult = new Dictionary<string, int>();
                     if (wCS == null)
                     {
+                        Interlocked.Exchange(ref tiFhtHlxFlag, 0);
                         return;
                     }
 
