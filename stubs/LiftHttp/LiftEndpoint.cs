@@ -1,7 +1,7 @@
 // Stand-in for the lift's (提升机) HTTP endpoint AGV/TiShengJiWcsReportHandler.ashx that WPFWCSTaskHelper posts
 // its reports to: {TaskType: "0" status / "1" scan, LouCeng: 0 scan, 1 exit, 2/3 entrances, Value}. It keeps every
 // report and answers {Msg_code, Msg_info}: 0 accepted, 4003 the same value again for that TaskType and floor
-// (重复上传), 4001 a report it cannot read.
+// (重复上传), 4001 a report it cannot read; any other path is 404.
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -27,7 +27,7 @@ namespace LiftHttp
         public LiftEndpoint(int port, string ip = "127.0.0.1")
         {
             Url = "http://" + ip + ":" + port + "/";
-            listener.Prefixes.Add(Url + Method + "/");
+            listener.Prefixes.Add(Url);
         }
 
         public void Start()
@@ -47,6 +47,12 @@ namespace LiftHttp
         {
             int code;
             string info;
+            if (ctx.Request.Url.AbsolutePath.Trim('/') != Method)
+            {
+                ctx.Response.StatusCode = 404;
+                ctx.Response.Close();
+                return;
+            }
             try
             {
                 var body = JObject.Parse(new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd());
