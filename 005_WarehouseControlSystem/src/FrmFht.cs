@@ -16,12 +16,14 @@ namespace WarehouseControlSystem
     /// </summary>
     public class FrmFht : Form
     {
-        private readonly DataGridView dgvFht = new DataGridView { Name = "dgvFht", Dock = DockStyle.Top, Height = 150, AutoGenerateColumns = false };
-        private readonly DataGridView dgvHlx = new DataGridView { Name = "dgvHlx", Dock = DockStyle.Fill, AutoGenerateColumns = false };
+        private readonly DataGridView dgvFht = new DataGridView { Name = "dgvFht", Dock = DockStyle.Top, Height = 150, AutoGenerateColumns = false, AllowUserToAddRows = false };
+        private readonly DataGridView dgvHlx = new DataGridView { Name = "dgvHlx", Dock = DockStyle.Fill, AutoGenerateColumns = false, AllowUserToAddRows = false };
         private readonly Panel pnlSetting = new Panel { Dock = DockStyle.Bottom, Height = 70 };
         private readonly CheckBox chkHlxQt = new CheckBox { Name = "chkHlxQt", Text = "回流线启停", Location = new Point(10, 10), AutoSize = true };
         private readonly CheckBox chkCheckState = new CheckBox { Name = "chkCheckState", Text = "检测复核台状态", Location = new Point(120, 10), AutoSize = true };
         private readonly NumericUpDown txtHlxAddr = new NumericUpDown { Name = "txtHlxAddr", Location = new Point(330, 8), Width = 80, Maximum = 65535 };
+        private readonly Button btnAddFht = new Button { Name = "btnAddFht", Text = "新增复核台", Location = new Point(10, 38), AutoSize = true };
+        private readonly Button btnAddHlx = new Button { Name = "btnAddHlx", Text = "新增回流线", Location = new Point(120, 38), AutoSize = true };
         private readonly Button btnSave = new Button { Name = "btnSave", Text = "保存", Location = new Point(420, 38) };
         private BindingList<FhtTable> fhtList = new BindingList<FhtTable>();
         private BindingList<FhtHlxTable> hlxList = new BindingList<FhtHlxTable>();
@@ -38,11 +40,13 @@ namespace WarehouseControlSystem
             dgvHlx.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Id", HeaderText = "编号" });
             dgvHlx.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Fht", HeaderText = "复核台" });
             dgvHlx.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Addr", HeaderText = "回流线PLC地址" });
-            pnlSetting.Controls.AddRange(new Control[] { chkHlxQt, chkCheckState, new Label { Text = "启停PLC地址：", Location = new Point(245, 11), AutoSize = true }, txtHlxAddr, btnSave });
+            pnlSetting.Controls.AddRange(new Control[] { chkHlxQt, chkCheckState, new Label { Text = "启停PLC地址：", Location = new Point(245, 11), AutoSize = true }, txtHlxAddr, btnAddFht, btnAddHlx, btnSave });
             this.Controls.Add(dgvHlx);
             this.Controls.Add(dgvFht);
             this.Controls.Add(pnlSetting);
             this.Load += FrmFht_Load;
+            btnAddFht.Click += (s, e) => fhtList.Add(new FhtTable());
+            btnAddHlx.Click += (s, e) => hlxList.Add(new FhtHlxTable());
             btnSave.Click += btnSave_Click;
         }
 

@@ -14,7 +14,8 @@ namespace WarehouseControlSystem
     /// </summary>
     public class FrmYjJk : Form
     {
-        private readonly DataGridView dgvYjJk = new DataGridView { Name = "dgvYjJk", Dock = DockStyle.Fill, AutoGenerateColumns = false };
+        private readonly DataGridView dgvYjJk = new DataGridView { Name = "dgvYjJk", Dock = DockStyle.Fill, AutoGenerateColumns = false, AllowUserToAddRows = false };
+        private readonly Button btnAdd = new Button { Name = "btnAdd", Text = "新增", Dock = DockStyle.Bottom };
         private readonly Button btnSave = new Button { Name = "btnSave", Text = "保存", Dock = DockStyle.Bottom };
         private BindingList<YjJkTable> list = new BindingList<YjJkTable>();
 
@@ -27,8 +28,10 @@ namespace WarehouseControlSystem
             dgvYjJk.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Plc", HeaderText = "PLC地址" });
             dgvYjJk.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Remark", HeaderText = "说明" });
             this.Controls.Add(dgvYjJk);
+            this.Controls.Add(btnAdd);
             this.Controls.Add(btnSave);
             this.Load += FrmYjJk_Load;
+            btnAdd.Click += (s, e) => list.Add(new YjJkTable());
             btnSave.Click += btnSave_Click;
         }
 

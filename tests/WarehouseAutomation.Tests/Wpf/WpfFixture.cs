@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using WarehouseAutomation.Tests.Wcs;
 using WarehouseControlSystem.Bel;
 
@@ -44,6 +45,16 @@ namespace WarehouseAutomation.Tests.Wpf
         public static void Sys(string sql) => WcsFixture.Exec(sql, "wpf_sys");
         public static void Task(string sql) => WcsFixture.Exec(sql, "wpf_task");
         public static object TaskScalar(string sql) => WcsFixture.Scalar(sql, "wpf_task");
+
+        public static T Ctl<T>(Form f, string name) where T : Control => (T)f.Controls.Find(name, true)[0];
+
+        /// <summary>Clicks the add button, then types values into the new last row of the grid.</summary>
+        public static void AddRow(Form f, string button, string grid, params object[] values)
+        {
+            Ctl<Button>(f, button).PerformClick();
+            var g = Ctl<DataGridView>(f, grid);
+            for (int i = 0; i < values.Length; i++) g.Rows[g.Rows.Count - 1].Cells[i].Value = values[i];
+        }
 
         /// <summary>All tips queued for the WPF window since the last ClearTips, one a line: number, state, text.</summary>
         public static string Tips()

@@ -5,7 +5,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using WarehouseAutomation.Tests.Wcs;
+using WarehouseControlSystem;
 using WarehouseControlSystem.Bel;
 using Xunit;
 using static WarehouseAutomation.Tests.Wpf.WpfFixture;
@@ -120,18 +122,21 @@ namespace WarehouseAutomation.Tests.Wpf
         }
 
         [Fact]
-        public void Lift_reports_its_floor_registers_and_scans_to_its_endpoint_until_Stop()
+        public void Lift_reconnects_and_reports_its_floor_registers_and_scans_to_its_endpoint_until_Stop()
         {
             using (var lift = new LiftEndpoint(NextPort()))
             {
                 lift.Start();
                 Sys($"INSERT INTO TiShengJiTable (TsjBh, YiLPLC, ErLPLC, SanLPLC, SmqIP, Url) VALUES ('1', 30, 31, -1, '127.0.0.7', '{lift.Url}')");
-                var ls = new LoopbackScanner("127.0.0.7", helper.ServerPort);
-                scanners.Add(ls);
                 Func<IEnumerable<(string, int, string, int)>> reports = () => { lock (lift.Reports) return lift.Reports.ToList(); };
                 plc[30] = 2;
                 plc[31] = 1;
                 Start();
+                // the lift scanner is not up at Start: the reconnect timer connects it once it is
+                Assert.True(WcsFixture.WaitFor(() => Tips().Contains("1号扫码器链接异常")), Tips());
+                var ls = new LoopbackScanner("127.0.0.7", helper.ServerPort);
+                scanners.Add(ls);
+                Assert.True(ls.WaitConnected(3000), Tips());
 
                 // exit (floor 1) and entrance (floor 2) every second, the same value again answered 4003 and taken as sent
                 Assert.True(WcsFixture.WaitFor(() => reports().Contains(("0", 1, "2", 4003)) && reports().Contains(("0", 2, "1", 4003))));
@@ -156,12 +161,25 @@ namespace WarehouseAutomation.Tests.Wpf
         [Fact]
         public void Alarm_poll_register_0_poll_and_reflow_line_run_on_the_PLC()
         {
-            Sys("INSERT INTO YjJkTable (ID, Plc, Remark) VALUES ('1', '40', '1号线'), ('2', '42', '2号线')");
-            Sys("INSERT INTO FhtHlxTable (ID, Fht, Addr) VALUES (1, '5', 51); INSERT INTO Wms_Zxrw (Zt) VALUES (2)");
+            // set as cmdYjjk and cmdFht open their dialogs
+            using (var frm = new FrmYjJk())
+            {
+                frm.Show();
+                AddRow(frm, "btnAdd", "dgvYjJk", "1", "40", "1号线");
+                AddRow(frm, "btnAdd", "dgvYjJk", "2", "42", "2号线");
+                Ctl<Button>(frm, "btnSave").PerformClick();
+            }
+            using (var frm = new FrmFht())
+            {
+                frm.Show();
+                AddRow(frm, "btnAddHlx", "dgvHlx", 1, "5", 51);
+                Ctl<CheckBox>(frm, "chkHlxQt").Checked = true;
+                Ctl<NumericUpDown>(frm, "txtHlxAddr").Value = 50;
+                Ctl<Button>(frm, "btnSave").PerformClick();
+            }
+            Sys("INSERT INTO Wms_Zxrw (Zt) VALUES (2)");
             Task("INSERT INTO Wms_Zxrw (Jj) VALUES (0)");
             WPFWCSTaskHelper.FangHuoKQt = 1;
-            WPFWCSTaskHelper.FhtHlxQt = 1;
-            WPFWCSTaskHelper.FhtHlxAddr = 50;
             plc[40] = 2;
             plc[42] = 1;
             plc[51] = 3;
@@ -175,6 +193,29 @@ namespace WarehouseAutomation.Tests.Wpf
             // a station's reflow signal is recorded (WCS_FhtHlxAdd) and its register cleared
             Assert.True(WcsFixture.WaitFor(() => plc[51] == 0));
             Assert.Equal(1L, WcsFixture.Scalar("SELECT COUNT(*) FROM Wms_FhtHlx WHERE Fht = '5' AND Biaoshi = 3", "wpf_sys"));
+        }
+
+        [Fact]
+        public void Manual_send_and_read_dialogs_write_and_read_PLC_registers()
+        {
+            // as cmdSdShd and cmdRead pass them from PLCINDEX
+            using (var frm = new FrmWriteString { IP = "127.0.0.1", Port = plc.Port, DeviceID = 1 })
+            {
+                frm.Show();
+                Ctl<NumericUpDown>(frm, "txtAddr").Value = 7;
+                Ctl<TextBox>(frm, "txtValue").Text = "42";
+                Ctl<Button>(frm, "btnSend").PerformClick();
+                Assert.Equal(42, plc[7]);
+            }
+            plc[8] = 5;
+            using (var frm = new FrmReadString { IP = "127.0.0.1", Port = plc.Port, DeviceID = 1 })
+            {
+                frm.Show();
+                Ctl<NumericUpDown>(frm, "txtAddr").Value = 7;
+                Ctl<NumericUpDown>(frm, "txtLen").Value = 2;
+                Ctl<Button>(frm, "btnRead").PerformClick();
+                Assert.Equal("42,5", Ctl<TextBox>(frm, "txtResult").Text);
+            }
         }
 
         public void Dispose()
