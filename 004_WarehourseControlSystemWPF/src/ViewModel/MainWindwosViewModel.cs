@@ -255,8 +255,8 @@ namespace WarehourseControlSystemWPF.ViewModel
         /// </summary>
         public ViewSizeModel viewSizeModel { get; set; }
         /// <summary>
-        /// Filled by BindSmq from each scanner's FbkType. PaiXList takes the Error type, FuHeList
-        /// also takes FuheBet, and JiHuoList also takes JiHuoBuMoGuan, JiHuoMoGuan and JihuobetPet.
+        /// Filled by BindSmq from each scanner's FbkType. PaiXList takes 派箱, FuHeList also takes
+        /// 自动分配复核口, and JiHuoList also takes TCP电子秤, TCP电子秤集货口 and PLC电子秤集货口.
         /// </summary>
         public ObservableCollection<SaoMaModel> FenBoList { get; set; }
 
