@@ -3,6 +3,8 @@ using DataBaseConnectionString;
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -21,7 +23,22 @@ namespace WarehouseAutomation.Tests.Wpf
         private static int nextPort = 45000;
         private static readonly StringBuilder tips = new StringBuilder();
 
-        public static int NextPort() => Interlocked.Increment(ref nextPort);
+        /// <summary>The next port of 45000-45999 free on every address (not held by an earlier run's closing sockets).</summary>
+        public static int NextPort()
+        {
+            while (true)
+            {
+                int port = Interlocked.Increment(ref nextPort);
+                try
+                {
+                    var probe = new TcpListener(IPAddress.Any, port);
+                    probe.Start();
+                    probe.Stop();
+                    return port;
+                }
+                catch (SocketException) { }
+            }
+        }
 
         /// <summary>As the ViewModel's TaskLink file would: the WCS link on wpf_sys, the task link on wpf_task.</summary>
         public static void CreateDatabases()

@@ -91,6 +91,18 @@ namespace WarehouseAutomation.Tests.Wpf
             plc[52] = 1;
             Assert.True(WcsFixture.WaitFor(() => plc.WritesTo(50).Last() == 0));
             Assert.NotNull(zd.Scan(plc, 17, "{[<B3>]}"));
+            plc[51] = 0;
+            Assert.True(WcsFixture.WaitFor(() => plc.WritesTo(50).Last() == 1));
+            Assert.Equal(5, zd.Scan(plc, 17, "{[<B4>]}"));
+
+            // Stop, one station fewer, Start again: the turn starts within the shorter list
+            helper.Stop();
+            Sys("UPDATE FhtTable SET FhtState = '停用' WHERE Fht = '6'");
+            helper.ServerPort = NextPort();
+            var zd2 = new LoopbackScanner("127.0.0.5", helper.ServerPort);
+            scanners.Add(zd2);
+            Start();
+            Assert.Equal(5, zd2.Scan(plc, 17, "{[<B5>]}"));
         }
 
         [Fact]
@@ -155,6 +167,7 @@ namespace WarehouseAutomation.Tests.Wpf
                 Thread.Sleep(2000);
                 Assert.Equal(count, reports().Count());
                 Assert.DoesNotContain("已连接", Tips());
+                Assert.Equal("Server is Null", helper.Recive(30));
             }
         }
 
