@@ -30,9 +30,10 @@ namespace CalvaRia.Bel
             return Tags.GetOrAdd(gw + "_" + node, k => new TagState());
         }
 
-        /// <summary>A press (or other report, cmdType) on a tag, as the gateway would report it.</summary>
+        /// <summary>A press (or other report, cmdType) on a tag, as the gateway would report it; a press darkens the tag.</summary>
         public static void Press(int gw, int node, string data, string cmdType = "right", string uid = "")
         {
+            if (cmdType == "right") Tag(gw, node).Lit = false;   // a confirmed tag goes dark by itself
             presses.Enqueue(new[] { gw.ToString(), node.ToString(), data, uid, cmdType });
         }
 

@@ -313,7 +313,7 @@ namespace CalvaRia.Bel
                                         Ldbs = "M",
                                         Interval = -3,
                                         DdxsqStr=lemp.Jwh,DwSign=null,
-                                        ThirdAddr = tieme.ThirdAddr,
+                                        ThirdAddr = lemp.ThirdAddr,
                                         Information = $"拍灭复核台后，灭掉其他显示复核台的标签:{fenzu}=G:{lemp.GatewayID}N:{lemp.NodeAddr}"
                                     });
                                 }
@@ -501,11 +501,9 @@ namespace CalvaRia.Bel
                         } while (b > 0);
                     }
                     ///为新逻辑，新表支持的，集成商家的物料数量，货位号，批号，复核台编号全标签显示
-                    if (mx.Lemp.LempType == 8 || mx.Lemp.LempType == 10)
+                    else if (mx.Lemp.LempType == 8 || mx.Lemp.LempType == 10)
                     {
                         
-                        // This check is separate from the type 6 check above, so a type 6 label
-                        // also reaches the else branch below and gets the direct frames as well.
                         LiangDengDataQueue.Enqueue(new LempLiangData()
                         {
                             GatewayID = mx.Lemp.GatewayID,

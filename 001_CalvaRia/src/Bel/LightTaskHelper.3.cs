@@ -196,7 +196,7 @@ namespace CalvaRia.Bel
                                     {
                                         if (FrmMain.isShowMx == 1)
                                             SetJPSTips(string.Format("即将{0}蜂鸣器：{1}-{2}", item.Interval == -3 ? "熄灭" : "点亮", item.GatewayID, item.NodeAddr));
-                                        LED.AB_AHA_DspStr(item.GatewayID, item.NodeAddr, item.Ldbs, item.DdxsqStr, item.IsFmq, (short)item.FmqState, (byte)LightDataModel.Color, item.Interval);
+                                        LED.AB_AHA_DspStr(item.GatewayID, item.NodeAddr, item.Ldbs, item.DdxsqStr, item.IsFmq, (short)item.FmqState, (byte)(LightDataModel.Color ?? 0), item.Interval);
                                     }
                                     else
                                     {
@@ -231,19 +231,21 @@ namespace CalvaRia.Bel
                                                     pTL.DisplayLemp(item.GatewayID, item.NodeAddr, item.CaseUnit, item.PieceUnit, item.Ldbs, item.ThirdAddr, item.Interval, LightDataModel.Color ?? 0);
                                                 }
                                             }
+                                            else if (GlobalSetting.cj == EBqCj.SzRyb && LempType == 4) rYb.DisplayLemp(item.GatewayID, item.NodeAddr, item.CaseUnit, item.PieceUnit, item.Ldbs, item.ThirdAddr, item.Interval, LightDataModel.Color ?? 1);
+                                            else if (GlobalSetting.cj == EBqCj.CALRILIN && LempType == 4) Calrilin.DisplayLemp(item.GatewayID, item.NodeAddr, item.CaseUnit, item.PieceUnit, item.Ldbs, item.ThirdAddr, item.Interval, LightDataModel.Color ?? 1);
                                             else if (GlobalSetting.cj == EBqCj.ShangShang)
                                             {
                                                 if (LempType == 0)
                                                 {
-                                                    LED.Tag_ShowData_Two(item.GatewayID, item.NodeAddr, item.Ldbs, item.CaseUnit, item.PieceUnit, item.Dot, item.Interval, (byte)LightDataModel.Color, item.DwSign);
+                                                    LED.Tag_ShowData_Two(item.GatewayID, item.NodeAddr, item.Ldbs, item.CaseUnit, item.PieceUnit, item.Dot, item.Interval, (byte)(LightDataModel.Color ?? 0), item.DwSign);
                                                 }
                                                 if (LempType == 4 || LempType == 6)
                                                 {
-                                                    LED.Tag_ShowData_One(item.GatewayID, item.NodeAddr, item.CaseUnit, item.PieceUnit, item.Ldbs, item.Interval, (byte)LightDataModel.Color, item.Dot, item.DwSign);
+                                                    LED.Tag_ShowData_One(item.GatewayID, item.NodeAddr, item.CaseUnit, item.PieceUnit, item.Ldbs, item.Interval, (byte)(LightDataModel.Color ?? 0), item.Dot, item.DwSign);
                                                 }
                                                 if (LempType == 5)
                                                 {
-                                                    LED.Tag_ShowData_Three(item.GatewayID, item.NodeAddr, item.Ldbs, item.CaseUnit, item.PieceUnit, item.Dot, item.Interval, (byte)LightDataModel.Color, item.DwSign);
+                                                    LED.Tag_ShowData_Three(item.GatewayID, item.NodeAddr, item.Ldbs, item.CaseUnit, item.PieceUnit, item.Dot, item.Interval, (byte)(LightDataModel.Color ?? 0), item.DwSign);
                                                 }
 
                                                 if (LempType == 10)
@@ -262,7 +264,7 @@ namespace CalvaRia.Bel
                                                         // piece. ReLightLemp parses this layout with an
                                                         // offset of n + 2.
                                                         LightDataRecord.GateLempData[item.GatewayID.ToString() + item.NodeAddr.ToString()].Data = item.Ldbs + string.Format("{0}-{1}", item.CaseUnit, item.PieceUnit);
-                                                        LED.AB_AT70P(item.GatewayID, item.NodeAddr, (byte)LightDataModel.Color, item.Interval, "", string.Format("{0}-{1}", item.CaseUnit, item.PieceUnit), "", "", "", "", "", 255000);
+                                                        LED.AB_AT70P(item.GatewayID, item.NodeAddr, (byte)(LightDataModel.Color ?? 0), item.Interval, "", string.Format("{0}-{1}", item.CaseUnit, item.PieceUnit), "", "", "", "", "", 255000);
                                                     }
                                                     else
                                                     {
@@ -270,7 +272,7 @@ namespace CalvaRia.Bel
                                                         // JPSFactory is indexed by the tag's FenZu. A group
                                                         // that is missing throws, and the inner catch logs
                                                         // the exception.
-                                                        var jobmodel = OnlyOne.Intence.JPSFactory[LightDataModel.FenZu].Details.FirstOrDefault(d => d.ID == id);
+                                                        var jobmodel = OnlyOne.Intence.JPSFactory[LightDataModel.FenZu].Details.FirstOrDefault(d => d.ID == id && d.jwh == item.DdxsqStr);
                                                         if (jobmodel != null)
                                                         {
                                                             // For other modes the stored text is the mode plus
@@ -278,17 +280,17 @@ namespace CalvaRia.Bel
                                                             // mode letter.
                                                             LightDataRecord.GateLempData[item.GatewayID.ToString() + item.NodeAddr.ToString()].Data = item.Ldbs + item.PieceUnit.ToString();
 
-                                                            LED.AB_AT70P(item.GatewayID, item.NodeAddr, (byte)LightDataModel.Color, item.Interval, jobmodel.jwh, jobmodel.spmch, jobmodel.Shpgg, jobmodel.shengccj, jobmodel.pihao, jobmodel.dw, jobmodel.yxqz, item.PieceUnit);
+                                                            LED.AB_AT70P(item.GatewayID, item.NodeAddr, (byte)(LightDataModel.Color ?? 0), item.Interval, jobmodel.jwh, jobmodel.spmch, jobmodel.Shpgg, jobmodel.shengccj, jobmodel.pihao, jobmodel.dw, jobmodel.yxqz, item.PieceUnit);
                                                         }
                                                         else
                                                         {
-                                                            LED.AB_AT70P(item.GatewayID, item.NodeAddr, (byte)LightDataModel.Color, item.Interval, "", "", "", "", "", "", "", item.PieceUnit);
+                                                            LED.AB_AT70P(item.GatewayID, item.NodeAddr, (byte)(LightDataModel.Color ?? 0), item.Interval, "", "", "", "", "", "", "", item.PieceUnit);
                                                         }
                                                     }
                                                 }
                                                 if (LempType == 12)
                                                 {
-                                                    LED.Tag_ShowData_Two_33(item.GatewayID, item.NodeAddr, item.Ldbs, item.CaseUnit, item.PieceUnit, item.Dot, item.Interval, (byte)LightDataModel.Color, item.DwSign);
+                                                    LED.Tag_ShowData_Two_33(item.GatewayID, item.NodeAddr, item.Ldbs, item.CaseUnit, item.PieceUnit, item.Dot, item.Interval, (byte)(LightDataModel.Color ?? 0), item.DwSign);
                                                 }
                                             }
                                             else if (GlobalSetting.cj == EBqCj.FenveDex)
@@ -307,7 +309,7 @@ namespace CalvaRia.Bel
                                                     else
                                                     {
                                                         var id = item.ID;
-                                                        var model = OnlyOne.Intence.JPSFactory[LightDataModel.FenZu].Details.FirstOrDefault(d => d.ID == id);
+                                                        var model = OnlyOne.Intence.JPSFactory[LightDataModel.FenZu].Details.FirstOrDefault(d => d.ID == id && d.jwh == item.DdxsqStr);
                                                         if (model != null)
                                                         {
                                                             //M0003,A0003,CP 0001 0 0.05 ,10,A;；
@@ -335,7 +337,7 @@ namespace CalvaRia.Bel
                                     {
                                         if (LempType == 3)
                                         {
-                                            LED.AB_LB_DspNum(item.GatewayID, item.NodeAddr, item.PieceUnit, item.Ldbs, item.Interval, (byte)LightDataModel.Color, 0);
+                                            LED.AB_LB_DspNum(item.GatewayID, item.NodeAddr, item.PieceUnit, item.Ldbs, item.Interval, (byte)(LightDataModel.Color ?? 0), 0);
                                         }
                                         else if (LempType == 7)
                                             LED.AB_DIO_SetDO(item.GatewayID, item.NodeAddr, item.ThirdAddr, item.Interval);
@@ -357,7 +359,7 @@ namespace CalvaRia.Bel
                                 }
                                 if (LempType == 11)//状态灯
                                 {
-                                    LED.LedStatus(item.GatewayID, item.NodeAddr, (byte)LightDataModel.Color, item.Interval);
+                                    LED.LedStatus(item.GatewayID, item.NodeAddr, (byte)(LightDataModel.Color ?? 0), item.Interval);
                                 }
                             }
                             if (IsOrderShowType(LightDataModel.TaskType))//订单显示 包含订单显示器、复核台（亮灯或显示条码） 条码显示器
@@ -368,7 +370,7 @@ namespace CalvaRia.Bel
                                 // never marks the display as lit or off.
                                 if (item.IsFmq)//蜂鸣器不需状态判断
                                 {
-                                    LED.AB_AHA_DspStr(item.GatewayID, item.NodeAddr, item.Ldbs, item.DdxsqStr, item.IsFmq, (short)item.FmqState, (byte)LightDataModel.Color, item.Interval);
+                                    LED.AB_AHA_DspStr(item.GatewayID, item.NodeAddr, item.Ldbs, item.DdxsqStr, item.IsFmq, (short)item.FmqState, (byte)(LightDataModel.Color ?? 0), item.Interval);
                                 }
                                 else
                                 {
@@ -376,23 +378,23 @@ namespace CalvaRia.Bel
                                     GateLemp[item.GatewayID.ToString() + item.NodeAddr.ToString()].State = item.Interval == -3 ? 0 : 1;
                                     if (LempType == 1)
                                     {
-                                        LED.AB_AHA_DspStr(item.GatewayID, item.NodeAddr, item.Ldbs, item.DdxsqStr, item.IsFmq, (short)item.FmqState, (byte)LightDataModel.Color, item.Interval);
+                                        LED.AB_AHA_DspStr(item.GatewayID, item.NodeAddr, item.Ldbs, item.DdxsqStr, item.IsFmq, (short)item.FmqState, (byte)(LightDataModel.Color ?? 0), item.Interval);
                                     }
                                     if (LempType == 4)
                                     {
-                                        LED.Tag_ShowData_One(item.GatewayID, item.NodeAddr, item.DdxsqStr, 0, item.Ldbs, item.Interval, (byte)LightDataModel.Color, item.Dot, item.DwSign);
+                                        LED.Tag_ShowData_One(item.GatewayID, item.NodeAddr, item.DdxsqStr, 0, item.Ldbs, item.Interval, (byte)(LightDataModel.Color ?? 0), item.Dot, item.DwSign);
                                     }
                                 }
                             }
                             if (IsLockTaskType(LightDataModel.TaskType))
                             {
-                                LED.Tag_ShowData_One(item.GatewayID, item.NodeAddr, item.CaseUnit, item.PieceUnit, item.Ldbs, item.Interval, (byte)LightDataModel.Color, item.Dot, item.DwSign);
+                                LED.Tag_ShowData_One(item.GatewayID, item.NodeAddr, item.CaseUnit, item.PieceUnit, item.Ldbs, item.Interval, (byte)(LightDataModel.Color ?? 0), item.Dot, item.DwSign);
                             }
                             if (IsFhtType(LightDataModel.TaskType))
                             {
                                 if (GlobalSetting.cj == EBqCj.ShangShang)
                                 {
-                                    LED.Tag_ShowData_One(item.GatewayID, item.NodeAddr, item.CaseUnit, item.PieceUnit, item.Ldbs, item.Interval, (byte)LightDataModel.Color, item.Dot, item.DwSign);
+                                    LED.Tag_ShowData_One(item.GatewayID, item.NodeAddr, item.CaseUnit, item.PieceUnit, item.Ldbs, item.Interval, (byte)(LightDataModel.Color ?? 0), item.Dot, item.DwSign);
                                 }
                                 if (GlobalSetting.cj == EBqCj.SzRyb)
                                 {

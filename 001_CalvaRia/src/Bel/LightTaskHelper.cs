@@ -29,7 +29,7 @@ namespace CalvaRia.Bel
 
         public Socket longRasterSocket;
 
-        private ConcurrentDictionary<string, ConcurrentBag<LempLiangData>> LastFmAddr;
+        private ConcurrentDictionary<string, ConcurrentBag<LempLiangData>> LastFmAddr = new ConcurrentDictionary<string, ConcurrentBag<LempLiangData>>();
 
         private System.Threading.Timer tiGetTaskFromSql;
 

@@ -38,12 +38,12 @@ namespace SocketServer
         /// <summary>
         /// 点亮
         /// </summary>
-        public bool Light(string locationId,int num)
+        public bool Light(string locationId,int num,int gwid)
         {
             var client = new HttpHelper();
             var m = new Calrilin.CalrilinTaskModel
             {
-                stationNo = locationId,
+                stationNo = gwid.ToString(),
                 containerNo = locationId,
                 opUserId = "",
                 list = new List<Calrilin.CalrilinTaskItem>()
@@ -106,7 +106,7 @@ namespace SocketServer
                     }
                     else
                     {
-                        Light(iNodeAddr.ToString(),sShowData);
+                        Light(iNodeAddr.ToString(),sShowData,Gwid);
                     }
                 }
             }
@@ -135,7 +135,7 @@ namespace SocketServer
                             Gwid = c.GateID;
                             iNodeAddr = c.Address;
                             cmdType = c.Status;
-                            rData = "N    2";
+                            rData = "N" + c.Count.ToString().PadLeft(5, ' ');
                         }
                     }
                 }
@@ -227,8 +227,8 @@ namespace SocketServer
                         {
                             Status = "right",
                             Address = int.Parse(locationId),
-                            Count = 1,
-                            GateID=1,
+                            Count = item.actorQuantity,
+                            GateID = int.Parse(task.stationNo),
                         });
                     }
                 }
