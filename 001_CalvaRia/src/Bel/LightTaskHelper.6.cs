@@ -97,6 +97,7 @@ namespace CalvaRia.Bel
                                    
 
                                     s.jkbs = bqmx.jkbs;
+                                    s.sjshl = bqmx.sjshl;
                                     s.PickupName = bqmx.PickupName;
                                     s.jhwctime = bqmx.jhwctime;
                                     s.jwh = bqmx.jwh;

@@ -185,6 +185,7 @@ namespace CalvaRia.Bel
                     }
                     else
                     {
+                        fenzuConCurrent = new ConcurrentBag<LempFenZuTable>();
                         list.ForEach(delegate (LempFenZuTable d)
                         {
                             fenzuConCurrent.Add(d);
@@ -197,6 +198,7 @@ namespace CalvaRia.Bel
                         }
                         else
                         {
+                            lempList = new ConcurrentBag<LempContectTable>();
                             lempsInWarehouse.ForEach(delegate (LempContectTable d)
                             {
                                 lempList.Add(d);
@@ -794,10 +796,8 @@ namespace CalvaRia.Bel
                             {
                                 continue;
                             }
-                            // After AddTask the zone's entry is read back from JPSFactory at once,
-                            // so AddTask must have created or replaced that entry before this line
-                            // returns.
-                            OnlyOne.Intence.AddTask(fenzu, result);
+                            // A task with no open line (AddTask refuses it) is dropped here.
+                            if (!OnlyOne.Intence.AddTask(fenzu, result)) continue;
                             OnlyOne.Intence.JPSFactory[fenzu].TaskState = TSKSTATE.NeedSendToWork;
                         }
                     }
@@ -808,7 +808,7 @@ namespace CalvaRia.Bel
                         {
                             continue;
                         }
-                        OnlyOne.Intence.AddTask(fenzu, result);
+                        if (!OnlyOne.Intence.AddTask(fenzu, result)) continue;
                         OnlyOne.Intence.JPSFactory[fenzu].TaskState = TSKSTATE.NeedSendToWork;
                     }
                 }

@@ -93,5 +93,129 @@ namespace WarehouseAutomation.Tests
                 Assert.Equal("|", shows());
             }
         }
+
+        private static string Led(int node) => LEDControl.Tags.TryGetValue(Gw + "_" + node, out var t) && t.Lit ? t.Text : null;
+
+        /// <summary>
+        /// A job over two zones; zone 01 is picked, then the job is stopped, a tag mapping changed (架位号映射,
+        /// only allowed while stopped) and the job started again: the rest comes back from the cache onto the
+        /// new tag, and both lines are written back with their quantities.
+        /// </summary>
+        [Fact]
+        public void StopAndStartMidJob_ResumesFromCacheOnNewMapping()
+        {
+            using (var run = new JpsRun(EBqCj.ShangShang, Gw))
+            {
+                run.Zone("01", 1);
+                run.Zone("02", 2);
+                run.Tag("01", Gw, 1, "A01", 6);
+                run.Tag("02", Gw, 2, "B01", 6);
+                run.Start();
+                run.Job("J1", "01-2", ("A01", 5), ("B01", 3));
+                Assert.True(run.Wait(() => Led(1) == "N5" && Led(2) == "N3"));
+                LEDControl.Press(Gw, 1, "5");
+                Assert.True(run.Wait(() => Led(1) == "F012"));
+                LEDControl.Press(Gw, 1, "2");
+                // zone 01 is written back; the job waits for zone 02 and is written again every 5 s
+                Assert.True(run.WaitTip("回写任务数据库标识失败"));
+                run.Wait(() => false, 6);
+
+                run.Lt.StopJPS();
+                JpsRun.Sql("jps_lemp", "UPDATE LempContectTable SET NodeAddr='3' WHERE Jwh='B01'");
+                run.Start();
+                Assert.True(run.Wait(() => Led(3) == "N3"), string.Join("\n", run.Tips));
+                LEDControl.Press(Gw, 3, "3");
+                Assert.True(run.Wait(() => Led(3) == "F012"));
+                LEDControl.Press(Gw, 3, "2");
+                Assert.True(run.Wait(() => JpsRun.Scalar("jps_lemp", "SELECT jkbs FROM BiaoQianHcHz WHERE Job_No='J1'") == "2"), string.Join("\n", run.Tips));
+                Assert.Equal("2:5,2:3", JpsRun.Scalar("jps_task", "SELECT GROUP_CONCAT(jkbs, ':', IFNULL(sjshl, '-') ORDER BY dj_sn) FROM dzbq_mx WHERE Job_No='J1'"));
+                Assert.DoesNotContain(run.Tips, t => t.Contains("给当前任务实例分配任务时发生异常"));
+            }
+        }
+
+        /// <summary>拣货任务执行 with a setting missing: the matching "请先维护" tip, no timers, the job is not read.</summary>
+        [Theory]
+        [InlineData(false, false, "未获取到分组信息,请先维护分组")]
+        [InlineData(true, false, "未获取到标签映射信息,请先维护标签映射")]
+        [InlineData(true, true, "未获取到拣货员信息,请先维护拣货员")]
+        public void Start_WithSettingMissing_AsksForIt(bool zone, bool rfidTag, string tip)
+        {
+            using (var run = new JpsRun(EBqCj.ShangShang, Gw))
+            {
+                if (zone) run.Zone("01");
+                if (rfidTag) run.Tag("01", Gw, 1, "A01", 6, rfid: true);
+                run.Job("J1", "01-2", ("A01", 5));
+                run.Start();
+                Assert.True(run.WaitTip(tip));
+                run.Wait(() => false, 2);
+                Assert.DoesNotContain(run.Tips, t => t.Contains("服务已启动"));
+                Assert.Equal("0", JpsRun.Scalar("jps_task", "SELECT jkbs FROM dzbq_hz WHERE Job_No='J1'"));
+            }
+        }
+
+        /// <summary>
+        /// 当前任务查看 → 重送 (RestartJPS): the zone's unpicked lines are lit again (here a tag that lost its
+        /// display), picked ones stay dark; a second resend within 3 s is ignored; the job still completes.
+        /// </summary>
+        [Fact]
+        public void RestartJPS_RelightsOpenLinesOnly()
+        {
+            using (var run = new JpsRun(EBqCj.ShangShang, Gw))
+            {
+                run.Zone("01");
+                run.Tag("01", Gw, 1, "A01", 6);
+                run.Tag("01", Gw, 2, "A02", 6);
+                run.Start();
+                run.Job("J1", "01-2", ("A01", 5), ("A02", 3));
+                Assert.True(run.Wait(() => Led(1) == "N5" && Led(2) == "N3"));
+                LEDControl.Press(Gw, 1, "5");
+                Assert.True(run.WaitTip("分组01=>2-1回写标记"));
+                LEDControl.Tags[Gw + "_2"].Lit = false;
+
+                run.Lt.RestartJPS("01");
+                run.Lt.RestartJPS("01");
+                Assert.True(run.Wait(() => Led(2) == "N3"));
+                run.Wait(() => false, 1);
+                Assert.Null(Led(1));
+                Assert.Single(run.Tips, t => t.Contains("任务重送完成"));
+
+                LEDControl.Press(Gw, 2, "3");
+                Assert.True(run.Wait(() => Led(2) == "F012"));
+                LEDControl.Press(Gw, 2, "2");
+                Assert.True(run.Wait(() => JpsRun.Scalar("jps_task", "SELECT jkbs FROM dzbq_hz WHERE Job_No='J1'") == "2"));
+                Assert.Equal("2:5,2:3", JpsRun.Scalar("jps_task", "SELECT GROUP_CONCAT(jkbs, ':', sjshl ORDER BY dj_sn) FROM dzbq_mx WHERE Job_No='J1'"));
+            }
+        }
+
+        /// <summary>OnlyOne's task pools: one task per zone/box, a new one replaces the old, empty ones are refused.</summary>
+        [Fact]
+        public void OnlyOne_TaskPools_OnePerKeyAndNoEmptyTask()
+        {
+            var pool = OnlyOne.Intence;
+            Assert.Same(pool, OnlyOne.Intence);
+            try
+            {
+                Assert.False(pool.AddTask("T1", null));
+                Assert.False(pool.AddTask("T1", new FenZuTask { MxCount = 0 }));
+                Assert.False(pool.JPSFactory.ContainsKey("T1"));
+                var second = new FenZuTask { MxCount = 2 };
+                Assert.True(pool.AddTask("T1", new FenZuTask { MxCount = 1 }));
+                Assert.True(pool.AddTask("T1", second));
+                Assert.Same(second, pool.JPSFactory["T1"]);
+
+                Assert.False(pool.AddDPSTask("B1", null));
+                Assert.False(pool.AddDPSTask("B1", new DPSJob { Jobs = new System.Collections.Generic.List<DPSJobState>() }));
+                Assert.False(pool.DPSFactory.ContainsKey("B1"));
+                var box = new DPSJob { Jobs = new System.Collections.Generic.List<DPSJobState> { new DPSJobState { FhtAddr = "1" } } };
+                Assert.True(pool.AddDPSTask("B1", new DPSJob { Jobs = box.Jobs }));
+                Assert.True(pool.AddDPSTask("B1", box));
+                Assert.Same(box, pool.DPSFactory["B1"]);
+            }
+            finally
+            {
+                pool.JPSFactory.Remove("T1");
+                pool.DPSFactory.Remove("B1");
+            }
+        }
     }
 }
