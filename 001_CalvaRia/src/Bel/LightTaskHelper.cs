@@ -185,7 +185,6 @@ namespace CalvaRia.Bel
                     }
                     else
                     {
-                        fenzuConCurrent = new ConcurrentBag<LempFenZuTable>();
                         list.ForEach(delegate (LempFenZuTable d)
                         {
                             fenzuConCurrent.Add(d);
@@ -198,7 +197,6 @@ namespace CalvaRia.Bel
                         }
                         else
                         {
-                            lempList = new ConcurrentBag<LempContectTable>();
                             lempsInWarehouse.ForEach(delegate (LempContectTable d)
                             {
                                 lempList.Add(d);
