@@ -70,7 +70,7 @@ namespace WarehouseAutomation.Tests
                 run.Tag("01", Gw, 2, "A02", lempType, bus2);
                 run.Lt.FhtShowBs = fhtShowBs;
                 run.Lt.Last_FM = lastFm;
-                run.Connect();
+                Assert.Equal(cj <= EBqCj.FenveDex ? "控制器连接成功" : "控制器等待链接", run.Connect().Single());
                 run.Start();
                 Assert.True(run.WaitTip("服务已启动"), string.Join("\n", run.Tips));
                 run.Job("J1", "01-2", ("A01", 5), ("A02", 3));
@@ -130,6 +130,37 @@ namespace WarehouseAutomation.Tests
                 Assert.True(run.Wait(() => JpsRun.Scalar("jps_lemp", "SELECT jkbs FROM BiaoQianHcHz WHERE Job_No='J1'") == "2"), string.Join("\n", run.Tips));
                 Assert.Equal("2:5,2:3", JpsRun.Scalar("jps_task", "SELECT GROUP_CONCAT(jkbs, ':', IFNULL(sjshl, '-') ORDER BY dj_sn) FROM dzbq_mx WHERE Job_No='J1'"));
                 Assert.DoesNotContain(run.Tips, t => t.Contains("给当前任务实例分配任务时发生异常"));
+            }
+        }
+
+        /// <summary>
+        /// 拣货作业相关设置 作业方式 1 (GetTaskType 1): jobs wait in the cache until their basket is scanned on the
+        /// zone's swipe tag (task type 4); then the basket's lines light and are picked and written back.
+        /// </summary>
+        [Fact]
+        public void BasketMode_ScanLightsTheBasketsJob()
+        {
+            using (var run = new JpsRun(EBqCj.ShangShang, Gw))
+            {
+                run.Zone("01");
+                run.Tag("01", Gw, 1, "A01", 6);
+                run.Tag("01", Gw, 9, "S01", 4, taskType: 4);
+                run.Lt.GetTaskType = 1;
+                run.Start();
+                run.Job("J1", "01-2", ("A01", 5));
+                Assert.True(run.Wait(() => JpsRun.Scalar("jps_lemp", "SELECT jkbs FROM BiaoQianHcHz WHERE Job_No='J1'") == "1"));
+                run.Wait(() => false, 1);
+                Assert.Null(Led(1));
+
+                LEDControl.Press(Gw, 9, "L2");   // no job for this basket
+                Assert.True(run.WaitTip("不存在该篮子L2的任务"));
+                LEDControl.Press(Gw, 9, "L1");
+                Assert.True(run.Wait(() => Led(1) == "N5"), string.Join("\n", run.Tips));
+                LEDControl.Press(Gw, 1, "4");
+                Assert.True(run.Wait(() => Led(1) == "F012"));
+                LEDControl.Press(Gw, 1, "2");
+                Assert.True(run.Wait(() => JpsRun.Scalar("jps_lemp", "SELECT jkbs FROM BiaoQianHcHz WHERE Job_No='J1'") == "2"), string.Join("\n", run.Tips));
+                Assert.Equal("2:4", JpsRun.Scalar("jps_task", "SELECT CONCAT(jkbs, ':', sjshl) FROM dzbq_mx WHERE Job_No='J1'"));
             }
         }
 
