@@ -32,23 +32,21 @@ namespace WarehouseAutomation.Tests
         {
             foreach (string db in new[] { "jps_lemp", "jps_task" })
             {
-                Sql("", $"DROP DATABASE IF EXISTS {db}; CREATE DATABASE {db}");
+                Sql("", $"DROP DATABASE IF EXISTS {db}; CREATE DATABASE {db} CHARACTER SET utf8mb4");
                 Sql(db, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sql", db == "jps_lemp" ? "lemp.sql" : "task.sql")));
             }
             Directory.CreateDirectory(dir);
             Directory.SetCurrentDirectory(dir);
             File.WriteAllText("IPINDEX", $"{gateway} {DevicePort} 127.0.0.1\r\n");
             File.WriteAllText("CALRILINHelper", "127.0.0.1:" + ListenerPort);
-            CreateConnection.LempSqlStr = LinkModel.GetLinkStr(Link("jps_lemp"));
-            CreateConnection.TaskSqlStr = LinkModel.GetLinkStr(Link("jps_task"));
+            CreateConnection.LempSqlStr = LinkModel.GetLinkStr(CalvaRiaDb.Link("jps_lemp"));
+            CreateConnection.TaskSqlStr = LinkModel.GetLinkStr(CalvaRiaDb.Link("jps_task"));
             CreateConnection.LempSqlIsOracle = CreateConnection.TaskSqlIsOracle = false;
             GlobalSetting.cj = cj;
             GlobalSetting.bendian = "WMS";
             Lt.GatewayIDs.Add(gateway);
             while (QueTips.Tips.TryDequeue(out _)) { }
         }
-
-        private static LinkModel Link(string db) => new LinkModel { LinkType = "SqlServer", LinkIp = "127.0.0.1", LinkPort = "3306", LinkUser = "wms", LinkPassword = "wms", LinkDataBase = db };
 
         public static int Sql(string db, string sql, params object[] args)
         {
