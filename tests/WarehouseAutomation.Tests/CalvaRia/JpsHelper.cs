@@ -77,7 +77,7 @@ namespace WarehouseAutomation.Tests
         /// <summary>A tag mapping (架位号映射): colour left NULL, as the setting screen may leave it.</summary>
         public void Tag(string fenzu, int gw, int node, string jwh, int lempType, int thirdAddr = 1, bool rfid = false, int taskType = 1) =>
             Sql("jps_lemp", "INSERT INTO LempContectTable (FenZu, XiangDao, GatewayID, NodeAddr, Jwh, ThirdAddr, TaskType, LempType, IsRfid, Hang, Lie, bendian) " +
-                "VALUES (@p0, 'X1', @p1, @p2, @p3, @p4, @p7, @p5, @p6, '0', '1', 'WMS')", fenzu, gw, node.ToString(), jwh, thirdAddr, lempType, rfid, taskType);
+                "VALUES (@p0, 'A1', @p1, @p2, @p3, @p4, @p7, @p5, @p6, '0', '1', 'WMS')", fenzu, gw, node.ToString(), jwh, thirdAddr, lempType, rfid, taskType);
 
         /// <summary>A pick job handed over by the WMS: dzbq_hz plus one dzbq_mx per (jwh, shl), all jkbs 0.</summary>
         public void Job(string jobNo, string fhtbh, params (string jwh, int shl)[] lines)

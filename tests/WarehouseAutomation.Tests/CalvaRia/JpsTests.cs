@@ -164,6 +164,73 @@ namespace WarehouseAutomation.Tests
             }
         }
 
+        /// <summary>
+        /// 作业方式 2 with baskets scanned afterwards (LanZiType 0): the finished zone keeps showing its checking
+        /// station until a basket is scanned on the zone's swipe tag; the basket goes to JianHuoLanZiHao and, with
+        /// the job, to the WMS (zzsk_wms_jhlzh).
+        /// </summary>
+        [Fact]
+        public void LampChainMode_BasketScannedAfterPicking()
+        {
+            using (var run = new JpsRun(EBqCj.ShangShang, Gw))
+            {
+                run.Zone("01");
+                run.Tag("01", Gw, 1, "A01", 6);
+                run.Tag("01", Gw, 9, "S01", 4, taskType: 4);
+                run.Lt.GetTaskType = 2;
+                run.Start();
+                run.Job("J1", "01-2", ("A01", 5));
+                Assert.True(run.Wait(() => Led(1) == "N5"));
+                LEDControl.Press(Gw, 1, "5");
+                Assert.True(run.Wait(() => Led(1) == "F012"));
+                LEDControl.Press(Gw, 1, "2");
+                run.Wait(() => false, 2);
+                Assert.Equal("F012", Led(1));
+                Assert.Equal("1", JpsRun.Scalar("jps_task", "SELECT jkbs FROM dzbq_hz WHERE Job_No='J1'"));
+
+                LEDControl.Press(Gw, 9, "L7");
+                Assert.True(run.Wait(() => JpsRun.Scalar("jps_task", "SELECT jkbs FROM dzbq_hz WHERE Job_No='J1'") == "2"), string.Join("\n", run.Tips));
+                Assert.Equal("J1:L7:01:2", JpsRun.Scalar("jps_task", "SELECT CONCAT(Job_No, ':', lzh, ':', fhtbh, ':', zcwbh) FROM zzsk_wms_jhlzh"));
+                Assert.Equal("J1:L7:01:2", JpsRun.Scalar("jps_lemp", "SELECT CONCAT(Job_No, ':', lzh, ':', fhtbh, ':', zcwbh) FROM JianHuoLanZiHao"));
+                Assert.Null(Led(1));
+            }
+        }
+
+        /// <summary>
+        /// RFID 锁定任务 (RFIDLockTask 1): the aisle's lines wait behind its lock tag (task type 5, RFID), which
+        /// shows the checking station; an unknown card is refused, a picker's card lights the lines and the
+        /// aisle light, and the lines are written back with the picker's name.
+        /// </summary>
+        [Fact]
+        public void RfidLockTask_PickersCardLightsTheAisle()
+        {
+            using (var run = new JpsRun(EBqCj.ShangShang, Gw))
+            {
+                run.Zone("01");
+                run.Tag("01", Gw, 1, "A01", 6);
+                run.Tag("01", Gw, 2, "A02", 6);
+                run.Tag("01", Gw, 5, "L01", 3, taskType: 2);
+                run.Tag("01", Gw, 7, "K01", 4, rfid: true, taskType: 5);
+                JpsRun.Sql("jps_lemp", "INSERT INTO RfidBindHumanTable (DzyCode, DzyName, UID, FenZu, bendian) VALUES ('D1', 'Zhang', 'U1', '01', 'WMS')");
+                run.Lt.RFIDLockTask = 1;
+                run.Start();
+                run.Job("J1", "01-2", ("A01", 5), ("A02", 3));
+                Assert.True(run.Wait(() => Led(7) == "O01-20" && Led(5) == "X0"), string.Join("\n", run.Tips));
+                Assert.Null(Led(1));
+
+                LEDControl.Press(Gw, 7, "1", uid: "U9");
+                Assert.True(run.WaitTip("未记录的UID：U9"));
+                LEDControl.Press(Gw, 7, "1", uid: "U1");
+                Assert.True(run.Wait(() => Led(1) == "N5" && Led(2) == "N3"));
+                LEDControl.Press(Gw, 1, "5");
+                LEDControl.Press(Gw, 2, "3");
+                Assert.True(run.Wait(() => Led(2) == "F012" && Led(5) == null));
+                LEDControl.Press(Gw, 2, "2");
+                Assert.True(run.Wait(() => JpsRun.Scalar("jps_task", "SELECT jkbs FROM dzbq_hz WHERE Job_No='J1'") == "2"));
+                Assert.Equal("Zhang:5,Zhang:3", JpsRun.Scalar("jps_task", "SELECT GROUP_CONCAT(PickupName, ':', sjshl ORDER BY dj_sn) FROM dzbq_mx WHERE Job_No='J1'"));
+            }
+        }
+
         /// <summary>拣货任务执行 with a setting missing: the matching "请先维护" tip, no timers, the job is not read.</summary>
         [Theory]
         [InlineData(false, false, "未获取到分组信息,请先维护分组")]
