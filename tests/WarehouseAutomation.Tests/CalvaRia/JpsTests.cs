@@ -49,9 +49,10 @@ namespace WarehouseAutomation.Tests
         }
 
         /// <summary>
-        /// One job of two lines in zone 01 per brand, each with a 拣货作业相关设置 case: ShangShang on 3-digit
-        /// tags (type 6), FenveDex with the last-tag beeper (Last_FM 1), HzHaoFang with the second tag on bus 2
-        /// and the checking station shown on every tag of the zone (FhtShowBs 1).
+        /// One job of two lines in zone 01 per brand (tag colour left empty), each with a case of its own:
+        /// ShangShang on 3-digit tags (type 6) and on text tags (type 10: location and name), FenveDex with the
+        /// last-tag beeper (Last_FM 1), HzHaoFang with the second tag on bus 2 and the checking station shown on
+        /// every tag of the zone (FhtShowBs 1).
         /// </summary>
         [Theory]
         [InlineData(EBqCj.ShangShang, 6, 1, 2, 0, "N5", "N3", "F012")]
