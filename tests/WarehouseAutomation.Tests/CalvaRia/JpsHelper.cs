@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using CalvaRia;
@@ -130,6 +132,12 @@ namespace WarehouseAutomation.Tests
         {
             Lt.StopJPS();
             Thread.Sleep(300);
+            // 连接控制器 registers the gateways in static members (once per program run): dropped for the next test
+            const BindingFlags st = BindingFlags.NonPublic | BindingFlags.Static, inst = BindingFlags.NonPublic | BindingFlags.Instance;
+            ((IDictionary)typeof(RYBHelper).GetField("IpAndPort", st).GetValue(null)).Clear();
+            ((IDictionary)typeof(LightTaskHelper).GetField("GatewayState", st).GetValue(null)).Clear();
+            object ptl = typeof(LightTaskHelper).GetField("pTL", st).GetValue(null);
+            ((IDictionary)ptl.GetType().GetField("iPs", inst).GetValue(ptl)).Clear();
             Directory.SetCurrentDirectory(oldCwd);
             try { Directory.Delete(dir, true); } catch { }
         }
