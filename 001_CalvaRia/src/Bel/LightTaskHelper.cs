@@ -29,7 +29,7 @@ namespace CalvaRia.Bel
 
         public Socket longRasterSocket;
 
-        private ConcurrentDictionary<string, ConcurrentBag<LempLiangData>> LastFmAddr;
+        private ConcurrentDictionary<string, ConcurrentBag<LempLiangData>> LastFmAddr = new ConcurrentDictionary<string, ConcurrentBag<LempLiangData>>();
 
         private System.Threading.Timer tiGetTaskFromSql;
 
@@ -794,10 +794,8 @@ namespace CalvaRia.Bel
                             {
                                 continue;
                             }
-                            // After AddTask the zone's entry is read back from JPSFactory at once,
-                            // so AddTask must have created or replaced that entry before this line
-                            // returns.
-                            OnlyOne.Intence.AddTask(fenzu, result);
+                            // A task with no open line (AddTask refuses it) is dropped here.
+                            if (!OnlyOne.Intence.AddTask(fenzu, result)) continue;
                             OnlyOne.Intence.JPSFactory[fenzu].TaskState = TSKSTATE.NeedSendToWork;
                         }
                     }
@@ -808,7 +806,7 @@ namespace CalvaRia.Bel
                         {
                             continue;
                         }
-                        OnlyOne.Intence.AddTask(fenzu, result);
+                        if (!OnlyOne.Intence.AddTask(fenzu, result)) continue;
                         OnlyOne.Intence.JPSFactory[fenzu].TaskState = TSKSTATE.NeedSendToWork;
                     }
                 }
