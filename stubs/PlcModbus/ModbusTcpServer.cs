@@ -1,6 +1,6 @@
 // Stand-in for the conveyor PLC that the WCS (WCSHelper) drives over Modbus TCP: a server holding
-// 65536 holding registers, answering function codes 03 (read holding registers), 06 (write single
-// register) and 16 (write multiple registers); any other code gets exception 01. It keeps what the
+// 65536 holding registers, answering function codes 03 (read holding registers) and 06 (write single
+// register), the two WCSHelper sends; any other code gets exception 01. It keeps what the
 // program wrote (Registers, Writes) and lets a test or a person set registers (as the PLC would).
 using System;
 using System.Collections.Generic;
@@ -106,15 +106,7 @@ namespace PlcModbus
                 Write((ushort)addr, (ushort)arg);
                 return new[] { pdu[0], pdu[1], pdu[2], pdu[3], pdu[4] };
             }
-            if (fc == 16 && arg >= 1 && addr + arg <= 65536 && pdu.Length >= 6 + arg * 2)
-            {
-                for (int i = 0; i < arg; i++)
-                {
-                    Write((ushort)(addr + i), (ushort)(pdu[6 + i * 2] << 8 | pdu[7 + i * 2]));
-                }
-                return new[] { pdu[0], pdu[1], pdu[2], pdu[3], pdu[4] };
-            }
-            return new[] { (byte)(fc | 0x80), (byte)(fc == 3 || fc == 16 ? 3 : 1) };
+            return new[] { (byte)(fc | 0x80), (byte)(fc == 3 ? 3 : 1) };
         }
 
         private void Write(ushort addr, ushort value)
