@@ -1,6 +1,8 @@
 // Stand-in for the ShangShang (上尚) gateway driver wrapper CalvaRia.Bel.LEDControl (EBqCj.ShangShang).
 // No gateway here: it keeps what the program told each tag (Tags: "gw_node" -> text, colour, lit) and
 // lets a test feed a press in (Press), which NewRcvMsg hands to the program as the driver would.
+// Compiled into CalvaRia: like the other brands' wrappers, the Tag_ShowData_* calls record the frame
+// in LightDataRecord.GateLempData, which ReLightLemp reads back to relight a tag.
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,6 +47,13 @@ namespace CalvaRia.Bel
             t.Color = color;
             t.Interval = interval;
             return 1;
+        }
+
+        /// <summary>The frame a tag was sent, in the form ReLightLemp reads back (as PTLControl/RYBHelper keep it).</summary>
+        private static void Record(int gw, int node, string ldbs, string caseUnit, int pieceUnit)
+        {
+            if (LightDataRecord.GateLempData.TryGetValue(gw.ToString() + node, out var d))
+                d.Data = ldbs == "P" ? ldbs + caseUnit : ldbs + caseUnit + (ldbs == "F" ? "-" : "") + pieceUnit;
         }
 
         public int Dap_Open(int gwid)
@@ -120,22 +129,26 @@ namespace CalvaRia.Bel
 
         public int Tag_ShowData_One(int gw, int node, string caseUnit, int pieceUnit, string ldbs, short interval, byte color, string dot, string dwSign)
         {
+            Record(gw, node, ldbs, caseUnit, pieceUnit);
             return Show(gw, node, ldbs + caseUnit + pieceUnit + dot, color, interval);
         }
 
         public int Tag_ShowData_Two(int gw, int node, string ldbs, string caseUnit, int pieceUnit, string dot, short interval, byte color, string dwSign)
         {
+            Record(gw, node, ldbs, caseUnit, pieceUnit);
             return Show(gw, node, ldbs + caseUnit + pieceUnit + dot, color, interval);
         }
 
         /// <summary>二窗标签 AT506-2W-33（类型12）</summary>
         public int Tag_ShowData_Two_33(int gw, int node, string ldbs, string caseUnit, int pieceUnit, string dot, short interval, byte color, string dwSign)
         {
+            Record(gw, node, ldbs, caseUnit, pieceUnit);
             return Show(gw, node, ldbs + caseUnit + pieceUnit + dot, color, interval);
         }
 
         public int Tag_ShowData_Three(int gw, int node, string ldbs, string caseUnit, int pieceUnit, string dot, short interval, byte color, string dwSign)
         {
+            Record(gw, node, ldbs, caseUnit, pieceUnit);
             return Show(gw, node, ldbs + caseUnit + pieceUnit + dot, color, interval);
         }
 

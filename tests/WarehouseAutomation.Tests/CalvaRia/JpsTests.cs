@@ -254,7 +254,8 @@ namespace WarehouseAutomation.Tests
 
         /// <summary>
         /// 当前任务查看 → 重送 (RestartJPS): the zone's unpicked lines are lit again (here a tag that lost its
-        /// display), picked ones stay dark; a second resend within 3 s is ignored; the job still completes.
+        /// display), picked ones stay dark; a second resend within 3 s is ignored; an empty press relights the
+        /// tag with what it showed; the job still completes.
         /// </summary>
         [Fact]
         public void RestartJPS_RelightsOpenLinesOnly()
@@ -277,6 +278,8 @@ namespace WarehouseAutomation.Tests
                 run.Wait(() => false, 1);
                 Assert.Null(Led(1));
                 Assert.Single(run.Tips, t => t.Contains("任务重送完成"));
+                LEDControl.Press(Gw, 2, "");   // an empty press: the tag shows its line again
+                Assert.True(run.Wait(() => Led(2) == "N3"), string.Join("\n", run.Tips));
 
                 LEDControl.Press(Gw, 2, "3");
                 Assert.True(run.Wait(() => Led(2) == "F012"));
