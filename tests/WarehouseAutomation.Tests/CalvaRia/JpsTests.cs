@@ -168,7 +168,7 @@ namespace WarehouseAutomation.Tests
         /// <summary>
         /// 作业方式 2 with baskets scanned afterwards (LanZiType 0): the finished zone keeps showing its checking
         /// station until a basket is scanned on the zone's swipe tag; the basket goes to JianHuoLanZiHao and, with
-        /// the job, to the WMS (zzsk_wms_jhlzh).
+        /// the job, to the WMS (zzsk_wms_jhlzh). The next job on that tag shows its own station.
         /// </summary>
         [Fact]
         public void LampChainMode_BasketScannedAfterPicking()
@@ -194,6 +194,14 @@ namespace WarehouseAutomation.Tests
                 Assert.Equal("J1:L7:01:2", JpsRun.Scalar("jps_task", "SELECT CONCAT(Job_No, ':', lzh, ':', fhtbh, ':', zcwbh) FROM zzsk_wms_jhlzh"));
                 Assert.Equal("J1:L7:01:2", JpsRun.Scalar("jps_lemp", "SELECT CONCAT(Job_No, ':', lzh, ':', fhtbh, ':', zcwbh) FROM JianHuoLanZiHao"));
                 Assert.Null(Led(1));
+
+                // the next job on the same tag shows its own checking station
+                run.Job("J2", "02-3", ("A01", 4));
+                Assert.True(run.Wait(() => Led(1) == "N4"));
+                LEDControl.Press(Gw, 1, "4");
+                Assert.True(run.Wait(() => Led(1) == "F023"), Led(1));
+                run.Wait(() => false, 1);
+                Assert.Equal("F023", Led(1));
             }
         }
 
