@@ -818,7 +818,7 @@ namespace CalvaRia
                             {
                                 Directory.CreateDirectory(fileDir);
                             }
-                            File.AppendAllText(Path.Combine(fileDir, DateTime.Now.Hour.ToString() + "CalvaRiaLog.log"), msg);
+                            File.AppendAllText(Path.Combine(fileDir, DateTime.Now.Hour.ToString() + "CalvaRiaLog.log"), msg + "\r\n");
                         }
                         catch { }
                     });
@@ -843,7 +843,7 @@ namespace CalvaRia
                             {
                                 Directory.CreateDirectory(fileDir);
                             }
-                            File.AppendAllText(Path.Combine(fileDir, DateTime.Now.Hour.ToString() + "ValnotiaSowLog.log"), msg);
+                            File.AppendAllText(Path.Combine(fileDir, DateTime.Now.Hour.ToString() + "ValnotiaSowLog.log"), msg + "\r\n");
                         }
                         catch { }
                     });
@@ -866,7 +866,7 @@ namespace CalvaRia
                             {
                                 Directory.CreateDirectory(fileDir);
                             }
-                            File.AppendAllText(Path.Combine(fileDir, DateTime.Now.Hour.ToString() + "ValnotiaBQLog.log"), msg);
+                            File.AppendAllText(Path.Combine(fileDir, DateTime.Now.Hour.ToString() + "ValnotiaBQLog.log"), msg + "\r\n");
                         }
                         catch { }
                     });

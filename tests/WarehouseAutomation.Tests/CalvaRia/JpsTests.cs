@@ -1,5 +1,9 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using CalrilinPlg;
 using CalvaRia.Bel;
 using CalvaRia.Model;
@@ -294,6 +298,58 @@ namespace WarehouseAutomation.Tests
                 LEDControl.Press(Gw, 2, "2");
                 Assert.True(run.Wait(() => JpsRun.Scalar("jps_task", "SELECT jkbs FROM dzbq_hz WHERE Job_No='J1'") == "2"));
                 Assert.Equal("2:5,2:3", JpsRun.Scalar("jps_task", "SELECT GROUP_CONCAT(jkbs, ':', sjshl ORDER BY dj_sn) FROM dzbq_mx WHERE Job_No='J1'"));
+            }
+        }
+
+        /// <summary>
+        /// FrmMain's 测试专用 and 状态 menus (outside the licence check), ShangShang: 亮灯/灭灯 light and darken tag
+        /// 1-1 with the sample text, 检测硬件信息 reports gateways 1-4 in the picking pane, 开启详情提示 switches the
+        /// detail tips on and off, each pane's tips go one per line to Log/JPS|DPS|BQTips/yyyyMMdd, 清空提示 empties the panes.
+        /// </summary>
+        [Fact]
+        public void MainMenu_TestLightsDiagnosisDetailsAndTipLogs()
+        {
+            using (var run = new JpsRun(EBqCj.ShangShang, 1))
+            using (var main = CalvaRiaDb.StartMain())
+            {
+                Action<string> click = n => CalvaRiaDb.Get<ToolStripMenuItem>(main, n).PerformClick();
+                Func<string, string> pane = n => CalvaRiaDb.Get<TextBox>(main, n).Text;
+                Func<Func<bool>, bool> pump = done =>
+                {
+                    for (var sw = Stopwatch.StartNew(); !done() && sw.Elapsed.TotalSeconds < 10; Thread.Sleep(20)) Application.DoEvents();
+                    return done();
+                };
+                string mark = Guid.NewGuid().ToString("N");
+                Func<string, string[]> logged = d =>
+                {
+                    string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", d, DateTime.Now.ToString("yyyyMMdd"));
+                    try { return Directory.GetFiles(dir).SelectMany(File.ReadAllLines).Where(l => l.Contains(mark)).ToArray(); }
+                    catch (IOException) { return new string[0]; }
+                };
+
+                click("亮灯ToolStripMenuItem");
+                Assert.Equal("LB01-01-01|阿莫西林胶囊冲击颗粒|20丽x3版x10盒|云南白药制药厂有限公司|PH01010101|盒|2023-01-12", LEDControl.Tags["1_1"].Lit ? LEDControl.Tags["1_1"].Text : null);
+                click("灭灯ToolStripMenuItem");
+                Assert.False(LEDControl.Tags["1_1"].Lit);
+                click("检测硬件信息ToolStripMenuItem");
+                Assert.True(pump(() => pane("txtJPSMain").Contains("subcmd->-1;data->GW4tags:")), pane("txtJPSMain"));
+                Assert.Equal(4, pane("txtJPSMain").Split('\n').Count(l => l.Contains("检测硬件结果")));
+                click("tsmShowDetails");
+                Assert.Equal((1, "关闭详情提示"), (global::CalvaRia.FrmMain.isShowMx, CalvaRiaDb.Get<ToolStripMenuItem>(main, "tsmShowDetails").Text));
+                click("tsmShowDetails");
+                Assert.Equal((0, "开启详情提示"), (global::CalvaRia.FrmMain.isShowMx, CalvaRiaDb.Get<ToolStripMenuItem>(main, "tsmShowDetails").Text));
+
+                // tips of each kind, the picking ones in two ticks: one line each in the pane's log
+                var lt = CalvaRiaDb.Get<LightTaskHelper>(main, "ltHelper");
+                lt.SetJPSTips(mark + "a");
+                lt.SetDPSTips(mark);
+                lt.SetErrTips(mark);
+                Assert.True(pump(() => new[] { "txtJPSMain", "txtDPSMain", "txtErr" }.All(n => pane(n).Contains(mark))));
+                lt.SetJPSTips(mark + "b");
+                Assert.True(pump(() => logged("JPS").Length == 2 && logged("DPS").Length == 1 && logged("BQTips").Length == 1), string.Join("\n", logged("JPS")));
+                Assert.EndsWith(mark + "b", logged("JPS")[1]);
+                click("tsmClearTips");
+                Assert.Equal("||", pane("txtJPSMain") + "|" + pane("txtDPSMain") + "|" + pane("txtErr"));
             }
         }
 
