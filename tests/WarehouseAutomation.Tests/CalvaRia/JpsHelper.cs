@@ -22,8 +22,8 @@ namespace WarehouseAutomation.Tests
     /// </summary>
     public class JpsRun : IDisposable
     {
-        public const int DevicePort = 42501;      // IPINDEX gateway (CALRILIN device, others unused)
-        public const int ListenerPort = 42502;    // CALRILINHelper: the program's listener
+        public const int DevicePort = 42601;      // IPINDEX gateway (CALRILIN device, others unused)
+        public const int ListenerPort = 42602;    // CALRILINHelper: the program's listener
         public const string Server = "Server=127.0.0.1;Port=3306;User ID=wms;Password=wms;";
         public readonly LightTaskHelper Lt = new LightTaskHelper();
         public readonly List<string> Tips = new List<string>();
