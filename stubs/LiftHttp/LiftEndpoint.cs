@@ -80,6 +80,8 @@ namespace LiftHttp
 
         public void Dispose()
         {
+            // Stop first: Close alone leaves IsListening true, and the serving thread would go on calling GetContext
+            listener.Stop();
             listener.Close();
         }
     }
