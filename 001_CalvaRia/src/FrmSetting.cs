@@ -4,10 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using CalvaRia.Bel;
-using CalvaRia.Del;
 using CalvaRia.Model;
-using SqlSugar;
 
 namespace CalvaRia
 {
@@ -15,13 +12,8 @@ namespace CalvaRia
     /// 架位号映射：维护本店（GlobalSetting.bendian）的标签映射 LempContectTable，
     /// 标签类型、任务类型、颜色、闪烁方式取自 LempTypeList（按标签厂家）
     /// </summary>
-    public class FrmSetting : Form
+    public class FrmSetting : FrmSiteTable<LempContectTable>
     {
-        internal readonly DataGridView dgvMain = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false, AllowUserToAddRows = false };
-        internal readonly Button btnAdd = new Button { Text = "新增", Dock = DockStyle.Top };
-        internal readonly Button btnSave = new Button { Text = "保存", Dock = DockStyle.Top };
-        internal readonly Label lblMsg = new Label { Dock = DockStyle.Bottom, Height = 20 };
-        internal BindingList<LempContectTable> rows = new BindingList<LempContectTable>();
         /// <summary>
         /// 下拉选择（标签类型、任务类型、颜色、闪烁方式）在表格上方，作用于当前行；表格中显示“值 名称”
         /// </summary>
@@ -29,10 +21,11 @@ namespace CalvaRia
         private readonly FlowLayoutPanel pnlChoice = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
         private bool showingRow = false;
 
-        public FrmSetting()
+        /// <summary>
+        /// 新行 Id 为 0，由数据库编号；标签地址为空的行不保存
+        /// </summary>
+        public FrmSetting() : base("架位号映射", new Size(1000, 500), d => d.Id, d => !string.IsNullOrWhiteSpace(d.NodeAddr))
         {
-            this.Text = "架位号映射";
-            this.ClientSize = new Size(1000, 500);
             AddText("FenZu", "分组");
             AddText("XiangDao", "巷道");
             AddText("Jwh", "架位号");
@@ -50,15 +43,7 @@ namespace CalvaRia
             dgvMain.DataError += (s, e) => { e.ThrowException = false; };
             dgvMain.CellFormatting += dgvMain_CellFormatting;
             dgvMain.CurrentCellChanged += (s, e) => ShowChoices();
-            this.Controls.AddRange(new Control[] { dgvMain, pnlChoice, btnSave, btnAdd, lblMsg });
-            this.Load += FrmSetting_Load;
-            btnAdd.Click += (s, e) => rows.AddNew();
-            btnSave.Click += btnSave_Click;
-        }
-
-        private void AddText(string name, string header)
-        {
-            dgvMain.Columns.Add(new DataGridViewTextBoxColumn { Name = name, DataPropertyName = name, HeaderText = header });
+            AddControls(pnlChoice);
         }
 
         private void AddCombo(string name, string header, List<KeyValuePair<int, string>> items)
@@ -98,37 +83,6 @@ namespace CalvaRia
                 e.Value = value + " " + ((List<KeyValuePair<int, string>>)cmb.DataSource).FirstOrDefault(d => d.Key == value).Value;
                 e.FormattingApplied = true;
             }
-        }
-
-        private void FrmSetting_Load(object sender, EventArgs e)
-        {
-            try
-            {
-                SqlSugarClient db = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
-                rows = new BindingList<LempContectTable>(db.Queryable<LempContectTable>().Where(d => d.bendian == GlobalSetting.bendian).OrderBy(d => d.Id).ToList());
-            }
-            catch (Exception ex)
-            {
-                lblMsg.Text = "读取失败：" + ex.Message;
-            }
-            dgvMain.DataSource = rows;
-        }
-
-        /// <summary>
-        /// 本店的映射整体替换为表格中的行（新行 Id 为 0，由数据库编号）
-        /// </summary>
-        private void btnSave_Click(object sender, EventArgs e)
-        {
-            dgvMain.EndEdit();
-            var list = rows.Where(d => !string.IsNullOrWhiteSpace(d.NodeAddr)).ToList();
-            list.ForEach(d => d.bendian = GlobalSetting.bendian);
-            SqlSugarClient db = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
-            var result = db.Ado.UseTran(() =>
-            {
-                db.Ado.ExecuteCommand("DELETE FROM LempContectTable WHERE bendian=@bendian", new SugarParameter("@bendian", GlobalSetting.bendian));
-                if (list.Count > 0) db.Insertable(list).ExecuteCommand();
-            });
-            lblMsg.Text = result.IsSuccess ? "保存成功" : "保存失败：" + result.ErrorMessage;
         }
     }
 }
