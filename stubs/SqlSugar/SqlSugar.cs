@@ -358,12 +358,6 @@ namespace SqlSugar
         }
 
         public List<T> ToList() => source();
-        public T First() => source().FirstOrDefault();
-        public T First(Expression<Func<T, bool>> expression) => Where(expression).First();
-        public bool Any() => source().Count > 0;
-        public bool Any(Expression<Func<T, bool>> expression) => Where(expression).Any();
-        public int Count() => source().Count;
-        public int Count(Expression<Func<T, bool>> expression) => Where(expression).Count();
     }
 
     public class SugarQueryable<T1, T2> where T1 : class, new() where T2 : class, new()

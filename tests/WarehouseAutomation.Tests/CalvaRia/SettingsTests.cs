@@ -47,7 +47,7 @@ namespace WarehouseAutomation.Tests
             var again = Open<FrmFenZu>();
             Assert.Equal(new[] { "A1", "A2" }, again.rows.Select(d => d.FenZu));
             Assert.Equal("二区", again.rows[1].Remark);
-            Assert.Equal(3, new SqlSugarClient(CreateConnection.CreateSqlServerConfig()).Queryable<LempFenZuTable>().Count());
+            Assert.Equal(3, new SqlSugarClient(CreateConnection.CreateSqlServerConfig()).Queryable<LempFenZuTable>().ToList().Count);
             foreach (var f in new Form[] { other, frm, again }) f.Dispose();
         }
 
