@@ -48,13 +48,14 @@ namespace CalvaRia
             var list = OnlyOne.Intence.JPSFactory.ToList().Where(d => d.Value != null).Select(d =>
             {
                 int done = d.Value.Details == null ? 0 : d.Value.Details.Count(m => m.State);
+                int total = d.Value.Details == null ? 0 : d.Value.Details.Count;
                 return new ShowTask
                 {
                     FenZu = d.Key,
                     Job_No = d.Value.Job_No,
-                    MxCount = d.Value.MxCount,
+                    MxCount = total,
                     State = done,
-                    Percent = d.Value.MxCount == 0 ? 0 : done * 100 / d.Value.MxCount,
+                    Percent = total == 0 ? 0 : done * 100 / total,
                 };
             }).OrderBy(d => d.FenZu).ToList();
             string selected = (dgvMain.CurrentRow?.DataBoundItem as ShowTask)?.FenZu;
