@@ -48,8 +48,6 @@ namespace CalvaRia.LongRaster
             dgvFht.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Jwh", HeaderText = "架位号", Width = 150 });
             this.Controls.AddRange(new Control[] { numBzw, numFht, txtIP, numPort, btnSave, dgvRaster, dgvFht });
             this.Load += FrmLongRasterSetting_Load;
-            numBzw.ValueChanged += (s, e) => BuildRows();
-            numFht.ValueChanged += (s, e) => BuildRows();
             btnSave.Click += btnSave_Click;
         }
 
@@ -62,6 +60,8 @@ namespace CalvaRia.LongRaster
             numBzw.Value = BzwNum;
             numFht.Value = FhtNum;
             BuildRows();
+            numBzw.ValueChanged += (s, e) => BuildRows();
+            numFht.ValueChanged += (s, e) => BuildRows();
         }
 
         /// <summary>

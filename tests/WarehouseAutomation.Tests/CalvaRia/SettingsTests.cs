@@ -108,7 +108,7 @@ namespace WarehouseAutomation.Tests
         public void NowTask_lists_each_zones_progress_and_asks_to_resend_the_chosen_zone()
         {
             OnlyOne.Intence.JPSFactory.Clear();
-            OnlyOne.Intence.JPSFactory["A1"] = new FenZuTask { Job_No = "J1", MxCount = 4, Details = new List<JobMx> { new JobMx { State = true }, new JobMx { State = true }, new JobMx(), new JobMx() } };
+            OnlyOne.Intence.JPSFactory["A1"] = new FenZuTask { Job_No = "J1", MxCount = 2, Details = new List<JobMx> { new JobMx { State = true }, new JobMx { State = true }, new JobMx(), new JobMx() } };
             OnlyOne.Intence.JPSFactory["A2"] = new FenZuTask { Job_No = "J2", MxCount = 1, Details = new List<JobMx> { new JobMx() } };
             var frm = new FrmNowTask();
             ShowTask asked = null;
@@ -239,7 +239,14 @@ namespace WarehouseAutomation.Tests
                 Assert.Equal((2, 1, "127.0.0.1", 42005), (lt.BzwNum, lt.FhtNum, lt.LongRasterServerIP, lt.LongRasterServerPort));
                 Assert.Equal(40, lt.LongRasters.Single(d => d.Lzh == 2).Max);
                 Assert.Equal("B-01", lt.LongRasterModelToFhts.Single(d => d.Lzh == 1 && d.Gsh == 1).Jwh);
+                Call(again, "tsbLongRaster_Click");
+                var reopened = again.MdiChildren.OfType<FrmLongRasterSetting>().Single();
+                Assert.Equal("B-01", reopened.dgvFht.Rows.Cast<DataGridViewRow>().Single(r => (int)r.Cells[0].Value == 1).Cells[2].Value);
+                reopened.btnSave.PerformClick();
                 again.Dispose();
+                var third = StartMain();
+                Assert.Equal("B-01", Get<LightTaskHelper>(third, "ltHelper").LongRasterModelToFhts.Single(d => d.Lzh == 1 && d.Gsh == 1).Jwh);
+                third.Dispose();
             }
             finally
             {
