@@ -289,7 +289,7 @@ namespace CalvaRia.Bel
                         temptask.TaskState = EFzTState.TaskOver;
                             // The result of Trans is queued for reporting instead of the live
                             // JPSFactory entry.
-                            FenZuTask tempTask = ElroLia.Model.TransClass<FenZuTask, FenZuTask>.Trans(OnlyOne.Intence.JPSFactory[fenzu]);
+                            FenZuTask tempTask = ElroLia.Model.TransClass<FenZuTask, FenZuTask>.Trans(temptask);
 
                             backDataQueue.Enqueue(tempTask);
 
