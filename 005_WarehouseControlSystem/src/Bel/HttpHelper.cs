@@ -16,6 +16,7 @@ namespace WarehouseControlSystem.Bel
         public bool IsLog { get; set; }
         public string Url { get; set; }
         public string Method { get; set; }
+        private static readonly object logLock = new object();
 
         public string Post(string json)
         {
@@ -31,7 +32,7 @@ namespace WarehouseControlSystem.Bel
             {
                 string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", "Http");
                 Directory.CreateDirectory(path);
-                File.AppendAllText(Path.Combine(path, DateTime.Now.ToString("yyyyMMdd") + ".log"),
+                lock (logLock) File.AppendAllText(Path.Combine(path, DateTime.Now.ToString("yyyyMMdd") + ".log"),
                     DateTime.Now.ToString("HH:mm:ss.fff") + " " + url + "\r\n" + json + "\r\n" + result + "\r\n");
             }
             return result;
