@@ -3,5 +3,5 @@ using System.Runtime.CompilerServices;
 
 [assembly: AssemblyTitle("星河拣货电子标签控制程序")]
 [assembly: AssemblyProduct("CalvaRia")]
-[assembly: AssemblyVersion("1.0.0.0")]
+[assembly: AssemblyVersion("1.2.0.0")]
 [assembly: InternalsVisibleTo("WarehouseAutomation.Tests")]
