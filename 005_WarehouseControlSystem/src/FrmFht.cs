@@ -81,24 +81,8 @@ namespace WarehouseControlSystem
             SqlSugarClient db = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
             var res = db.Ado.UseTran(() =>
             {
-                var oldFht = db.Queryable<FhtTable>().ToList();
-                if (oldFht.Count > 0)
-                {
-                    db.Deleteable(oldFht).ExecuteCommand();
-                }
-                if (fhts.Count > 0)
-                {
-                    db.Insertable(fhts).ExecuteCommand();
-                }
-                var oldHlx = db.Queryable<FhtHlxTable>().ToList();
-                if (oldHlx.Count > 0)
-                {
-                    db.Deleteable(oldHlx).ExecuteCommand();
-                }
-                if (hlxs.Count > 0)
-                {
-                    db.Insertable(hlxs).ExecuteCommand();
-                }
+                FrmTableGrid<FhtTable>.ReplaceTable(db, fhts);
+                FrmTableGrid<FhtHlxTable>.ReplaceTable(db, hlxs);
             });
             if (!res.IsSuccess)
             {

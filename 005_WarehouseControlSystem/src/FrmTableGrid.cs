@@ -1,6 +1,7 @@
 using CalvaRia.Del;
 using SqlSugar;
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
@@ -61,18 +62,7 @@ namespace WarehouseControlSystem
             dgv.EndEdit();
             var rows = list.Where(d => !string.IsNullOrWhiteSpace(key(d))).ToList();
             SqlSugarClient db = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
-            var res = db.Ado.UseTran(() =>
-            {
-                var old = db.Queryable<T>().ToList();
-                if (old.Count > 0)
-                {
-                    db.Deleteable(old).ExecuteCommand();
-                }
-                if (rows.Count > 0)
-                {
-                    db.Insertable(rows).ExecuteCommand();
-                }
-            });
+            var res = db.Ado.UseTran(() => ReplaceTable(db, rows));
             if (!res.IsSuccess)
             {
                 MessageBox.Show("保存失败：" + res.ErrorMessage);
@@ -80,6 +70,22 @@ namespace WarehouseControlSystem
             }
             this.DialogResult = DialogResult.OK;
             this.Close();
+        }
+
+        /// <summary>
+        /// 表中内容整体替换为 rows（在调用方的事务内）
+        /// </summary>
+        internal static void ReplaceTable(SqlSugarClient db, List<T> rows)
+        {
+            var old = db.Queryable<T>().ToList();
+            if (old.Count > 0)
+            {
+                db.Deleteable(old).ExecuteCommand();
+            }
+            if (rows.Count > 0)
+            {
+                db.Insertable(rows).ExecuteCommand();
+            }
         }
     }
 }
