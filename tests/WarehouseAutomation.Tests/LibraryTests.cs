@@ -54,8 +54,11 @@ namespace WarehouseAutomation.Tests
         {
             Assert.Null(ContectSQL.Class.DataAndFile.StringFilters(null));
             Assert.Equal("Jaｖasｃript:go()", ContectSQL.Class.DataAndFile.StringFilters("JavaScript:go()"));
-            Assert.Equal("Vbscｒiｐt:go()", ContectSQL.Class.DataAndFile.StringFilters("j a v a script:go()"));
-            Assert.Equal("S:yle&＃60;Script", ContectSQL.Class.DataAndFile.StringFilters("<style>&#60;script"));
+            Assert.Equal("Jaｖasｃript:go()", ContectSQL.Class.DataAndFile.StringFilters("j a v a script:go()"));
+            Assert.Equal("S:yle&＃60;Sｃript", ContectSQL.Class.DataAndFile.StringFilters("<style>&#60;script"));
+            Assert.Equal("a Js Event b", ContectSQL.Class.DataAndFile.StringFilters("a <img src=x onerror=go()> b"));
+            Assert.Equal("<iｆrame> <ｆorm> <ｍeta> it＇s", ContectSQL.Class.DataAndFile.StringFilters("<iframe> <form> <meta> it's"));
+            Assert.Equal("2024/01/02 <!-- code --> a/b", ContectSQL.Class.DataAndFile.StringFilters("2024/01/02 /* x */ a/b"));
         }
 
         [Fact]

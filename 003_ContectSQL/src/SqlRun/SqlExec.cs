@@ -295,11 +295,10 @@ namespace SqlRun
                         {
                             cmd.CommandText = cmdText[n];
                             cmd.CommandTimeout = 60;
-                            // A null entry keeps the parameters of the previous procedure on cmd.
-                            // For the first entry it means no parameters.
+                            // A null entry means no parameters.
+                            cmd.Parameters.Clear();
                             if (param[n] != null)
                             {
-                                cmd.Parameters.Clear();
                                 for (int j = 0; j < param[n].Length; j++)
                                 {
                                     cmd.Parameters.Add(param[n][j]);
@@ -427,6 +426,7 @@ namespace SqlRun
                         da.SelectCommand = cmd;
                         DataTable dt = new DataTable();
                         da.Fill(dt);
+                        cmd.Parameters.Clear();
                         return dt;
                     }
                 }
@@ -597,6 +597,7 @@ namespace SqlRun
                         da.SelectCommand = cmd;
                         DataSet ds = new DataSet();
                         da.Fill(ds);
+                        cmd.Parameters.Clear();
                         return ds;
                     }
                 }

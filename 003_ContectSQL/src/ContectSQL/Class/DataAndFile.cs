@@ -49,11 +49,11 @@ namespace ContectSQL.Class
                 {
                     if (j == ds.Columns.Count - 1)
                     {
-                        m_streamWriter.WriteLine(ds.Rows[i][j].ToString().Trim());
+                        m_streamWriter.WriteLine(ds.Rows[i][j].ToString().Trim().Replace("^", ""));
                     }
                     else
                     {
-                        m_streamWriter.Write(ds.Rows[i][j].ToString().Trim() + "^");
+                        m_streamWriter.Write(ds.Rows[i][j].ToString().Trim().Replace("^", "") + "^");
                     }
                 }
             }
@@ -72,21 +72,26 @@ namespace ContectSQL.Class
 
             StreamWriter m_streamWriter = new StreamWriter(fs);
 
-            //每列之间输出^，末列输出换行符
-            for (int i = 0; i < ds.Columns.Count; i++)
+            try
             {
-                if (i == ds.Columns.Count - 1)
+                //每列之间输出^，末列输出换行符
+                for (int i = 0; i < ds.Columns.Count; i++)
                 {
-                    m_streamWriter.WriteLine(ds.Rows[0][i].ToString().Trim().Replace("^", ""));
-                }
-                else
-                {
-                    m_streamWriter.Write(ds.Rows[0][i].ToString().Trim() + "^");
+                    if (i == ds.Columns.Count - 1)
+                    {
+                        m_streamWriter.WriteLine(ds.Rows[0][i].ToString().Trim().Replace("^", ""));
+                    }
+                    else
+                    {
+                        m_streamWriter.Write(ds.Rows[0][i].ToString().Trim().Replace("^", "") + "^");
+                    }
                 }
             }
-
-            m_streamWriter.Close();
-            fs.Close();
+            finally
+            {
+                m_streamWriter.Close();
+                fs.Close();
+            }
         }
 
         /// <summary>
@@ -215,19 +220,19 @@ namespace ContectSQL.Class
             input = System.Text.RegularExpressions.Regex.Replace(input, "vbscript:", "Vbscｒiｐt:", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             // Runs after the plain "javascript:" rule and also catches the word written with
             // spaces between its letters.
-            input = System.Text.RegularExpressions.Regex.Replace(input, "j *a *v *a *s *c *r *i *p *t:", "Vbscｒiｐt:", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            input = System.Text.RegularExpressions.Regex.Replace(input, "/*[sS]*/", "<!-- code -->", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            input = System.Text.RegularExpressions.Regex.Replace(input, "j *a *v *a *s *c *r *i *p *t:", "Jaｖasｃript:", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            input = System.Text.RegularExpressions.Regex.Replace(input, @"/\*[\s\S]*\*/", "<!-- code -->", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             input = System.Text.RegularExpressions.Regex.Replace(input, "expression", "ｅxpreｓsiｏn", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            input = System.Text.RegularExpressions.Regex.Replace(input, "<[u0020]*style[^>]*>", "S:yle", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            input = System.Text.RegularExpressions.Regex.Replace(input, "<[\u0020]*style[^>]*>", "S:yle", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             input = System.Text.RegularExpressions.Regex.Replace(input, "<[^>]*object[^>]*>", "objec&$58", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            input = System.Text.RegularExpressions.Regex.Replace(input, "<[^>]*[u0020]+on[A-Za-z]{3,20}[u0020]*=[u0020]*[^>]*>", "Js Event", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            input = System.Text.RegularExpressions.Regex.Replace(input, "<[^>]*[\u0020]+on[A-Za-z]{3,20}[\u0020]*=[\u0020]*[^>]*>", "Js Event", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             
-            input = input.Replace("'", "'");
+            input = input.Replace("'", "＇");
 
-            input = System.Text.RegularExpressions.Regex.Replace(input, "script", "Script", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            input = System.Text.RegularExpressions.Regex.Replace(input, "frame", "frame", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            input = System.Text.RegularExpressions.Regex.Replace(input, "form", "form", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            input = System.Text.RegularExpressions.Regex.Replace(input, "meta", "meta", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            input = System.Text.RegularExpressions.Regex.Replace(input, "script", "Sｃript", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            input = System.Text.RegularExpressions.Regex.Replace(input, "frame", "ｆrame", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            input = System.Text.RegularExpressions.Regex.Replace(input, "form", "ｆorm", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            input = System.Text.RegularExpressions.Regex.Replace(input, "meta", "ｍeta", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             return input;
         }
     }
