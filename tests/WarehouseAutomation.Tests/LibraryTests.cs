@@ -111,6 +111,17 @@ namespace WarehouseAutomation.Tests
             }
         }
 
+        public class Line { public string Jwh { get; set; } }
+        public class CheckedLine : Line { public int Qty { get; set; } }
+
+        [Fact]
+        public void TransClass_TargetWithExtraProperty_CopiesShared()
+        {
+            var copy = ElroLia.Model.TransClass<Line, CheckedLine>.Trans(new Line { Jwh = "01-2" });
+            Assert.Equal("01-2", copy.Jwh);
+            Assert.Equal(0, copy.Qty);
+        }
+
         [Fact]
         public void Register_NoLicenceServer_Refuses()
         {

@@ -15,7 +15,7 @@ namespace ElroLia.Model
             List<MemberBinding> memberBindingList = new List<MemberBinding>();
             foreach (var item in typeof(TOut).GetProperties())
             {
-                if (!item.CanWrite)
+                if (!item.CanWrite || typeof(TIn).GetProperty(item.Name) == null)
                     continue;
 
                 MemberExpression property = Expression.Property(parameterExpression, typeof(TIn).GetProperty(item.Name));
