@@ -280,6 +280,10 @@ namespace WarehourseControlSystemWPF.ViewModel
         /// 弹出消息
         /// </summary>
         Timer tiTips;
+        /// <summary>
+        /// 日志文件写入锁
+        /// </summary>
+        static readonly object logLock = new object();
 
         /// <summary>
         /// 注册检查
@@ -345,9 +349,11 @@ namespace WarehourseControlSystemWPF.ViewModel
                         {
                             //如果是扫码器消息
                             Title = "未知的扫码器编号";
-                            // This false is overridden just below whenever every known scanner
-                            // reports IsRight, and always when smqDic is empty.
+                            // Reported as it is: the checks below would reset the flag and
+                            // the title.
                             isSmqRight = false;
+                            IsWordRight = false;
+                            return;
                         }
 
                         //如果扫码器全部正常
@@ -389,7 +395,7 @@ namespace WarehourseControlSystemWPF.ViewModel
                     // One file per hour inside a folder per day, for example
                     // Log\WCS\yyyyMMdd\9WCSLog.log for 09:00 to 09:59. The hour is not
                     // zero-padded.
-                    File.AppendAllText(System.IO.Path.Combine(des, DateTime.Now.Hour.ToString() + "WCSLog.log"), msg);
+                    lock (logLock) File.AppendAllText(System.IO.Path.Combine(des, DateTime.Now.Hour.ToString() + "WCSLog.log"), msg);
                 });
 
             }, null, 1000, 20);
@@ -1341,8 +1347,13 @@ namespace WarehourseControlSystemWPF.ViewModel
                 FrmWriteString frm = new FrmWriteString();
                 frm.IP = IP;
                 frm.Port = port;
-                // Needs the DeviceID read by BindIP; an empty value makes int.Parse throw.
-                frm.DeviceID = (byte)int.Parse(DeviceID);
+                // Needs the DeviceID read by BindIP; without one the dialog is not opened.
+                if (!int.TryParse(DeviceID, out int deviceId))
+                {
+                    MessageShow.ShowSign("读取文件PLCINDEX失败!");
+                    return;
+                }
+                frm.DeviceID = (byte)deviceId;
                 frm.ShowDialog();
             }, () => true, false);
 
@@ -1357,7 +1368,12 @@ namespace WarehourseControlSystemWPF.ViewModel
                 FrmReadString frm = new FrmReadString();
                 frm.IP = IP;
                 frm.Port = port;
-                frm.DeviceID = (byte)int.Parse(DeviceID);
+                if (!int.TryParse(DeviceID, out int deviceId))
+                {
+                    MessageShow.ShowSign("读取文件PLCINDEX失败!");
+                    return;
+                }
+                frm.DeviceID = (byte)deviceId;
                 frm.ShowDialog();
             }, () => true, false);
 
