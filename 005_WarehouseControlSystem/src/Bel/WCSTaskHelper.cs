@@ -147,7 +147,7 @@ namespace WarehouseControlSystem.Bel
                 Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
                 socket.Connect(host);
-                SocketList.Add(socket);
+                lock (SocketList) SocketList.Add(socket);
 
                 if (socket.Connected)
                 {
@@ -427,6 +427,7 @@ namespace WarehouseControlSystem.Bel
                             else
                             {
                                 SetTips(string.Format("扫描器【{0}】【{1}】连接已断开", smq.SmqSerialNo, host.Address));
+                                break;
                             }
 
                         }
@@ -449,12 +450,15 @@ namespace WarehouseControlSystem.Bel
         public void Stop()
         {
             cts.Cancel();
-            SocketList.ForEach(d =>
+            lock (SocketList)
             {
-                d.Shutdown(SocketShutdown.Both);
-                d.Close();
-            });
-            SocketList.Clear();
+                SocketList.ForEach(d =>
+                {
+                    d.Shutdown(SocketShutdown.Both);
+                    d.Close();
+                });
+                SocketList.Clear();
+            }
 
             wCS?.Dispose();
             wCS = null;

@@ -338,8 +338,8 @@ namespace WarehouseControlSystem.Bel
                 var endPoint = new IPEndPoint(IPAddress.Parse(tsj.SmqIp), ServerPort);
 
                 var ss = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                ss.Connect(endPoint);
-                SocketList.Add(ss);
+                try { ss.Connect(endPoint); } catch { ss.Close(); throw; }
+                lock (SocketList) SocketList.Add(ss);
                 if (ss.Connected)
                 {
                     SetTips(tsj.LiftUpgradeNo, "已连接", $"{tsj.LiftUpgradeNo}号提升机扫码器已连接【{endPoint.Address}】", true, "",
@@ -506,8 +506,8 @@ namespace WarehouseControlSystem.Bel
                 var endPoint = new IPEndPoint(IPAddress.Parse(smq.SmqIp), ServerPort);
 
                 var ss = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                ss.Connect(endPoint);
-                SocketList.Add(ss);
+                try { ss.Connect(endPoint); } catch { ss.Close(); throw; }
+                lock (SocketList) SocketList.Add(ss);
                 if (ss.Connected)
                 {
                     SetTips(smq.SmqSerialNo, "已连接", $"{smq.SmqSerialNo}号扫码器已连接【{endPoint.Address}】", true, "", EMsgType.Smq);
@@ -878,18 +878,22 @@ namespace WarehouseControlSystem.Bel
                     string fhtd;
                     int fhtdState;
                     int tries = 0;
-                    do
+                    // Scanners of this type share the index, each on its own thread.
+                    lock (FhtState)
                     {
-                        fhtd = FhtList[nowFhtIndex].Fht;
-                        // FhtState is kept up to date only by tiFhtHlx while FhtCheckState is 1.
-                        // Otherwise every station keeps its starting state of 0.
-                        fhtdState = FhtState[fhtd];
-                        nowFhtIndex++;
-                        if (nowFhtIndex >= fhtNum)
+                        do
                         {
-                            nowFhtIndex = 0;
-                        }
-                    } while (fhtdState == 1 && ++tries < fhtNum);
+                            fhtd = FhtList[nowFhtIndex].Fht;
+                            // FhtState is kept up to date only by tiFhtHlx while FhtCheckState is 1.
+                            // Otherwise every station keeps its starting state of 0.
+                            fhtdState = FhtState[fhtd];
+                            nowFhtIndex++;
+                            if (nowFhtIndex >= fhtNum)
+                            {
+                                nowFhtIndex = 0;
+                            }
+                        } while (fhtdState == 1 && ++tries < fhtNum);
+                    }
 
                     int fhintfhtd;
                     // The station number is written to a PLC register, so it must be numeric. A
@@ -1029,16 +1033,12 @@ namespace WarehouseControlSystem.Bel
             {
                 SetTips(smq.SmqSerialNo, zzzDisPath, "扫码器扫描结果：" + yuanShiShuju + "," + guocheng, true, strReceiveData, EMsgType.Smq);
             }
-            // res stays false when nothing was written, such as an empty result or the weighing
-            // branch of 称重器, so the Modbus connection is rebuilt in those cases too.
-            if (!res)
+            // Rebuilt only after a failed write, not when nothing was written (an empty result or
+            // the weighing branch of 称重器). Swapped in one step, so a thread failing at the same
+            // time disposes the connection made here instead of leaving one of them open.
+            if (!res && !string.IsNullOrWhiteSpace(ResultCode))
             {
-                if (wCS!=null)
-                {
-                    wCS.Dispose();
-                }
-                wCS = new WCSHelper(IP, Port);
-                
+                Interlocked.Exchange(ref wCS, new WCSHelper(IP, Port))?.Dispose();
             }
         }
         public void GetSMQ()
@@ -1107,15 +1107,18 @@ namespace WarehouseControlSystem.Bel
                 // restarting scanner and lift threads.
                 SMQNeedRestartList.Clear();
                 TsjNeedRestartList.Clear();
-                SocketList.ForEach(d =>
+                lock (SocketList)
                 {
-                    if (d.Connected)
+                    SocketList.ForEach(d =>
                     {
-                        d.Shutdown(SocketShutdown.Both);
-                        d.Close();
-                    }
-                });
-                SocketList.Clear();
+                        if (d.Connected)
+                        {
+                            d.Shutdown(SocketShutdown.Both);
+                            d.Close();
+                        }
+                    });
+                    SocketList.Clear();
+                }
             
                 ThreadList.Concat(TsjThreadList).ToList().ForEach(d =>
                 {
