@@ -33,7 +33,7 @@ namespace CalvaRia
         {
             if (File.Exists("IPINDEX"))
             {
-                Regex reg = new Regex(@"(\d)\s(\d{1,5})\s(\d{1,3}.\d{1,3}.\d{1,3}.\d{1,3})");
+                Regex reg = new Regex(@"^(\d+)\s(\d{1,5})\s(\d{1,3}.\d{1,3}.\d{1,3}.\d{1,3})");
                 foreach (string line in File.ReadAllLines("IPINDEX"))
                 {
                     Match m = reg.Match(line);
@@ -44,7 +44,7 @@ namespace CalvaRia
                 }
             }
             dgvMain.DataSource = dtSource;
-            dgvMain.Columns["id"].HeaderText = "控制器编号(0-9)";
+            dgvMain.Columns["id"].HeaderText = "控制器编号";
             dgvMain.Columns["port"].HeaderText = "端口";
             dgvMain.Columns["ip"].HeaderText = "IP";
         }
@@ -55,7 +55,7 @@ namespace CalvaRia
         private void btnSave_Click(object sender, EventArgs e)
         {
             dgvMain.EndEdit();
-            Regex reg = new Regex(@"^(\d)\s(\d{1,5})\s(\d{1,3}.\d{1,3}.\d{1,3}.\d{1,3})$");
+            Regex reg = new Regex(@"^(\d+)\s(\d{1,5})\s(\d{1,3}.\d{1,3}.\d{1,3}.\d{1,3})$");
             var lines = new System.Collections.Generic.List<string>();
             foreach (DataRow dr in dtSource.Rows)
             {

@@ -35,12 +35,14 @@ namespace CalvaRia
                 using (StreamReader sr = new StreamReader("IPINDEX"))
                 {
                     string line;
-                    // Group 1 is a single digit, so ids run from 0 to 9. A line that does not
-                    // match still adds a row, with empty id, port and ip.
-                    Regex reg = new Regex(@"(\d)\s(\d{1,5})\s(\d{1,3}.\d{1,3}.\d{1,3}.\d{1,3})");
+                    // The id is the whole number at the start of the line. A line that does not
+                    // match adds no row.
+                    Regex reg = new Regex(@"^(\d+)\s(\d{1,5})\s(\d{1,3}.\d{1,3}.\d{1,3}.\d{1,3})");
                     while ((line = sr.ReadLine()) != null)
                     {
                         var match = reg.Match(line);
+                        if (!match.Success)
+                            continue;
                         var id = match.Groups[1].Value;
                         var port = match.Groups[2].Value;
                         var ip = match.Groups[3].Value;
@@ -75,8 +77,6 @@ namespace CalvaRia
                     {
                         foreach (DataGridViewRow dr in dgvMain.Rows)
                         {
-                            // An empty id cell makes this throw. The catch below then stops the
-                            // loop, and later rows stay unconnected.
                             int id = Convert.ToInt32(dr.Cells[dgvcID.Name].Value);
                             dr.Cells[dgvcState.Name].Value = "正在连接";
                             if (Bel.GlobalSetting.cj == Bel.EBqCj.ShangShang)
@@ -104,12 +104,14 @@ namespace CalvaRia
                                             break;
                                     }
 
-                                    var state = Bel.LightTaskHelper.LED.GetGWStatus(id);
+                                    // The status is asked only of an opened gateway; a failed
+                                    // open keeps its own text and its code is cached.
+                                    var state = state0 == 1 ? Bel.LightTaskHelper.LED.GetGWStatus(id) : state0;
                                     // Only code 7 counts as connected. Any other value, for
                                     // example -2, is shown with the code appended.
                                     if (state == 7)
                                         dr.Cells[dgvcState.Name].Value = "控制器连接成功";
-                                    else
+                                    else if (state0 == 1)
                                         dr.Cells[dgvcState.Name].Value = "控制器状态异常：返回状态码是" + state;
 
                                     // Add is reached only when the key is absent, so it cannot hit
@@ -229,10 +231,10 @@ namespace CalvaRia
                             row.Cells[dgvcState.Name].Value = "发生严重异常";
                             break;
                     }
-                    var state = Bel.LightTaskHelper.LED.GetGWStatus(id);
+                    var state = state0 == 1 ? Bel.LightTaskHelper.LED.GetGWStatus(id) : state0;
                     if (state == 7)
                         row.Cells[dgvcState.Name].Value = "控制器连接成功";
-                    else
+                    else if (state0 == 1)
                         row.Cells[dgvcState.Name].Value = "控制器状态异常：返回状态码是" + state;
 
                     // The indexer overwrites the cached code, so the button always reopens and

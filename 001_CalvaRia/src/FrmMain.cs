@@ -267,6 +267,9 @@ namespace CalvaRia
                 catch (Exception ex)
                 {
                     MessageBox.Show(ex.Message);
+                    // A malformed file or a missing link leaves blank links to set again.
+                    LempLink = LempLink ?? new LinkModel();
+                    TaskLink = TaskLink ?? new LinkModel();
                 }
             }
             else
@@ -287,13 +290,14 @@ namespace CalvaRia
                 using (StreamReader reader = new StreamReader("IPINDEX"))
                 {
                     string str;
-                    // Each line gives a one-digit gateway index, a port and an IPv4 address. Only
-                    // the index is kept. A line that does not match makes int.Parse throw, which
-                    // ends the read with the IDs found so far.
-                    Regex reg = new Regex(@"(\d)\s(\d{1,5})\s(\d{1,3}.\d{1,3}.\d{1,3}.\d{1,3})");
+                    // Each line gives a gateway index, a port and an IPv4 address. Only the index
+                    // is kept. A line that does not match is skipped.
+                    Regex reg = new Regex(@"^(\d+)\s(\d{1,5})\s(\d{1,3}.\d{1,3}.\d{1,3}.\d{1,3})");
                     while ((str = reader.ReadLine()) != null)
                     {
                         Match m = reg.Match(str);
+                        if (!m.Success)
+                            continue;
                         string index = m.Groups[1].Value;
                         string port = m.Groups[2].Value;
                         string ip = m.Groups[3].Value;

@@ -30,6 +30,8 @@ namespace CalvaRia
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
                 Application.Run(new FrmMain());
+                // Keeps the mutex from being collected, and so released, while the program runs.
+                GC.KeepAlive(singleInstanceMutex);
             }
             catch(Exception ex)
             {

@@ -87,8 +87,11 @@ namespace CalrilinPlg
             using (var client = new TcpClient(hp[0], int.Parse(hp[1])))
             {
                 NetworkStream s = client.GetStream();
-                byte[] req = Encoding.UTF8.GetBytes("POST / HTTP/1.1\r\nHost: " + listenerHostPort + "\r\nContent-Type: application/json\r\nContent-Length: " + b.Length + "\r\n\r\n" + body);
+                byte[] req = Encoding.UTF8.GetBytes("POST / HTTP/1.1\r\nHost: " + listenerHostPort + "\r\nContent-Type: application/json\r\nContent-Length: " + b.Length + "\r\n\r\n");
+                // the head, then the body in a segment of its own, as HTTP clients may send them
                 s.Write(req, 0, req.Length);
+                Thread.Sleep(100);
+                s.Write(b, 0, b.Length);
                 return new StreamReader(s, Encoding.UTF8).ReadToEnd();
             }
         }

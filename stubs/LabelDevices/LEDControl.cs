@@ -52,7 +52,7 @@ namespace CalvaRia.Bel
         /// <summary>The frame a tag was sent, in the form ReLightLemp reads back (as PTLControl/RYBHelper keep it).</summary>
         private static void Record(int gw, int node, string ldbs, string caseUnit, int pieceUnit)
         {
-            if (LightDataRecord.GateLempData.TryGetValue(gw.ToString() + node, out var d))
+            if (LightDataRecord.GateLempData.TryGetValue(gw.ToString() + "_" + node, out var d))
                 d.Data = ldbs == "P" ? ldbs + caseUnit : ldbs + caseUnit + (ldbs == "F" ? "-" : "") + pieceUnit;
         }
 

@@ -295,7 +295,7 @@ namespace CalvaRia.Bel
 
                 // Records the mode followed by "00000" whether lighting or clearing; throws if no
                 // entry exists for the key.
-                LightDataRecord.GateLempData[(Gwid.ToString() + iNodeAddr.ToString())].Data = (Ldbs + "00000");
+                LightDataRecord.GateLempData[(Gwid.ToString() + "_" + iNodeAddr.ToString())].Data = (Ldbs + "00000");
             }
             catch (Exception ex)
             {

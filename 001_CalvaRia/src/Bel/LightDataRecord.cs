@@ -4,7 +4,7 @@ using System.Collections.Concurrent;
 namespace CalvaRia.Bel
 {
     /// <summary>
-    /// Last display text per tag, keyed by gateway id concatenated with node address.
+    /// Last display text per tag, keyed "gatewayID_nodeAddr".
     /// </summary>
     class LightDataRecord
     {

@@ -206,7 +206,7 @@ namespace CalvaRia.Bel
                                         DwSign=null,
                                         DdxsqStr = temptask.rwbs,
                                         ThirdAddr = selectTemp.ThirdAddr,
-                                        Information = $"订单显示器亮O-拣货任务-任务{fenzu}=G:{selectTemp.GatewayID}N:{selectTemp.NodeAddr}Job:{lastmx.Job_No},ID{lastmx.ID}Rwbs{temptask.rwbs}",
+                                        Information = $"订单显示器亮O-拣货任务-任务{fenzu}=G:{selectTemp.GatewayID}N:{selectTemp.NodeAddr}Job:{lastmx?.Job_No},ID{lastmx?.ID}Rwbs{temptask.rwbs}",
 
                                     });
                                 }
@@ -269,7 +269,7 @@ namespace CalvaRia.Bel
                             List<JianHuoLanZiHao> jianhuoList = Client.Queryable<JianHuoLanZiHao>().Where<JianHuoLanZiHao>(d => d.Job_No == chaxun.Job_No && d.bendian == GlobalSetting.bendian).ToList();
                             if (jianhuoList == null || jianhuoList.Count == 0)//不存在未激活的货位
                             {
-                                if (GateLemp[tieme.GatewayID.ToString() + tieme.NodeAddr].State == 0 && !LiangDengDataQueue.Any(d => d.GatewayID == tieme.GatewayID && d.NodeAddr == tieme.NodeAddr))//拍灭后只补亮一次
+                                if (GateLemp[tieme.GatewayID.ToString() + "_" + tieme.NodeAddr].State == 0 && !LiangDengDataQueue.Any(d => d.GatewayID == tieme.GatewayID && d.NodeAddr == tieme.NodeAddr))//拍灭后只补亮一次
                                 LiangDengDataQueue.Enqueue(new LempLiangData()
                                 {
                                     GatewayID = tieme.GatewayID,

@@ -173,10 +173,9 @@ namespace CalvaRia.Bel
                         var str = "";
                         try
                         {
-                            // Tags are keyed by GatewayID and NodeAddr concatenated with no
-                            // separator.
-                            var gatekey = item.GatewayID.ToString() + item.NodeAddr.ToString();
-                            if (!GateLemp.ContainsKey(item.GatewayID.ToString() + item.NodeAddr.ToString()))
+                            // Tags are keyed "GatewayID_NodeAddr".
+                            var gatekey = item.GatewayID.ToString() + "_" + item.NodeAddr.ToString();
+                            if (!GateLemp.ContainsKey(item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()))
                             {
                                 // The lock is released before this early return. Without that, the
                                 // guard above would block every later tick.
@@ -184,7 +183,7 @@ namespace CalvaRia.Bel
                                 SetJPSTips("从标签队列取数据发生异常：" + string.Format("{0},{1}不存在GateLemp中", item.GatewayID, item.NodeAddr));
                                 return;
                             }
-                            var LightDataModel = GateLemp[item.GatewayID.ToString() + item.NodeAddr.ToString()];
+                            var LightDataModel = GateLemp[item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()];
                             var LempType = LightDataModel.LempType;
                             if (IsPickType(LightDataModel.TaskType))//拍灯
                             {
@@ -203,17 +202,17 @@ namespace CalvaRia.Bel
                                         // A turn-off command (Interval -3) for a tag already
                                         // marked off is dropped without being sent. The lock is
                                         // still released before returning.
-                                        if (GateLemp[item.GatewayID.ToString() + item.NodeAddr.ToString()].State == 0 && item.Interval == -3) { lightLock = 0; return; }
+                                        if (GateLemp[item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()].State == 0 && item.Interval == -3) { lightLock = 0; return; }
                                         // A tag that is still lit does not take a new light-on
                                         // command. The command is parked in a per-tag waiting
                                         // queue so it does not overwrite the current display.
-                                        if (GateLemp[item.GatewayID.ToString() + item.NodeAddr.ToString()].State == 1 && item.Interval != -3)
+                                        if (GateLemp[item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()].State == 1 && item.Interval != -3)
                                         {
-                                            if (!DengWaitingDataQueue.ContainsKey(item.GatewayID.ToString() + item.NodeAddr.ToString()))
+                                            if (!DengWaitingDataQueue.ContainsKey(item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()))
                                             {
-                                                DengWaitingDataQueue.TryAdd(item.GatewayID.ToString() + item.NodeAddr.ToString(), new ConcurrentQueue<LempLiangData>());
+                                                DengWaitingDataQueue.TryAdd(item.GatewayID.ToString() + "_" + item.NodeAddr.ToString(), new ConcurrentQueue<LempLiangData>());
                                             }
-                                            DengWaitingDataQueue[item.GatewayID.ToString() + item.NodeAddr.ToString()].Enqueue(item);
+                                            DengWaitingDataQueue[item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()].Enqueue(item);
                                             str = "--延迟点亮";
                                         }
                                         else
@@ -223,7 +222,7 @@ namespace CalvaRia.Bel
                                             // The on/off state is recorded before the device call,
                                             // so a device exception still leaves the tag marked
                                             // with the new state.
-                                            GateLemp[item.GatewayID.ToString() + item.NodeAddr.ToString()].State = item.Interval == -3 ? 0 : 1;
+                                            GateLemp[item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()].State = item.Interval == -3 ? 0 : 1;
                                             if (GlobalSetting.cj == EBqCj.HzHaoFang)
                                             {
                                                 if (LempType == 4)
@@ -252,7 +251,7 @@ namespace CalvaRia.Bel
                                                 {
                                                     if (item.Ldbs == "F")
                                                     {
-                                                        if (!LightDataRecord.GateLempData.ContainsKey(item.GatewayID.ToString() + item.NodeAddr.ToString()))
+                                                        if (!LightDataRecord.GateLempData.ContainsKey(item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()))
                                                         {
                                                             SetJPSTips("从标签队列取数据发生异常：" + string.Format("{0},{1}不存在GateLempData中", item.GatewayID, item.NodeAddr));
                                                             // The lock is released before this early return, for
@@ -261,9 +260,8 @@ namespace CalvaRia.Bel
                                                             return;
                                                         }
                                                         // In F mode the stored text is mode + case + "-" +
-                                                        // piece. ReLightLemp parses this layout with an
-                                                        // offset of n + 2.
-                                                        LightDataRecord.GateLempData[item.GatewayID.ToString() + item.NodeAddr.ToString()].Data = item.Ldbs + string.Format("{0}-{1}", item.CaseUnit, item.PieceUnit);
+                                                        // piece. ReLightLemp splits it at the "-".
+                                                        LightDataRecord.GateLempData[item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()].Data = item.Ldbs + string.Format("{0}-{1}", item.CaseUnit, item.PieceUnit);
                                                         LED.AB_AT70P(item.GatewayID, item.NodeAddr, (byte)(LightDataModel.Color ?? 0), item.Interval, "", string.Format("{0}-{1}", item.CaseUnit, item.PieceUnit), "", "", "", "", "", 255000);
                                                     }
                                                     else
@@ -278,7 +276,7 @@ namespace CalvaRia.Bel
                                                             // For other modes the stored text is the mode plus
                                                             // the piece count only. ReLightLemp reads it back by
                                                             // mode letter.
-                                                            LightDataRecord.GateLempData[item.GatewayID.ToString() + item.NodeAddr.ToString()].Data = item.Ldbs + item.PieceUnit.ToString();
+                                                            LightDataRecord.GateLempData[item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()].Data = item.Ldbs + item.PieceUnit.ToString();
 
                                                             LED.AB_AT70P(item.GatewayID, item.NodeAddr, (byte)(LightDataModel.Color ?? 0), item.Interval, jobmodel.jwh, jobmodel.spmch, jobmodel.Shpgg, jobmodel.shengccj, jobmodel.pihao, jobmodel.dw, jobmodel.yxqz, item.PieceUnit);
                                                         }
@@ -304,7 +302,7 @@ namespace CalvaRia.Bel
                                                         // The stored text uses the same layout as the AtLed
                                                         // type-10 branch, so ReLightLemp can rebuild the
                                                         // command for either brand.
-                                                        LightDataRecord.GateLempData[item.GatewayID.ToString() + item.NodeAddr.ToString()].Data = item.Ldbs + string.Format("{0}-{1}", item.CaseUnit, item.PieceUnit);
+                                                        LightDataRecord.GateLempData[item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()].Data = item.Ldbs + string.Format("{0}-{1}", item.CaseUnit, item.PieceUnit);
                                                     }
                                                     else
                                                     {
@@ -315,7 +313,7 @@ namespace CalvaRia.Bel
                                                             //M0003,A0003,CP 0001 0 0.05 ,10,A;；
                                                             stri = string.Format("{0},{1},{2},{3},{4},{5},{6},", model.jwh, model.spmch, model.Shpgg, model.shengccj, model.pihao, item.PieceUnit, model.dw);
                                                         }
-                                                        LightDataRecord.GateLempData[item.GatewayID.ToString() + item.NodeAddr.ToString()].Data = item.Ldbs + item.PieceUnit.ToString();
+                                                        LightDataRecord.GateLempData[item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()].Data = item.Ldbs + item.PieceUnit.ToString();
                                                     }
                                                     hsLed.ShowData_One(item.GatewayID, item.NodeAddr, item.Ldbs, item.Interval, stri);
                                                 }
@@ -332,7 +330,7 @@ namespace CalvaRia.Bel
                                     SetJPSTips(string.Format("即将{0}廊灯：{1}-{2}", item.Interval == -3 ? "熄灭" : "点亮", item.GatewayID, item.NodeAddr));
                                 if (IsLangDeng(LempType))
                                 {
-                                    GateLemp[item.GatewayID.ToString() + item.NodeAddr.ToString()].State = item.Interval == -3 ? 0 : 1;
+                                    GateLemp[item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()].State = item.Interval == -3 ? 0 : 1;
                                     if (GlobalSetting.cj == EBqCj.ShangShang)
                                     {
                                         if (LempType == 3)
@@ -375,7 +373,7 @@ namespace CalvaRia.Bel
                                 else
                                 {
                                     //点亮订单显示器
-                                    GateLemp[item.GatewayID.ToString() + item.NodeAddr.ToString()].State = item.Interval == -3 ? 0 : 1;
+                                    GateLemp[item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()].State = item.Interval == -3 ? 0 : 1;
                                     if (LempType == 1)
                                     {
                                         LED.AB_AHA_DspStr(item.GatewayID, item.NodeAddr, item.Ldbs, item.DdxsqStr, item.IsFmq, (short)item.FmqState, (byte)(LightDataModel.Color ?? 0), item.Interval);
@@ -531,8 +529,8 @@ namespace CalvaRia.Bel
             //重新发送该标签之前的数据  
             try
             {
-                string data = LightDataRecord.GateLempData[gatewayID.ToString() + nodeAddr.ToString()].Data;
-                var typee = GateLemp[gatewayID.ToString() + nodeAddr.ToString()].LempType;
+                string data = LightDataRecord.GateLempData[gatewayID.ToString() + "_" + nodeAddr.ToString()].Data;
+                var typee = GateLemp[gatewayID.ToString() + "_" + nodeAddr.ToString()].LempType;
                 data = data.Trim();
                 // The first character of the saved data is the display mode, and the rest is
                 // parsed according to that mode. A record whose Data is empty throws here, and the
@@ -578,11 +576,10 @@ namespace CalvaRia.Bel
                         caseunit = data.Substring(1, n);
                         break;
                     case "F":
-                        caseunit = data.Substring(1, n);
-                        // The start index is n + 2 rather than n + 1 because F data is saved as
-                        // mode + case + "-" + piece. For example, "FAB-7" with n = 2 reads the
-                        // piece count from index 4 and gets 7.
-                        int.TryParse(data.Substring(n + 2), out pieceunit);
+                        // F data is saved as mode + case + "-" + piece, the case part being as long
+                        // as the station number's; for example "F01-2" gives case "01" and piece 2.
+                        caseunit = data.Substring(1, data.IndexOf('-') - 1);
+                        int.TryParse(data.Substring(data.IndexOf('-') + 1), out pieceunit);
                         break;
                     case "M":
                         // Data in M mode is never relit; the method returns before State is reset
@@ -607,14 +604,14 @@ namespace CalvaRia.Bel
                         int.TryParse(data, out pieceunit);
                         break;
                 }
-                if (!GateLemp.ContainsKey(gatewayID.ToString() + nodeAddr.ToString()))
+                if (!GateLemp.ContainsKey(gatewayID.ToString() + "_" + nodeAddr.ToString()))
                 {
                     SetJPSTips(string.Format("ReLightLemp标签G={0}，N={1}未记录标签状态。请重启程序", gatewayID, nodeAddr));
                     return;
                 }
                 // State is cleared first so that the tick does not see the tag as lit and divert
                 // this relight into DengWaitingDataQueue.
-                GateLemp[gatewayID.ToString() + nodeAddr.ToString()].State = 0;//防止重新点亮标签提前返回未熄灭标签
+                GateLemp[gatewayID.ToString() + "_" + nodeAddr.ToString()].State = 0;//防止重新点亮标签提前返回未熄灭标签
                 LiangDengDataQueue.Enqueue(new LempLiangData()
                 {
                     GatewayID = gatewayID,
@@ -626,7 +623,7 @@ namespace CalvaRia.Bel
                     DdxsqStr = "",
                     DwSign = dot,
                     ThirdAddr = thirdaddr,
-                    ID = LightDataRecord.GateLempData[gatewayID.ToString() + nodeAddr.ToString()].ID,
+                    ID = LightDataRecord.GateLempData[gatewayID.ToString() + "_" + nodeAddr.ToString()].ID,
                     Information = string.Format("检测到不符合流程的信号：{0}=G:{1}N:{2}重新亮灯,data={3}", UID, gatewayID, nodeAddr, data)
                 });
             }

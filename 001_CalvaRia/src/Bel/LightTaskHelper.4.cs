@@ -37,9 +37,9 @@ namespace CalvaRia.Bel
                 var readLemp = lempList.FirstOrDefault(d => lemp.GatewayID == d.GatewayID && lemp.NodeAddr.ToString() == d.NodeAddr);
                 if (readLemp == default)
                     return;
-                // Tag keys join GatewayID and NodeAddr with no separator. For example, gateway 1
-                // with node 23 gives "123", the same key as gateway 12 with node 3.
-                bool isFhLight = FHTLempList.ContainsKey($"{lemp.GatewayID}{lemp.NodeAddr}");
+                // Tag keys join GatewayID and NodeAddr with "_", so gateway 1 with node 23
+                // ("1_23") stays apart from gateway 12 with node 3 ("12_3").
+                bool isFhLight = FHTLempList.ContainsKey($"{lemp.GatewayID}_{lemp.NodeAddr}");
 
                 string xiangdao = readLemp.XiangDao;
                 int cctype = readLemp.TaskType;
@@ -226,7 +226,7 @@ namespace CalvaRia.Bel
                         Id = readLemp.Id,
                     });
                     //记录该灯处于标记状态，给标记队列中，不再亮灯
-                    GateLemp[$"{lemp.GatewayID}{lemp.NodeAddr}"].State = 0;
+                    GateLemp[$"{lemp.GatewayID}_{lemp.NodeAddr}"].State = 0;
                 }
                 else if (lemp.Data.ToLower() == "kp")
                 {
@@ -291,7 +291,7 @@ namespace CalvaRia.Bel
                         }
                     }
 
-                    if (!GateLemp.ContainsKey(lemp.GatewayID.ToString() + lemp.NodeAddr))
+                    if (!GateLemp.ContainsKey(lemp.GatewayID.ToString() + "_" + lemp.NodeAddr))
                     {
                         SetJPSTips($"分组{fenzu}-标签G={lemp.GatewayID}，N={lemp.NodeAddr}未记录标签状态。请重启程序");
                         return;
@@ -299,15 +299,15 @@ namespace CalvaRia.Bel
                     // The tag is marked as confirmed (State 0) so it is not lit again. This
                     // happens before the data record is checked, so a missing record still leaves
                     // the state changed.
-                    GateLemp[lemp.GatewayID.ToString() + lemp.NodeAddr].State = 0;//记录该灯处于标记状态，给标记队列中，不再亮灯
+                    GateLemp[lemp.GatewayID.ToString() + "_" + lemp.NodeAddr].State = 0;//记录该灯处于标记状态，给标记队列中，不再亮灯
 
-                    if (!LightDataRecord.GateLempData.ContainsKey(lemp.GatewayID.ToString() + lemp.NodeAddr))
+                    if (!LightDataRecord.GateLempData.ContainsKey(lemp.GatewayID.ToString() + "_" + lemp.NodeAddr))
                     {
                         SetJPSTips($"分组{fenzu}-标签G={lemp.GatewayID}，N={lemp.NodeAddr}未记录标签数据。请重启程序");
                         return;
                     }
                     // "M" is stored as the tag's last data once the press is accepted.
-                    LightDataRecord.GateLempData[lemp.GatewayID.ToString() + lemp.NodeAddr].Data = "M";
+                    LightDataRecord.GateLempData[lemp.GatewayID.ToString() + "_" + lemp.NodeAddr].Data = "M";
 
                     //订单完成时恢复订单显示器
                     if (hasOrderShine && IsOrderShowType(cctype))
@@ -374,11 +374,11 @@ namespace CalvaRia.Bel
                     else
                     {
                         //灭灯队列，应对双重确认间隔处理
-                        if (DengWaitingDataQueue.ContainsKey(lemp.GatewayID.ToString() + lemp.NodeAddr))
+                        if (DengWaitingDataQueue.ContainsKey(lemp.GatewayID.ToString() + "_" + lemp.NodeAddr))
                         {
                             // For double confirmation, the press releases the next light command
                             // waiting for this tag, one per press.
-                            DengWaitingDataQueue[lemp.GatewayID.ToString() + lemp.NodeAddr].TryDequeue(out LempLiangData d);
+                            DengWaitingDataQueue[lemp.GatewayID.ToString() + "_" + lemp.NodeAddr].TryDequeue(out LempLiangData d);
                             if (d != null)
                                 LiangDengDataQueue.Enqueue(d);
                         }
@@ -479,6 +479,7 @@ namespace CalvaRia.Bel
                                 }
                                 // The aisle lights are switched off with Ldbs "M" and Interval -3
                                 // once the aisle is finished.
+                                else
                                 foreach (var oneLemp in XiangDaoList[fenzu + "X" + xiangdao])
                                 {
                                     LiangDengDataQueue.Enqueue(new LempLiangData()// 添加
@@ -505,7 +506,7 @@ namespace CalvaRia.Bel
                                     {
                                         // Only locked-location tags that are still lit (State not
                                         // 0) are sent an off command.
-                                        if (GateLemp[oneLemp.GatewayID + oneLemp.NodeAddr].State != 0)
+                                        if (GateLemp[oneLemp.GatewayID + "_" + oneLemp.NodeAddr].State != 0)
                                         {
                                             //存在已经亮灯的点，需要删掉它
                                             LiangDengDataQueue.Enqueue(new LempLiangData()// 添加

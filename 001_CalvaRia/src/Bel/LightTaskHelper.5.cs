@@ -38,7 +38,8 @@ namespace CalvaRia.Bel
                 {
                     if (hasOrderShine && GetTaskType == 1)
                     {
-                        if (FenOrderShine.ContainsKey(fenzu))
+                        // Only a zone holding a task with lines has a basket number to show again.
+                        if (FenOrderShine.ContainsKey(fenzu) && OnlyOne.Intence.JPSFactory.ContainsKey(fenzu) && OnlyOne.Intence.JPSFactory[fenzu].Details.Count > 0)
                         {
                             foreach (LempContectTable dzbq in FenOrderShine[lz.FenZu])
                             {
@@ -290,9 +291,14 @@ namespace CalvaRia.Bel
                             Shpgg = m.Shpgg,
                             yxqz = m.yxqz
                         };
-                        // A line whose jwh matches no shelf label leaves lempc null and throws on
-                        // the next line, which ends the whole scan in the catch.
+                        // A line whose jwh matches no shelf label is logged and dropped, as when
+                        // jobs are read in.
                         LempContectTable lempc = lempList.FirstOrDefault(d => d.Jwh == m.jwh);
+                        if (lempc == null)
+                        {
+                            SetJPSTips("架位号" + m.jwh + "没有映射电子标签");
+                            continue;
+                        }
                         // Lines whose shelf label belongs to another zone are skipped with a tip,
                         // so the task can reach the zone with fewer lines than it holds.
                         if (fenzu != lempc.FenZu)
@@ -309,9 +315,9 @@ namespace CalvaRia.Bel
                             m.jkbs = 4;
                             jobm.jkbs = 4;
                         }
-                        // Lines at the same shelf position are merged by adding their shl into the
-                        // first one; the later line's other fields are dropped.
-                        JobMx jobMx = details.FirstOrDefault(d => d.jwh == m.jwh);
+                        // Lines of one state at the same shelf position are merged by adding their
+                        // shl into the first one; the later line's other fields are dropped.
+                        JobMx jobMx = details.FirstOrDefault(d => d.jwh == m.jwh && d.State == jobm.State);
                         if (jobMx != null)
                         {
                             jobMx.shl += m.shl;

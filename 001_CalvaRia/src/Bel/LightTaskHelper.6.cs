@@ -31,22 +31,22 @@ namespace CalvaRia.Bel
             {
                 return;
             }
-            // The lock is checked here but set inside the task. Two ticks arriving before the task
-            // starts could therefore both pass this check, so the guard narrows overlap but does
-            // not fully rule it out.
-            if (sqlReturnLock == 1)
+            // The lock is taken here, in one step, so two ticks cannot both pass; the task
+            // releases it when done.
+            if (Interlocked.Exchange(ref sqlReturnLock, 1) == 1)
             {
                 return;
             }
             // A null item is dequeued and discarded, never re-queued.
             if (!backDataQueue.TryDequeue(out object obj) || obj == null)
             {
+                Interlocked.Exchange(ref sqlReturnLock, 0);
                 return;
             }
 
             Task.Factory.StartNew(() =>
             {
-                // Set on the worker thread and cleared in the finally block. The finally runs on
+                // Held since the tick and cleared in the finally block. The finally runs on
                 // every path, including the early returns below, so the lock cannot stay at 1
                 // after a failed or skipped item.
                 Interlocked.Exchange(ref sqlReturnLock, 1);
@@ -367,16 +367,15 @@ namespace CalvaRia.Bel
                         });
                     }
 
-                    // Keys are GatewayID followed directly by NodeAddr with no separator. Gateway
-                    // 1 with node "23" and gateway 12 with node "3" would both give "123".
-                    if (!FHTLempList.ContainsKey(d.GatewayID.ToString() + d.NodeAddr))
+                    // Keys are "GatewayID_NodeAddr", as everywhere else.
+                    if (!FHTLempList.ContainsKey(d.GatewayID.ToString() + "_" + d.NodeAddr))
                     {
-                        FHTLempList.TryAdd(d.GatewayID.ToString() + d.NodeAddr, jwh);
+                        FHTLempList.TryAdd(d.GatewayID.ToString() + "_" + d.NodeAddr, jwh);
                     }
 
-                    if (!GateLemp.ContainsKey(d.GatewayID.ToString() + d.NodeAddr))
+                    if (!GateLemp.ContainsKey(d.GatewayID.ToString() + "_" + d.NodeAddr))
                     {
-                        GateLemp.TryAdd(d.GatewayID.ToString() + d.NodeAddr, new LempContectData()
+                        GateLemp.TryAdd(d.GatewayID.ToString() + "_" + d.NodeAddr, new LempContectData()
                         {
                             State = 0,
                             Color = d.Color,
@@ -395,9 +394,9 @@ namespace CalvaRia.Bel
                         });
 
                     }
-                    if (!LightDataRecord.GateLempData.ContainsKey(d.GatewayID.ToString() + d.NodeAddr))
+                    if (!LightDataRecord.GateLempData.ContainsKey(d.GatewayID.ToString() + "_" + d.NodeAddr))
                     {
-                        LightDataRecord.GateLempData.TryAdd(d.GatewayID.ToString() + d.NodeAddr, new DataModel());
+                        LightDataRecord.GateLempData.TryAdd(d.GatewayID.ToString() + "_" + d.NodeAddr, new DataModel());
                     }
 
                 });
@@ -433,7 +432,7 @@ namespace CalvaRia.Bel
 
                     serverSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                     //将本地的监听的Socket与IPEndPoint对象绑定
-                    serverSocket.Bind(ipEndPoint);
+                    try { serverSocket.Bind(ipEndPoint); } catch { serverSocket.Close(); throw; }
                     // Backlog 0 lets the OS choose its minimum queue length.
                     serverSocket.Listen(0);
 
@@ -498,11 +497,11 @@ namespace CalvaRia.Bel
                                 byte[] buffer = new byte[1024];
                                 //3.接收
                                 int count = longRasterSocket.Receive(buffer);
-                                // Receive returning 0 means the peer closed. The loop keeps going
-                                // while Connected still reports true, logging each time.
+                                // Receive returning 0 means the peer closed, which ends the loop.
                                 if (count == 0)
                                 {
                                     SetDPSTips("光栅未获取到数据");
+                                    break;
                                 }
                                 else
                                 {
@@ -561,12 +560,13 @@ namespace CalvaRia.Bel
                             else
                             {
                                 // Exits the loop on disconnect. Exceptions inside the loop are
-                                // swallowed and it continues.
+                                // logged and it continues.
                                 break;
                             }
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            SetDPSTips("光栅信号处理异常：" + ex.Message);
                         }
 
 
@@ -611,7 +611,7 @@ namespace CalvaRia.Bel
                 //获取灭灯对应的分货台标签地址
                 //监控播种台，启动标签
 
-                string fhtLzh = FHTLempList[lemp.GatewayID.ToString() + lemp.NodeAddr];
+                string fhtLzh = FHTLempList[lemp.GatewayID.ToString() + "_" + lemp.NodeAddr];
                 // Both indexers throw for an unmapped light or slot. The catch only logs, so such
                 // events are lost.
                 string fenzu = FHTFenZu[fhtLzh];
@@ -707,6 +707,7 @@ namespace CalvaRia.Bel
         private void SendSocketClient(string rData,bool isLamp)
         {
             IPAddress ip = null;
+            Socket ss = null;
             try
             {
                 foreach (var item in IPTable)
@@ -726,7 +727,7 @@ namespace CalvaRia.Bel
 
 
                 IPEndPoint ipEndPoint = new IPEndPoint(ip, ClientPort);
-                Socket ss = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                ss = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
              
                 if (FrmMain.isShowMx == 1)
@@ -764,6 +765,10 @@ namespace CalvaRia.Bel
             catch (Exception ex)
             {
                 SetDPSTips("发送信息给客户端：" + ex.Message);
+            }
+            finally
+            {
+                ss?.Close();
             }
         }
     }

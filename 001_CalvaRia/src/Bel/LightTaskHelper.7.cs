@@ -121,6 +121,11 @@ namespace CalvaRia.Bel
                 {
                     byte[] buffer = new byte[2048];                     //定义 Buffer
                     int length = receiveSocket.Receive(buffer);         //从 socket 接收传入数据
+                    if (length == 0)
+                    {
+                        SetDPSTips("接收消息 :客户端断开链接");
+                        break;
+                    }
                     string recStr = System.Text.Encoding.Unicode.GetString(buffer);
                     recStr = recStr.Replace("\0", "");
                     IPEndPoint ip = receiveSocket.RemoteEndPoint as IPEndPoint;
@@ -149,6 +154,7 @@ namespace CalvaRia.Bel
                     return;
                 }
             }
+            receiveSocket.Close();
         }
         /// <summary>
         /// 分发LED控制命令

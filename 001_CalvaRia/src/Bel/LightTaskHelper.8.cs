@@ -289,12 +289,13 @@ namespace CalvaRia.Bel
                                     // tms 5 with 4 details found means the job is not complete
                                     // yet. The header goes back to 0 so a later pass reads it
                                     // again. Its details were never set to 1, so they stay pending
-                                    // too.
+                                    // too, and it is not put into the cache until it is complete.
                                     if (cjmx == null || cjmx.Count == 0 || cjmx.Count != d.tms)
                                     {
                                         d.jkbs = 0;
                                         sqlTask.Updateable(d).ExecuteCommand();
                                         SetJPSTips("任务" + d.Job_No + "未找到对应的明细信息");
+                                        return;
                                     }
                                     else
                                     {
@@ -496,7 +497,7 @@ namespace CalvaRia.Bel
                                                 if (t != null)
                                                 {
                                                     //查找  任务中 原子任务 是否存在
-                                                    JobMx jobMx = t.Details.FirstOrDefault((d) => d.jwh == jobmx.jwh);
+                                                    JobMx jobMx = t.Details.FirstOrDefault((d) => d.jwh == jobmx.jwh && d.State == jobmx.State);
                                                     // MxCount counts distinct open positions, not lines.
                                                     // It starts at 1 or 0 from the first line and grows
                                                     // only when a new open position is added.
@@ -510,10 +511,11 @@ namespace CalvaRia.Bel
                                                     }
                                                     else
                                                     {
-                                                        // Two lines on the same position are merged and
-                                                        // their quantities added. For example, shl 3 and 2
-                                                        // become one light showing 5, and MxCount does not
-                                                        // change.
+                                                        // Two lines of one state on the same position are
+                                                        // merged and their quantities added. For example,
+                                                        // shl 3 and 2 become one light showing 5, and
+                                                        // MxCount does not change. A picked and an open
+                                                        // line stay apart, so the open one lights.
                                                         jobMx.shl = jobMx.shl + jobmx.shl;
                                                     }
                                                 }

@@ -173,7 +173,7 @@ namespace CalvaRia.Bel
                         if (taskHz.All(s => s.Job_No != d.Job_No))
                         {
                             this.SetJPSTips("Job_no：" + d.Job_No + "加入任务池");
-                            var localMx = dzmx.Where(s => s.Job_No == d.Job_No).Select(s =>
+                            var localMx = mxList.Where(s => s.Job_No == d.Job_No).Select(s =>
                                 new dzbq_mx()
                                 {
                                     shans = s.shans,
@@ -209,7 +209,7 @@ namespace CalvaRia.Bel
                             }
 
 
-                            dzmx.Where(s => s.Job_No == d.Job_No).ToList().ForEach(k =>
+                            mxList.Where(s => s.Job_No == d.Job_No).ToList().ForEach(k =>
                             {
                                 k.jkbs = 1;
 
@@ -279,7 +279,7 @@ namespace CalvaRia.Bel
             }
             catch (Exception ex)
             {
-
+                this.SetJPSTips("从数据库读取数据到缓存发生异常：" + ex.Message);
             }
         }
 
@@ -332,19 +332,21 @@ namespace CalvaRia.Bel
         }
 
 
-        public void JPSdprint(DataTable dt, string name, string toName = "默认打印架")
+        public bool JPSdprint(DataTable dt, string name, string toName = "默认打印架")
         {
             try
             {
                 // The same table is printed twice: first to the printer named by the first row's
-                // kuId, then to toName. An empty table throws on Rows[0], the exception is
-                // swallowed, and nothing is printed.
-                LabelServer.GetInstance().Print(dt.Rows[0]["kuId"].ToString(), dt, name);
+                // 打印机 column, then to toName. An empty table throws on Rows[0], and false tells
+                // the caller that nothing was printed.
+                LabelServer.GetInstance().Print(dt.Rows[0]["打印机"].ToString(), dt, name);
                 LabelServer.GetInstance().Print(toName, dt, name);
+                return true;
             }
             catch (Exception ex)
             {
-
+                this.SetJPSTips("打印发生异常：" + ex.Message);
+                return false;
             }
         }
 
@@ -376,7 +378,8 @@ namespace CalvaRia.Bel
             {
                 try
                 {
-                    LabelServer.GetInstance().Print(dt.Rows[0]["Shy"].ToString(), dt, name);
+                    // The summary names its printer (辅助通道) BOX.
+                    LabelServer.GetInstance().Print(dt.Rows[0]["BOX"].ToString(), dt, name);
                     // Short pause between sending the two copies of the sorting list.
                     System.Threading.Thread.Sleep(500);
                     LabelServer.GetInstance().Print(toName, dt, name);
@@ -417,10 +420,9 @@ namespace CalvaRia.Bel
         {
             // The device code goes into the result as the printer column, and it also selects the
             // modules of the same unit.
-            JPSdprint(SQLHelp.Select("SELECT     '" + EscapeSqlValue(job.dw) + "' as '打印机'  ,`光电警示模块编号` as `ID`, `上架任务编号`as `Jobs` FROM `光电警示模块` WHERE `光电警示模块编号` IN ( SELECT `警示模块编号` FROM `光电警示单位` WHERE `标识` = ( SELECT `光电警示单位`.`标识` FROM `光电警示单位` WHERE `设备编码` = '" + EscapeSqlValue(job.dw) + "' ) )"), "上架标签机");
+            job.print = JPSdprint(SQLHelp.Select("SELECT     '" + EscapeSqlValue(job.dw) + "' as '打印机'  ,`光电警示模块编号` as `ID`, `上架任务编号`as `Jobs` FROM `光电警示模块` WHERE `光电警示模块编号` IN ( SELECT `警示模块编号` FROM `光电警示单位` WHERE `标识` = ( SELECT `光电警示单位`.`标识` FROM `光电警示单位` WHERE `设备编码` = '" + EscapeSqlValue(job.dw) + "' ) )"), "上架标签机");
 
-            // The flag is set even if printing failed, because JPSdprint swallows its exceptions.
-            job.print = true;
+            // The flag is set only when both copies were sent.
         }
 
 

@@ -70,8 +70,8 @@ namespace CalvaRia.Bel
                 return false;
             }
 
-            // The pattern matches exactly one digit, so "12" returns false.
-            string text = "^\\d$";
+            // The pattern matches one or more digits and nothing else.
+            string text = "^\\d+$";
             return Regex.IsMatch(str, text);
         }
 
@@ -282,13 +282,14 @@ namespace CalvaRia.Bel
                                         LockTaskList.TryAdd(d.FenZu+"X"+d.XiangDao,new ConcurrentBag<LempContectTable>{ d });
                                     }
                                 }
-                                // The tag key is GatewayID followed by NodeAddr with no separator.
-                                // The first mapping row for a given key is the one kept in
+                                // The tag key is "GatewayID_NodeAddr", the separator keeping
+                                // gateway 1 node 23 apart from gateway 12 node 3. The first
+                                // mapping row for a given key is the one kept in
                                 // GateLemp.
-                                string key = d.GatewayID + d.NodeAddr;
-                                if (!GateLemp.ContainsKey(d.GatewayID + d.NodeAddr))
+                                string key = d.GatewayID + "_" + d.NodeAddr;
+                                if (!GateLemp.ContainsKey(d.GatewayID + "_" + d.NodeAddr))
                                 {
-                                    GateLemp.TryAdd(d.GatewayID + d.NodeAddr, new LempContectData
+                                    GateLemp.TryAdd(d.GatewayID + "_" + d.NodeAddr, new LempContectData
                                     {
                                         State = 0,
                                         Color = d.Color,
@@ -306,9 +307,9 @@ namespace CalvaRia.Bel
                                         TaskType = d.TaskType
                                     });
                                 }
-                                if (!LightDataRecord.GateLempData.ContainsKey(d.GatewayID + d.NodeAddr))
+                                if (!LightDataRecord.GateLempData.ContainsKey(d.GatewayID + "_" + d.NodeAddr))
                                 {
-                                    LightDataRecord.GateLempData.TryAdd(d.GatewayID + d.NodeAddr, new DataModel());
+                                    LightDataRecord.GateLempData.TryAdd(d.GatewayID + "_" + d.NodeAddr, new DataModel());
                                 }
                             });
                             hasLangDeng = !XiangDaoList.IsEmpty;
@@ -610,13 +611,13 @@ namespace CalvaRia.Bel
                         Information = $"任务重送,先灭掉已经亮灯的标签:{fenzu}=G:{item.Lemp.GatewayID}N:{item.Lemp.NodeAddr}"
                     });
                     LempLiangData result = null;
-                    if (DengWaitingDataQueue.ContainsKey(item.Lemp.GatewayID + item.Lemp.NodeAddr))
+                    if (DengWaitingDataQueue.ContainsKey(item.Lemp.GatewayID + "_" + item.Lemp.NodeAddr))
                     {
                         // The wait queue for this tag is emptied completely, because the loop runs
                         // until TryDequeue returns nothing.
                         do
                         {
-                            DengWaitingDataQueue[item.Lemp.GatewayID + item.Lemp.NodeAddr].TryDequeue(out result);
+                            DengWaitingDataQueue[item.Lemp.GatewayID + "_" + item.Lemp.NodeAddr].TryDequeue(out result);
                         }
                         while (result != null);
                     }

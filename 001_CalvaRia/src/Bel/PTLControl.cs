@@ -33,8 +33,8 @@ namespace CalvaRia.Bel
         {
             try
             {
-                // HasAdd is set before any work is done. If Start fails partway, later calls
-                // return at once until Stop resets the flag.
+                // HasAdd is set before any work is done, and cleared again if Start fails
+                // partway, so a later call sets the gates up once more.
                 if (HasAdd)
                     return;
                 HasAdd = true;
@@ -141,6 +141,7 @@ namespace CalvaRia.Bel
             catch (Exception e)
             {
                 QueTips.Tips.Enqueue(new QueueModel{Type = (int )TipMSGType.Exception,Msg = "Start:启动发生异常" + e.Message + "\r\n" });
+                HasAdd = false;
             }
 
         }
@@ -343,10 +344,9 @@ namespace CalvaRia.Bel
                 //亮光栅灯
                 if (iNodeAddr != 0)
                 {
-                    // The record key is the gateway id and node address joined as text with no
-                    // separator. So gateway 1 node 23 and gateway 12 node 3 both give "123". The
+                    // The record key is the gateway id and node address joined with "_". The
                     // indexer throws if the key is missing, and the catch below then logs it.
-                    LightDataRecord.GateLempData[Gwid.ToString() + iNodeAddr.ToString()].Data = In_Cmd;
+                    LightDataRecord.GateLempData[Gwid.ToString() + "_" + iNodeAddr.ToString()].Data = In_Cmd;
                     Ptl.Device.Communication.Command.Display900UItem item = new Ptl.Device.Communication.Command.Display900UItem();
                     if (!string.IsNullOrWhiteSpace(CaseUnit))
                     {
@@ -513,13 +513,12 @@ namespace CalvaRia.Bel
                     }
                     else
                     {
-                        // All five lamps use the Dark period. Only -3 or another value changes
-                        // anything.
-                        device.Lighthouses[n0].Display(LightOnOffPeriod.Dark, LightOnOffRatio.Off5Percent95Percent);
-                        device.Lighthouses[n1].Display(LightOnOffPeriod.Dark, LightOnOffRatio.Off5Percent95Percent);
-                        device.Lighthouses[n2].Display(LightOnOffPeriod.Dark, LightOnOffRatio.Off5Percent95Percent);
-                        device.Lighthouses[n3].Display(LightOnOffPeriod.Dark, LightOnOffRatio.Off5Percent95Percent);
-                        device.Lighthouses[n4].Display(LightOnOffPeriod.Dark, LightOnOffRatio.Off5Percent95Percent);
+                        // All five lamps are switched on, nearly steady (off 5% of each period).
+                        device.Lighthouses[n0].Display(LightOnOffPeriod.LightFlickerFast, LightOnOffRatio.Off5Percent95Percent);
+                        device.Lighthouses[n1].Display(LightOnOffPeriod.LightFlickerFast, LightOnOffRatio.Off5Percent95Percent);
+                        device.Lighthouses[n2].Display(LightOnOffPeriod.LightFlickerFast, LightOnOffRatio.Off5Percent95Percent);
+                        device.Lighthouses[n3].Display(LightOnOffPeriod.LightFlickerFast, LightOnOffRatio.Off5Percent95Percent);
+                        device.Lighthouses[n4].Display(LightOnOffPeriod.LightFlickerFast, LightOnOffRatio.Off5Percent95Percent);
                     }
                 }
                 else
@@ -543,11 +542,11 @@ namespace CalvaRia.Bel
                                 }
                                 else
                                 {
-                                    device.Lighthouses[n0].Display(LightOnOffPeriod.Dark, LightOnOffRatio.Off5Percent95Percent);
-                                    device.Lighthouses[n1].Display(LightOnOffPeriod.Dark, LightOnOffRatio.Off5Percent95Percent);
-                                    device.Lighthouses[n2].Display(LightOnOffPeriod.Dark, LightOnOffRatio.Off5Percent95Percent);
-                                    device.Lighthouses[n3].Display(LightOnOffPeriod.Dark, LightOnOffRatio.Off5Percent95Percent);
-                                    device.Lighthouses[n4].Display(LightOnOffPeriod.Dark, LightOnOffRatio.Off5Percent95Percent);
+                                    device.Lighthouses[n0].Display(LightOnOffPeriod.LightFlickerFast, LightOnOffRatio.Off5Percent95Percent);
+                                    device.Lighthouses[n1].Display(LightOnOffPeriod.LightFlickerFast, LightOnOffRatio.Off5Percent95Percent);
+                                    device.Lighthouses[n2].Display(LightOnOffPeriod.LightFlickerFast, LightOnOffRatio.Off5Percent95Percent);
+                                    device.Lighthouses[n3].Display(LightOnOffPeriod.LightFlickerFast, LightOnOffRatio.Off5Percent95Percent);
+                                    device.Lighthouses[n4].Display(LightOnOffPeriod.LightFlickerFast, LightOnOffRatio.Off5Percent95Percent);
                                 }
                             }
 

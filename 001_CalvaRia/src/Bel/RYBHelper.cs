@@ -248,7 +248,7 @@ namespace CalvaRia.Bel
                 {
                     // The indexer throws KeyNotFoundException if no entry exists for this key yet;
                     // the catch reports it and the tag is not driven.
-                    LightDataRecord.GateLempData[(Gwid.ToString() + iNodeAddr.ToString())].Data = ShowData;
+                    LightDataRecord.GateLempData[(Gwid.ToString() + "_" + iNodeAddr.ToString())].Data = ShowData;
                     // An interval of -3 means clear the tag; any other value lights it.
                     if (iStrInterval == -3)
                     {
@@ -307,9 +307,9 @@ namespace CalvaRia.Bel
                     cmdType = data.Status;
                     // rData keeps its incoming value when no display text was recorded for this
                     // tag.
-                    if (LightDataRecord.GateLempData.ContainsKey(Gwid.ToString() + iNodeAddr.ToString()))
+                    if (LightDataRecord.GateLempData.ContainsKey(Gwid.ToString() + "_" + iNodeAddr.ToString()))
                     {
-                        rData = LightDataRecord.GateLempData[(Gwid.ToString() + iNodeAddr.ToString())].Data;
+                        rData = LightDataRecord.GateLempData[(Gwid.ToString() + "_" + iNodeAddr.ToString())].Data;
                     }
                 }
                 else

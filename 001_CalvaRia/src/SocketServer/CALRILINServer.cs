@@ -99,7 +99,7 @@ namespace SocketServer
                 }
                 if (iNodeAddr != 0)
                 {                    //存储该灯数据，灯灭时由于会连刷。所以不真正于发生字符
-                    LightDataRecord.GateLempData[Gwid.ToString() + iNodeAddr.ToString()].Data = str;
+                    LightDataRecord.GateLempData[Gwid.ToString() + "_" + iNodeAddr.ToString()].Data = str;
 
                     if (iStrInterval == -3)
                     {
@@ -206,6 +206,17 @@ namespace SocketServer
                 byte[] buffer = new byte[1024 * 64];
                 //n是每次接收到的长度
                 int n = handler.Receive(buffer);
+                // The head and the body may come in separate segments: read on until the head is
+                // complete and the body holds the bytes its Content-Length gives.
+                string head = Encoding.ASCII.GetString(buffer, 0, n);
+                while (n < buffer.Length && (head.IndexOf("\r\n\r\n") < 0 || n - head.IndexOf("\r\n\r\n") - 4 < ContentLength(head)))
+                {
+                    int r = handler.Receive(buffer, n, buffer.Length - n, SocketFlags.None);
+                    if (r == 0)
+                        break;
+                    n += r;
+                    head = Encoding.ASCII.GetString(buffer, 0, n);
+                }
                 string str = Encoding.UTF8.GetString(buffer);
                 str = str.Replace("\0", "");
                 var msg = "";
@@ -286,11 +297,17 @@ namespace SocketServer
                 }
                 catch
                 {
-
+                    handler.Close();
                 }
             }
       
 
+        }
+
+        private static int ContentLength(string head)
+        {
+            var m = System.Text.RegularExpressions.Regex.Match(head, @"Content-Length:\s*(\d+)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            return m.Success ? int.Parse(m.Groups[1].Value) : 0;
         }
 
         public void Close()

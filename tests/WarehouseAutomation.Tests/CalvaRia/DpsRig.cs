@@ -122,6 +122,9 @@ namespace WarehouseAutomation.Tests.CalvaRiaSowing
         /// <summary>The curtain sends raw 13-byte frames.</summary>
         public void Curtain(params byte[][] frames) => curtainPeer.Send(frames.SelectMany(f => f).ToArray());
 
+        /// <summary>The curtain closes its connection.</summary>
+        public void CurtainHangUp() => curtainPeer.Shutdown(SocketShutdown.Both);
+
         /// <summary>Is the tag at node (gateway 1) lit on the brand's stand-in?</summary>
         public bool Lit(int node)
         {

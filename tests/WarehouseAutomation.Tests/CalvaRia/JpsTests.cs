@@ -199,13 +199,72 @@ namespace WarehouseAutomation.Tests
                 Assert.Equal("J1:L7:01:2", JpsRun.Scalar("jps_lemp", "SELECT CONCAT(Job_No, ':', lzh, ':', fhtbh, ':', zcwbh) FROM JianHuoLanZiHao"));
                 Assert.Null(Led(1));
 
-                // the next job on the same tag shows its own checking station
-                run.Job("J2", "02-3", ("A01", 4));
+                // the next job on the same tag shows its own checking station, again after an empty press
+                run.Job("J2", "012-3", ("A01", 4));
                 Assert.True(run.Wait(() => Led(1) == "N4"));
                 LEDControl.Press(Gw, 1, "4");
-                Assert.True(run.Wait(() => Led(1) == "F023"), Led(1));
+                Assert.True(run.Wait(() => Led(1) == "F0123"), Led(1));
                 run.Wait(() => false, 1);
-                Assert.Equal("F023", Led(1));
+                Assert.Equal("F0123", Led(1));
+                LEDControl.Press(Gw, 1, "");
+                Assert.True(run.Wait(() => Led(1) == "F0123"), Led(1));
+            }
+        }
+
+        /// <summary>
+        /// Tags on gateways 1 and 12 whose node addresses (23, 3) would join to the same text each keep their own
+        /// line; a job whose lines are not all handed over yet stays out of the cache until they are.
+        /// </summary>
+        [Fact]
+        public void JobsReadIn_TagsKeptApartAndIncompleteJobsWait()
+        {
+            using (var run = new JpsRun(EBqCj.ShangShang, 1))
+            {
+                run.Zone("01");
+                run.Tag("01", 1, 23, "A01", 6);
+                run.Tag("01", 12, 3, "A02", 6);
+                run.Job("J0", "01-2", ("A02", 4));
+                JpsRun.Sql("jps_task", "UPDATE dzbq_hz SET tms=2 WHERE Job_No='J0'");
+                run.Job("J1", "01-2", ("A01", 5), ("A02", 3));
+                run.Start();
+                Func<string, string> shown = key => LEDControl.Tags.TryGetValue(key, out var t) && t.Lit ? t.Text : null;
+                Assert.True(run.Wait(() => shown("1_23") == "N5" && shown("12_3") == "N3"), shown("1_23") + "|" + shown("12_3"));
+                Assert.Equal("1", JpsRun.Scalar("jps_lemp", "SELECT COUNT(*) FROM BiaoQianHcHz WHERE Job_No='J1'"));
+                Assert.Equal("0", JpsRun.Scalar("jps_lemp", "SELECT COUNT(*) FROM BiaoQianHcHz WHERE Job_No='J0'"));
+                Assert.Equal("0", JpsRun.Scalar("jps_task", "SELECT jkbs FROM dzbq_hz WHERE Job_No='J0'"));
+            }
+        }
+
+        /// <summary>
+        /// Aisle lights (HzHaoFang IO unit, task type 2) of aisle A1: lit (not dark) with the aisle's line, off when
+        /// it is picked; a line in aisle A2, which has no aisle light, still completes the zone.
+        /// </summary>
+        [Fact]
+        public void AisleLights_LitWithTheirAisleAndAnAisleWithoutOneCompletes()
+        {
+            using (var run = new JpsRun(EBqCj.HzHaoFang, Gw))
+            {
+                run.Zone("01");
+                run.Tag("01", Gw, 1, "A01", 4);
+                run.Tag("01", Gw, 2, "A02", 4);
+                run.Tag("01", Gw, 5, "L01", 3, taskType: 2);
+                JpsRun.Sql("jps_lemp", "UPDATE LempContectTable SET XiangDao='A2' WHERE Jwh='A02'");
+                run.Connect();
+                run.Start();
+                run.Job("J1", "01-2", ("A01", 5), ("A02", 3));
+                Func<byte, PtlDevice> device = node =>
+                {
+                    try { return XGate.Opened["127.0.0.1"].Buses[1].Devices[node]; }
+                    catch (System.Collections.Generic.KeyNotFoundException) { return null; }   // not set up yet
+                };
+                Func<byte, Ptl900U> tag = node => device(node) as Ptl900U;
+                Func<PtlMXP1O5> lamp = () => device(5) as PtlMXP1O5;
+                Assert.True(run.Wait(() => tag(1)?.Shown != null && tag(2)?.Shown != null && lamp().Lighthouses[0].Lit), string.Join("\n", run.Tips));
+                Assert.Equal(Ptl.Device.Communication.Command.LightOnOffPeriod.LightFlickerFast, lamp().Lighthouses[0].Period);
+                tag(1).Press();
+                Assert.True(run.Wait(() => !lamp().Lighthouses[0].Lit));
+                tag(2).Press();
+                Assert.True(run.Wait(() => tag(2).Shown?.Tag as string == "F01-02"), string.Join("\n", run.Tips));
             }
         }
 
