@@ -209,7 +209,7 @@ namespace SocketServer
                 // The head and the body may come in separate segments: read on until the head is
                 // complete and the body holds the bytes its Content-Length gives.
                 string head = Encoding.ASCII.GetString(buffer, 0, n);
-                while (n < buffer.Length && (head.IndexOf("\r\n\r\n") < 0 || n - head.IndexOf("\r\n\r\n") - 4 < ContentLength(head)))
+                while (n < buffer.Length && !IsWhole(head))
                 {
                     int r = handler.Receive(buffer, n, buffer.Length - n, SocketFlags.None);
                     if (r == 0)
@@ -304,10 +304,15 @@ namespace SocketServer
 
         }
 
-        private static int ContentLength(string head)
+        /// <summary>
+        /// True once the request's head has ended and its body holds the bytes its Content-Length
+        /// gives (none without one). ASCII text, so one character is one byte.
+        /// </summary>
+        private static bool IsWhole(string request)
         {
-            var m = System.Text.RegularExpressions.Regex.Match(head, @"Content-Length:\s*(\d+)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            return m.Success ? int.Parse(m.Groups[1].Value) : 0;
+            int end = request.IndexOf("\r\n\r\n");
+            var m = System.Text.RegularExpressions.Regex.Match(request, @"Content-Length:\s*(\d+)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            return end >= 0 && request.Length - end - 4 >= (m.Success ? int.Parse(m.Groups[1].Value) : 0);
         }
 
         public void Close()
