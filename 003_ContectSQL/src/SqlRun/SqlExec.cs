@@ -102,9 +102,9 @@ namespace SqlRun
         /// <summary>
         /// Builds the same string as getConnectString(), using the given key.
         /// </summary>
-        private string getConnectString(string iniKye) 
+        private string getConnectString(string iniKey) 
         {
-            var cs = new DataBaseInfo(iniKye);
+            var cs = new DataBaseInfo(iniKey);
             return "Data Source=" + cs.ip + ";Initial Catalog=" + cs.database + ";Persist Security Info=True;User ID=" + cs.userid + ";Password=" + cs.password + ";Min Pool Size=1;";
         }
 
