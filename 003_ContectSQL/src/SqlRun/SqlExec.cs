@@ -123,8 +123,7 @@ namespace SqlRun
                     {
                         connection.Open();
                     }
-                    object obj = cmd.ExecuteScalar();
-                    return obj;
+                    return cmd.ExecuteScalar();
                 }
                 catch (SqlException ex)
                 {
@@ -288,8 +287,7 @@ namespace SqlRun
                         // SqlException, so it passes through both catch blocks to the caller.
                         if (cmdText.Length != param.Count)
                         {
-                            Exception ex = new Exception("命令条数与参数条目不匹配");
-                            throw ex;
+                            throw new Exception("命令条数与参数条目不匹配");
                         }
                         for (int n = 0; n < cmdText.Length; n++)
                         {

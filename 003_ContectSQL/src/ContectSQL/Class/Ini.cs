@@ -36,7 +36,7 @@ namespace ContectSQL.Class
 
             // Values longer than 254 characters come back truncated. A missing section or key
             // gives the empty default.
-            int i = GetPrivateProfileString(section, key, "", temp, 255, sPath);
+            GetPrivateProfileString(section, key, "", temp, 255, sPath);
             return temp.ToString();
 
         }
