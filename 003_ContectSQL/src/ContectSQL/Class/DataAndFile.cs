@@ -101,13 +101,13 @@ namespace ContectSQL.Class
         {
             DataTable ds = new DataTable();
 
-            // An empty file throws on strtemp[0], since there is no header line.
-            string[] strtemp = File.ReadAllLines("temp/" + fileName + ".txt ");
+            // An empty file throws on lines[0], since there is no header line.
+            string[] lines = File.ReadAllLines("temp/" + fileName + ".txt ");
 
-            string[] strcomn = strtemp[0].Split('^');
+            string[] columnNames = lines[0].Split('^');
 
             //列
-            foreach (string scol in strcomn)
+            foreach (string scol in columnNames)
             {
                 // Every column is a string column. Duplicate header names make Add throw.
                 DataColumn column = new DataColumn(scol.Trim());
@@ -115,17 +115,17 @@ namespace ContectSQL.Class
             }
 
             //行
-            for (int i = 1; i < strtemp.Length; i++)
+            for (int i = 1; i < lines.Length; i++)
             {
                 DataRow dr = ds.NewRow();
 
-                string[] strrow = strtemp[i].Split('^');
+                string[] fields = lines[i].Split('^');
 
-                for (int j = 0; j < strcomn.Length; j++)
+                for (int j = 0; j < columnNames.Length; j++)
                 {
                     // A line with fewer fields than the header throws IndexOutOfRangeException,
                     // and extra fields are dropped. A blank line yields a single empty field.
-                    dr[j] = strrow[j].Trim();
+                    dr[j] = fields[j].Trim();
                 }
                 ds.Rows.Add(dr);
             }
@@ -191,15 +191,15 @@ namespace ContectSQL.Class
         /// </summary>
         public static void MoveFile(string fileName)
         {
-            string p = "temp/" + fileName + ".txt ";
-            string p1 = "Errortemp/" + fileName + ".txt ";
-            if (File.Exists(p1))
+            string tempPath = "temp/" + fileName + ".txt ";
+            string errorPath = "Errortemp/" + fileName + ".txt ";
+            if (File.Exists(errorPath))
             {
-                File.Delete(p1);
+                File.Delete(errorPath);
             }
             // File.Move throws when the target exists, hence the delete above. The Errortemp
             // directory must already exist.
-            File.Move(p, p1);
+            File.Move(tempPath, errorPath);
         }
 
         /// <summary>
