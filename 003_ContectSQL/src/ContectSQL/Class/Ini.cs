@@ -32,12 +32,12 @@ namespace ContectSQL.Class
         public string ReadValue(string section, string key)
         {
             //每次从ini中读取多少字节
-            StringBuilder temp = new StringBuilder(255);
+            StringBuilder buffer = new StringBuilder(255);
 
             // Values longer than 254 characters come back truncated. A missing section or key
             // gives the empty default.
-            GetPrivateProfileString(section, key, "", temp, 255, sPath);
-            return temp.ToString();
+            GetPrivateProfileString(section, key, "", buffer, 255, sPath);
+            return buffer.ToString();
 
         }
 
