@@ -34,11 +34,11 @@ namespace ContectSQL.Class
             {
                 if (i == ds.Columns.Count - 1)
                 {
-                    m_streamWriter.WriteLine(ds.Columns[i].ColumnName.ToString().Trim());
+                    m_streamWriter.WriteLine(ds.Columns[i].ColumnName.Trim());
                 }
                 else
                 {
-                    m_streamWriter.Write(ds.Columns[i].ColumnName.ToString().Trim() + "^");
+                    m_streamWriter.Write(ds.Columns[i].ColumnName.Trim() + "^");
                 }
             }
 
