@@ -446,13 +446,9 @@ namespace WarehourseControlSystemWPF.ViewModel
                     while ((plcStr = m_reader.ReadLine()) != null)
                     {
                         Match m = m_rx.Match(plcStr);
-                        string t1 = m.Groups[1].Value;
-                        string t2 = m.Groups[2].Value;
-                        string t3 = m.Groups[3].Value;
-                        string t4 = m.Groups[4].Value;
-                        IP = t3;
-                        port = int.Parse(t2);
-                        DeviceID = t4;
+                        IP = m.Groups[3].Value;
+                        port = int.Parse(m.Groups[2].Value);
+                        DeviceID = m.Groups[4].Value;
                         break;//暂时读第一个
                     }
                     WPFWCSTaskHelper.Intence.IP = IP;
@@ -938,8 +934,7 @@ namespace WarehourseControlSystemWPF.ViewModel
                 // SocketSetting is "port_ip". A non-numeric port makes TryParse leave ServerPort
                 // at 0.
                 string[] strs = File.ReadAllText("SocketSetting").Split('_');
-                string port = strs[0];
-                int.TryParse(port, out WPFWCSTaskHelper.Intence.ServerPort);
+                int.TryParse(strs[0], out WPFWCSTaskHelper.Intence.ServerPort);
                 if (strs.Length > 1)
                 {
                     WPFWCSTaskHelper.Intence.ServerIP = strs[1];
