@@ -1068,9 +1068,8 @@ namespace WarehourseControlSystemWPF.ViewModel
                     TaskLink.LinkUser = frm.LinkUser;
 
                     //序列化写入文件
-                    LempTaskLink temp = new LempTaskLink() { LempLink = this.LempLink, TaskLink = this.TaskLink };
                     // Both links are written because the file holds the pair.
-                    File.WriteAllText("TaskLink", JsonConvert.SerializeObject(temp));
+                    File.WriteAllText("TaskLink", JsonConvert.SerializeObject(new LempTaskLink() { LempLink = this.LempLink, TaskLink = this.TaskLink }));
 
                     CreateConnection.TaskSqlStr = LinkModel.GetLinkStr(TaskLink);
 
@@ -1108,8 +1107,7 @@ namespace WarehourseControlSystemWPF.ViewModel
                     LempLink.LinkType = frm.LinkType;
                     LempLink.LinkUser = frm.LinkUser;
                     //序列化写入文件
-                    LempTaskLink temp = new LempTaskLink() { LempLink = this.LempLink, TaskLink = this.TaskLink };
-                    File.WriteAllText("TaskLink", JsonConvert.SerializeObject(temp));
+                    File.WriteAllText("TaskLink", JsonConvert.SerializeObject(new LempTaskLink() { LempLink = this.LempLink, TaskLink = this.TaskLink }));
 
                     CreateConnection.LempSqlStr = LinkModel.GetLinkStr(LempLink);
 
