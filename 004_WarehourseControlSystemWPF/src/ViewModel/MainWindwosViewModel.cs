@@ -875,9 +875,9 @@ namespace WarehourseControlSystemWPF.ViewModel
                     {
                         // TaskLink holds both connections as one JSON object. That is why the
                         // commands below rewrite the pair whenever either one changes.
-                        LempTaskLink Temp = JsonConvert.DeserializeObject<LempTaskLink>(str);
-                        LempLink = Temp.LempLink;
-                        TaskLink = Temp.TaskLink;
+                        LempTaskLink links = JsonConvert.DeserializeObject<LempTaskLink>(str);
+                        LempLink = links.LempLink;
+                        TaskLink = links.TaskLink;
 
                         // Either member may be absent from the file; the null checks after this
                         // block then create empty models.
