@@ -586,12 +586,12 @@ namespace WarehourseControlSystemWPF.ViewModel
         /// <summary>
         /// 设置入库的大小
         /// </summary>
-        /// <param name="eLeft"></param>
-        private void SizeRuKu(ELeftSize eLeft)
+        /// <param name="eRight"></param>
+        private void SizeRuKu(ELeftSize eRight)
         {
             //分波高度设置 消息默认高度 205  未触发是105
             //左右设置52 210 14 368
-            viewSizeModel.RukuHeight = eLeft == ELeftSize.One ? normalfbSize : (eLeft == ELeftSize.Two ? 421 : (eLeft == ELeftSize.Three ? 578 : 0));
+            viewSizeModel.RukuHeight = eRight == ELeftSize.One ? normalfbSize : (eRight == ELeftSize.Two ? 421 : (eRight == ELeftSize.Three ? 578 : 0));
             if (viewSizeModel.RukuHeight > viewSizeModel.StackPanelHeight)
             {
                 viewSizeModel.RukuHeight = viewSizeModel.StackPanelHeight - 24;
