@@ -601,16 +601,16 @@ namespace WarehourseControlSystemWPF.ViewModel
         /// <summary>
         /// 设置整体的高度
         /// </summary>
-        /// <param name="isTowOrThree">基础布局是三行还是两行</param>
+        /// <param name="isTwoRows">基础布局是三行还是两行</param>
         /// <param name="isShowPx">是否显示派箱扣  行高影响</param>
-        private void SizeStackPanelHeight(bool isTowOrThree, bool isShowPx)
+        private void SizeStackPanelHeight(bool isTwoRows, bool isShowPx)
         {
             //605
-            viewSizeModel.StackPanelHeight = isTowOrThree ? 337 : 605;
+            viewSizeModel.StackPanelHeight = isTwoRows ? 337 : 605;
             // Two rows give height 337 and row span 2; three rows give 605 and span 3.
             // normalfbSize is smaller when 派箱 is shown: 168 against 313 in two rows, and 205
             // against 290 in three.
-            if (isTowOrThree)
+            if (isTwoRows)
             {
                 // 313 equals 337 minus 24, the same height the clamp in SizeFenBo and SizeRuKu
                 // gives.
@@ -621,7 +621,7 @@ namespace WarehourseControlSystemWPF.ViewModel
                 normalfbSize = isShowPx ? 205 : 290;
             }
 
-            viewSizeModel.StackPanelRowSpan = isTowOrThree ? 2 : 3;
+            viewSizeModel.StackPanelRowSpan = isTwoRows ? 2 : 3;
 
         }
 
