@@ -273,9 +273,9 @@ namespace WarehourseControlSystemWPF.ViewModel
 
 
         /// <summary>
-        /// 任务调度
+        /// 刷新显示的时间
         /// </summary>
-        Timer timer;
+        Timer tiNowTime;
         /// <summary>
         /// 弹出消息
         /// </summary>
@@ -297,7 +297,7 @@ namespace WarehourseControlSystemWPF.ViewModel
         {
             // The callback runs on a pool thread and NowTimeShow is a dependency property, so the
             // update goes through the Dispatcher.
-            timer = new Timer(d =>
+            tiNowTime = new Timer(d =>
             {
                 this.Dispatcher.Invoke(() =>
                 {
