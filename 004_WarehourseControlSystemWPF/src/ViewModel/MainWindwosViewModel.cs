@@ -273,9 +273,9 @@ namespace WarehourseControlSystemWPF.ViewModel
 
 
         /// <summary>
-        /// 任务调度
+        /// 刷新显示的时间
         /// </summary>
-        Timer timer;
+        Timer tiNowTime;
         /// <summary>
         /// 弹出消息
         /// </summary>
@@ -297,7 +297,7 @@ namespace WarehourseControlSystemWPF.ViewModel
         {
             // The callback runs on a pool thread and NowTimeShow is a dependency property, so the
             // update goes through the Dispatcher.
-            timer = new Timer(d =>
+            tiNowTime = new Timer(d =>
             {
                 this.Dispatcher.Invoke(() =>
                 {
@@ -446,13 +446,9 @@ namespace WarehourseControlSystemWPF.ViewModel
                     while ((plcStr = m_reader.ReadLine()) != null)
                     {
                         Match m = m_rx.Match(plcStr);
-                        string t1 = m.Groups[1].Value;
-                        string t2 = m.Groups[2].Value;
-                        string t3 = m.Groups[3].Value;
-                        string t4 = m.Groups[4].Value;
-                        IP = t3;
-                        port = int.Parse(t2);
-                        DeviceID = t4;
+                        IP = m.Groups[3].Value;
+                        port = int.Parse(m.Groups[2].Value);
+                        DeviceID = m.Groups[4].Value;
                         break;//暂时读第一个
                     }
                     WPFWCSTaskHelper.Intence.IP = IP;
@@ -590,12 +586,12 @@ namespace WarehourseControlSystemWPF.ViewModel
         /// <summary>
         /// 设置入库的大小
         /// </summary>
-        /// <param name="eLeft"></param>
-        private void SizeRuKu(ELeftSize eLeft)
+        /// <param name="eRight"></param>
+        private void SizeRuKu(ELeftSize eRight)
         {
             //分波高度设置 消息默认高度 205  未触发是105
             //左右设置52 210 14 368
-            viewSizeModel.RukuHeight = eLeft == ELeftSize.One ? normalfbSize : (eLeft == ELeftSize.Two ? 421 : (eLeft == ELeftSize.Three ? 578 : 0));
+            viewSizeModel.RukuHeight = eRight == ELeftSize.One ? normalfbSize : (eRight == ELeftSize.Two ? 421 : (eRight == ELeftSize.Three ? 578 : 0));
             if (viewSizeModel.RukuHeight > viewSizeModel.StackPanelHeight)
             {
                 viewSizeModel.RukuHeight = viewSizeModel.StackPanelHeight - 24;
@@ -605,16 +601,16 @@ namespace WarehourseControlSystemWPF.ViewModel
         /// <summary>
         /// 设置整体的高度
         /// </summary>
-        /// <param name="isTowOrThree">基础布局是三行还是两行</param>
+        /// <param name="isTwoRows">基础布局是三行还是两行</param>
         /// <param name="isShowPx">是否显示派箱扣  行高影响</param>
-        private void SizeStackPanelHeight(bool isTowOrThree, bool isShowPx)
+        private void SizeStackPanelHeight(bool isTwoRows, bool isShowPx)
         {
             //605
-            viewSizeModel.StackPanelHeight = isTowOrThree ? 337 : 605;
+            viewSizeModel.StackPanelHeight = isTwoRows ? 337 : 605;
             // Two rows give height 337 and row span 2; three rows give 605 and span 3.
             // normalfbSize is smaller when 派箱 is shown: 168 against 313 in two rows, and 205
             // against 290 in three.
-            if (isTowOrThree)
+            if (isTwoRows)
             {
                 // 313 equals 337 minus 24, the same height the clamp in SizeFenBo and SizeRuKu
                 // gives.
@@ -625,7 +621,7 @@ namespace WarehourseControlSystemWPF.ViewModel
                 normalfbSize = isShowPx ? 205 : 290;
             }
 
-            viewSizeModel.StackPanelRowSpan = isTowOrThree ? 2 : 3;
+            viewSizeModel.StackPanelRowSpan = isTwoRows ? 2 : 3;
 
         }
 
@@ -879,9 +875,9 @@ namespace WarehourseControlSystemWPF.ViewModel
                     {
                         // TaskLink holds both connections as one JSON object. That is why the
                         // commands below rewrite the pair whenever either one changes.
-                        LempTaskLink Temp = JsonConvert.DeserializeObject<LempTaskLink>(str);
-                        LempLink = Temp.LempLink;
-                        TaskLink = Temp.TaskLink;
+                        LempTaskLink links = JsonConvert.DeserializeObject<LempTaskLink>(str);
+                        LempLink = links.LempLink;
+                        TaskLink = links.TaskLink;
 
                         // Either member may be absent from the file; the null checks after this
                         // block then create empty models.
@@ -938,8 +934,7 @@ namespace WarehourseControlSystemWPF.ViewModel
                 // SocketSetting is "port_ip". A non-numeric port makes TryParse leave ServerPort
                 // at 0.
                 string[] strs = File.ReadAllText("SocketSetting").Split('_');
-                string port = strs[0];
-                int.TryParse(port, out WPFWCSTaskHelper.Intence.ServerPort);
+                int.TryParse(strs[0], out WPFWCSTaskHelper.Intence.ServerPort);
                 if (strs.Length > 1)
                 {
                     WPFWCSTaskHelper.Intence.ServerIP = strs[1];
@@ -1073,9 +1068,8 @@ namespace WarehourseControlSystemWPF.ViewModel
                     TaskLink.LinkUser = frm.LinkUser;
 
                     //序列化写入文件
-                    LempTaskLink temp = new LempTaskLink() { LempLink = this.LempLink, TaskLink = this.TaskLink };
                     // Both links are written because the file holds the pair.
-                    File.WriteAllText("TaskLink", JsonConvert.SerializeObject(temp));
+                    File.WriteAllText("TaskLink", JsonConvert.SerializeObject(new LempTaskLink() { LempLink = this.LempLink, TaskLink = this.TaskLink }));
 
                     CreateConnection.TaskSqlStr = LinkModel.GetLinkStr(TaskLink);
 
@@ -1113,8 +1107,7 @@ namespace WarehourseControlSystemWPF.ViewModel
                     LempLink.LinkType = frm.LinkType;
                     LempLink.LinkUser = frm.LinkUser;
                     //序列化写入文件
-                    LempTaskLink temp = new LempTaskLink() { LempLink = this.LempLink, TaskLink = this.TaskLink };
-                    File.WriteAllText("TaskLink", JsonConvert.SerializeObject(temp));
+                    File.WriteAllText("TaskLink", JsonConvert.SerializeObject(new LempTaskLink() { LempLink = this.LempLink, TaskLink = this.TaskLink }));
 
                     CreateConnection.LempSqlStr = LinkModel.GetLinkStr(LempLink);
 
