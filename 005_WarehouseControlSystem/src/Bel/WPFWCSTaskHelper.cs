@@ -182,7 +182,7 @@ namespace WarehouseControlSystem.Bel
                     thread.SetApartmentState(ApartmentState.MTA);
                     thread.IsBackground = true;
                     thread.Start(tsj);
-                    thread.Name = "ThreadTsj" + tsj.LiftUpgradeNo;
+                    thread.Name = "ThreadTsj" + tsj.LiftNo;
                     TsjNeedRestartList.Add(tsj);
                     TsjThreadList.Add(thread);
 
@@ -258,7 +258,7 @@ namespace WarehouseControlSystem.Bel
                     // errors.
                     if (ssHttpState != ETsjHttpState.Ok && ssHttpState != ETsjHttpState.Empty)
                     {
-                        SetTips(tsj.LiftUpgradeNo, "发生异常", "入口2HTTP返回异常：" + msg, false, "", EMsgType.TsjSc);
+                        SetTips(tsj.LiftNo, "发生异常", "入口2HTTP返回异常：" + msg, false, "", EMsgType.TsjSc);
                     }
                 }
 
@@ -270,11 +270,11 @@ namespace WarehouseControlSystem.Bel
                     ssHttpState = SendHttp(tsj.Url, "0", ref msg, 2, addr2L.ToString());
                     if (ssHttpState != ETsjHttpState.Ok && ssHttpState != ETsjHttpState.Empty)
                     {
-                        SetTips(tsj.LiftUpgradeNo, "发生异常", "入口1HTTP返回异常：" + msg, false, "", EMsgType.TsjSc);
+                        SetTips(tsj.LiftNo, "发生异常", "入口1HTTP返回异常：" + msg, false, "", EMsgType.TsjSc);
                     }
                 }
 
-                SetTips(tsj.LiftUpgradeNo, $"3L:{addr3L};2L:{addr2L}", "提升机入口状态正常", true, "", EMsgType.TsjSc);
+                SetTips(tsj.LiftNo, $"3L:{addr3L};2L:{addr2L}", "提升机入口状态正常", true, "", EMsgType.TsjSc);
                 string tsjSmqStr = "";
                 // The scan is peeked at first and removed only after the web service accepts it. A
                 // failed or throwing upload leaves it at the head of the queue to retry on the
@@ -287,8 +287,8 @@ namespace WarehouseControlSystem.Bel
                     try
                     {
                         ssHttpState = SendHttp(tsj.Url, "1", ref msg, 0, tsjSmqStr);
-                        SetTips(tsj.LiftUpgradeNo, tsjSmqStr,
-                            $"{tsj.LiftUpgradeNo}号提升机扫码器返回结果:【" + (ssHttpState != ETsjHttpState.Err ? "正常执行" : msg) + "】",
+                        SetTips(tsj.LiftNo, tsjSmqStr,
+                            $"{tsj.LiftNo}号提升机扫码器返回结果:【" + (ssHttpState != ETsjHttpState.Err ? "正常执行" : msg) + "】",
                             ssHttpState != ETsjHttpState.Err,
                             "", EMsgType.TsjSmq);
                         // Both 成功 and 重复上传 count as delivered, so a scan the server already holds
@@ -297,8 +297,8 @@ namespace WarehouseControlSystem.Bel
                     }
                     catch (Exception ex)
                     {
-                        SetTips(tsj.LiftUpgradeNo, "发生异常",
-                            $"{tsj.LiftUpgradeNo}号提升机扫码器返回异常:【" + ex.Message + "】",
+                        SetTips(tsj.LiftNo, "发生异常",
+                            $"{tsj.LiftNo}号提升机扫码器返回异常:【" + ex.Message + "】",
                             false,
                             "", EMsgType.TsjSmq);
                     }
@@ -311,11 +311,11 @@ namespace WarehouseControlSystem.Bel
 
                 var data = wCS.Read(DeviceID, (ushort) tsj.FirstLevelPlc, 1);
                 var str = data[0];
-                SetTips(tsj.LiftUpgradeNo, str.ToString(), "提升机出口状态正常", true, "", EMsgType.TsjXc);
+                SetTips(tsj.LiftNo, str.ToString(), "提升机出口状态正常", true, "", EMsgType.TsjXc);
                 ssHttpState = SendHttp(tsj.Url, "0", ref msg, 1, str.ToString());
                 if (ssHttpState != ETsjHttpState.Ok && ssHttpState != ETsjHttpState.Empty)
                 {
-                    SetTips(tsj.LiftUpgradeNo, "发生异常", "HTTP返回异常：" + msg, false, "", EMsgType.TsjXc);
+                    SetTips(tsj.LiftNo, "发生异常", "HTTP返回异常：" + msg, false, "", EMsgType.TsjXc);
                 }
 
             }
@@ -342,7 +342,7 @@ namespace WarehouseControlSystem.Bel
                 lock (SocketList) SocketList.Add(ss);
                 if (ss.Connected)
                 {
-                    SetTips(tsj.LiftUpgradeNo, "已连接", $"{tsj.LiftUpgradeNo}号提升机扫码器已连接【{endPoint.Address}】", true, "",
+                    SetTips(tsj.LiftNo, "已连接", $"{tsj.LiftNo}号提升机扫码器已连接【{endPoint.Address}】", true, "",
                         EMsgType.TsjSmq);
 
                     while (!token.IsCancellationRequested)
@@ -356,7 +356,7 @@ namespace WarehouseControlSystem.Bel
                                 // and the thread ends, so the reconnect timer can start a new one.
                                 if (ss.Receive(buffer) == 0)
                                 {
-                                    SetTips(tsj.LiftUpgradeNo, "已断开", $"{tsj.LiftUpgradeNo}号扫码器连接断开【{endPoint.Address}】", true,
+                                    SetTips(tsj.LiftNo, "已断开", $"{tsj.LiftNo}号扫码器连接断开【{endPoint.Address}】", true,
                                         "", EMsgType.TsjSmq);
                                     ss.Close();
                                     StartReContract();
@@ -387,8 +387,8 @@ namespace WarehouseControlSystem.Bel
                         }
                         catch (Exception ex)
                         {
-                            SetTips(tsj.LiftUpgradeNo, "发生异常",
-                                $"{tsj.LiftUpgradeNo}号扫码器链接异常:【" + ex.Message + "】" + $"【{endPoint.Address}】", false,
+                            SetTips(tsj.LiftNo, "发生异常",
+                                $"{tsj.LiftNo}号扫码器链接异常:【" + ex.Message + "】" + $"【{endPoint.Address}】", false,
                                 "", EMsgType.TsjSmq);
                             ss.Close();
                             StartReContract();
@@ -402,14 +402,14 @@ namespace WarehouseControlSystem.Bel
             }
             catch (SocketException ex)
             {
-                SetTips(tsj.LiftUpgradeNo, "发生异常", tsj.LiftUpgradeNo + "号扫码器链接异常:【" + ex.Message + "】", false, "",
+                SetTips(tsj.LiftNo, "发生异常", tsj.LiftNo + "号扫码器链接异常:【" + ex.Message + "】", false, "",
                     EMsgType.TsjSmq);
 
                 StartReContract();
             }
             catch (Exception ex)
             {
-                SetTips(tsj.LiftUpgradeNo, "发生异常", tsj.LiftUpgradeNo + "号扫码器线程:【" + ex.Message + "】", false, "",
+                SetTips(tsj.LiftNo, "发生异常", tsj.LiftNo + "号扫码器线程:【" + ex.Message + "】", false, "",
                     EMsgType.TsjSmq);
             }
         }
@@ -1079,7 +1079,7 @@ namespace WarehouseControlSystem.Bel
 
                     foreach (var item in TsjNeedRestartList)
                     {
-                        var th = TsjThreadList.FirstOrDefault(n => n.Name=="ThreadTsj"+item.LiftUpgradeNo);
+                        var th = TsjThreadList.FirstOrDefault(n => n.Name=="ThreadTsj"+item.LiftNo);
                         if (th!=null && !th.IsAlive)
                         {
                             TsjThreadList.Remove(th);
@@ -1088,7 +1088,7 @@ namespace WarehouseControlSystem.Bel
                             thread.SetApartmentState(ApartmentState.MTA);
                             thread.IsBackground = true;
                             thread.Start(item);
-                            thread.Name = "ThreadTsj"+item.LiftUpgradeNo;
+                            thread.Name = "ThreadTsj"+item.LiftNo;
                             TsjThreadList.Add(thread);
                         }
                     }

@@ -12,7 +12,7 @@ namespace ElroLia.WCSModel
         /// 
         /// </summary>
         [SugarColumn(IsPrimaryKey = true, ColumnName = "TsjBh")]
-        public string LiftUpgradeNo
+        public string LiftNo
         {
             get;set;
         }
