@@ -46,7 +46,7 @@ namespace ElroLia.WCSModel
         /// 上报机序号
         /// </summary>
         [SugarColumn(ColumnName = "XuHao")]
-        public int SortOrder { get; set; }
+        public int SmqSerialNo { get; set; }
 
         /// <summary>
         /// 备注
