@@ -9,7 +9,7 @@ namespace ElroLia.WCSModel
         /// <summary>
         /// 交换区号码
         /// </summary>
-        public string SQMData
+        public string SmqData
         {
             // The value is stored as given, so an empty or null exchange-area number passes
             // through unchanged. A task pairs it with one report station and one feedback port.
@@ -19,12 +19,12 @@ namespace ElroLia.WCSModel
         /// <summary>
         /// 平台IP地址
         /// </summary>
-        public string SQMIP { get; set; }
+        public string SmqIp { get; set; }
 
         /// <summary>
         /// 上报机序号
         /// </summary>
-        public string SqmSerialNo { get; set; }
+        public string SmqSerialNo { get; set; }
 
         /// <summary>
         /// 反馈口地址
