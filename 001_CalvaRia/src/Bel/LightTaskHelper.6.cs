@@ -153,7 +153,7 @@ namespace CalvaRia.Bel
 
                         //处理任务
                         var sqlTask = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
-                        SqlSugarClient slTask = new SqlSugarClient(CreateConnection.CreateFromConfig());
+                        SqlSugarClient slTask = new SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                         var dzbqMxs = fenzu.Details.Select(d => (dzbq_mx)d).ToList();
                         var taskXx = taskHz.FirstOrDefault(d => d.Job_No == fenzu.Job_No);
                         if (taskXx == null)
@@ -290,7 +290,7 @@ namespace CalvaRia.Bel
                             // the summary write-back above.
                             if (LanZiType == 1)
                             {
-                                var sqlTask = new SqlSugarClient(CreateConnection.CreateFromConfig());
+                                var sqlTask = new SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                                 zzsk_wms_jhlzh zzsk = new zzsk_wms_jhlzh()
                                 {
                                     lzh = lanzi.lzh,

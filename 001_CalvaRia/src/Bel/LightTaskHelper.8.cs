@@ -29,7 +29,7 @@ namespace CalvaRia.Bel
             {
                 // sqlTask is the task database and sqlLemp is the local cache database. Both are
                 // created fresh on each pass, so no transaction carries over between passes.
-                SqlSugarClient sqlTask = new SqlSugarClient(CreateConnection.CreateFromConfig());
+                SqlSugarClient sqlTask = new SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                 SqlSugarClient sqlLemp = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
                 #region 第一步 回写 从57.58 读取过来 等待出库的数据  改为新增出库数据
 

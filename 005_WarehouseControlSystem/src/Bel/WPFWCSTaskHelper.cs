@@ -606,7 +606,7 @@ namespace WarehouseControlSystem.Bel
             //派箱
             if (type == ElroLia.WCSModel.EFbkType.派箱)
             {
-                var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                 string outValue1 = "";
                 // @out_Zzx is an output parameter. Its value is read only after ExecuteCommand
                 // returns.
@@ -665,7 +665,7 @@ namespace WarehouseControlSystem.Bel
                     strReceiveData.ToUpper()=="NO READ")
                 {
                     ResultCode = "98";
-                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         string.IsNullOrWhiteSpace(smq.Proc)
@@ -675,7 +675,7 @@ namespace WarehouseControlSystem.Bel
                 }
                 else
                 {
-                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                     string outValue1 = "";
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
@@ -703,7 +703,7 @@ namespace WarehouseControlSystem.Bel
                     strReceiveData.ToUpper()=="NO READ")
                 {
                     ResultCode = "98";
-                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         procName, new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
@@ -711,7 +711,7 @@ namespace WarehouseControlSystem.Bel
                 }
                 else
                 {
-                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                     string outValue1 = "";
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
@@ -732,7 +732,7 @@ namespace WarehouseControlSystem.Bel
                     strReceiveData.ToUpper()=="NO READ")
                 {
                     ResultCode = "98";
-                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         string.IsNullOrWhiteSpace(smq.Proc)
@@ -742,7 +742,7 @@ namespace WarehouseControlSystem.Bel
                 }
                 else
                 {
-                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                     string outValue1 = "";
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
@@ -764,7 +764,7 @@ namespace WarehouseControlSystem.Bel
                     strReceiveData.ToUpper()=="NO READ")
                 {
                     ResultCode = "98";
-                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         string.IsNullOrWhiteSpace(smq.Proc)
@@ -774,7 +774,7 @@ namespace WarehouseControlSystem.Bel
                 }
                 else
                 {
-                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                     string outValue1 = "";
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
@@ -796,7 +796,7 @@ namespace WarehouseControlSystem.Bel
                     strReceiveData.ToUpper()=="NO READ")
                 {
                     ResultCode = "98";
-                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     if (!string.IsNullOrWhiteSpace(smq.Proc))
                     db.Ado.UseStoredProcedure().ExecuteCommand(
@@ -822,7 +822,7 @@ namespace WarehouseControlSystem.Bel
                     strReceiveData.ToUpper()=="NO READ")
                 {
                     ResultCode = "98";
-                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         string.IsNullOrWhiteSpace(smq.Proc)
@@ -832,7 +832,7 @@ namespace WarehouseControlSystem.Bel
                 }
                 else
                 {
-                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                     string outValue1 = "";
 
                     // The indexer throws if Remark does not name a scanner registered at Start
@@ -861,7 +861,7 @@ namespace WarehouseControlSystem.Bel
                     strReceiveData.ToUpper()=="NO READ")
                 {
                     ResultCode = "98";
-                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         string.IsNullOrWhiteSpace(smq.Proc)
@@ -907,7 +907,7 @@ namespace WarehouseControlSystem.Bel
                     else
                     {
                         ResultCode = fhtd;
-                        var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                        var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                         db.Ado.UseStoredProcedure().ExecuteCommand(
                             string.IsNullOrWhiteSpace(smq.Proc)
                                 ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
@@ -926,7 +926,7 @@ namespace WarehouseControlSystem.Bel
                     strReceiveData.ToUpper()=="NO READ")
                 {
                     ResultCode = "98";
-                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         string.IsNullOrWhiteSpace(smq.Proc)
@@ -937,7 +937,7 @@ namespace WarehouseControlSystem.Bel
                 else
                 {
                     var addr = 0;
-                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                    var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                     // Remark has the form "weightRegister_plcAddress". For "120_5", the weight is
                     // read from register 120. The second part is only checked for being a number.
                     // Remark without an underscore throws at Split(...)[1].
@@ -1208,7 +1208,7 @@ namespace WarehouseControlSystem.Bel
             {
             try
             {
-                var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
+                var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
                 var result = db.Ado.UseStoredProcedure().GetString(
                     "Proc_xjrw_WCS");
                 if (result.Trim() == "1")

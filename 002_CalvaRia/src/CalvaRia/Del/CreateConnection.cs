@@ -55,7 +55,7 @@ namespace CalvaRia.Del
         /// 任务SqlServer数据库连接
         /// </summary>
         /// <returns></returns>
-        public static ConnectionConfig CreateFromConfig()
+        public static ConnectionConfig CreateTaskSqlConfig()
         {
             if (string.IsNullOrEmpty(TaskSqlStr))
             {
