@@ -27,16 +27,16 @@ namespace ElroLia.WCSModel
         {
             // Keys match the integer values of EFbkType; key 5, the TCP scale type, maps to an
             // empty procedure name.
-            smqProc.Add(0, "P_WcsPx");
-            smqProc.Add(1, "P_WcsJhk");
-            smqProc.Add(2, "P_WcsFhk");
-            smqProc.Add(3, "P_WcsJihk");
-            smqProc.Add(4, "P_WcsRkk");
-            smqProc.Add(5, "");
-            smqProc.Add(6, "P_WcsCz");
-            smqProc.Add(7, "P_WcsFhtResult");
+            smqProc.Add((int)EFbkType.派箱, "P_WcsPx");
+            smqProc.Add((int)EFbkType.拣货口, "P_WcsJhk");
+            smqProc.Add((int)EFbkType.复核口, "P_WcsFhk");
+            smqProc.Add((int)EFbkType.集货口, "P_WcsJihk");
+            smqProc.Add((int)EFbkType.入库口, "P_WcsRkk");
+            smqProc.Add((int)EFbkType.TCP电子秤, "");
+            smqProc.Add((int)EFbkType.TCP电子秤集货口, "P_WcsCz");
+            smqProc.Add((int)EFbkType.自动分配复核口, "P_WcsFhtResult");
             // Keys 6 and 8 share the same procedure.
-            smqProc.Add(8, "P_WcsCz");
+            smqProc.Add((int)EFbkType.PLC电子秤集货口, "P_WcsCz");
 
 
         }
