@@ -26,9 +26,9 @@ namespace CalvaRia.Del
         //读取的方式
         public string ReadValue(string section, string key)
         {
-            System.Text.StringBuilder temp = new System.Text.StringBuilder(255);
-            GetPrivateProfileString(section, key, "", temp, 255, this.sPath);
-            return temp.ToString();
+            System.Text.StringBuilder buffer = new System.Text.StringBuilder(255);
+            GetPrivateProfileString(section, key, "", buffer, 255, this.sPath);
+            return buffer.ToString();
         }
         public void DeleteKey(string section, string key)
         {
