@@ -105,7 +105,7 @@ namespace WarehouseControlSystem.Bel
                 {
                     // One thread per scanner row; each thread blocks on its own socket, so a
                     // silent scanner does not hold up the others.
-                    Thread thread = new Thread(ad);
+                    Thread thread = new Thread(StartSmq);
                     thread.SetApartmentState(ApartmentState.MTA);
                     //设为后台线程这样当 Main函数运行完毕就自动结束
                     thread.IsBackground = true;
@@ -134,7 +134,7 @@ namespace WarehouseControlSystem.Bel
         /// 排程任务码员工具
         /// </summary>
         /// <param name="obj"></param>
-        private void ad(object obj)
+        private void StartSmq(object obj)
         {
             try
             {
