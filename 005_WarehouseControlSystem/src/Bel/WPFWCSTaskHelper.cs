@@ -106,9 +106,9 @@ namespace WarehouseControlSystem.Bel
                 // Only rows with this state enter the round-robin list, and each one starts at
                 // state 0 so it can be chosen until tiFhtHlx reports otherwise.
                 FhtList = db.Queryable<ElroLia.WCSModel.FhtTable>().Where(d=>d.FhtState=="启用").ToList();
-                foreach (var VARIABLE in FhtList)
+                foreach (var fht in FhtList)
                 {
-                    FhtState[VARIABLE.Fht] = 0;
+                    FhtState[fht.Fht] = 0;
                 }
                 // fhtNum is the wrap point for nowFhtIndex in the round-robin of DoMsg. With zero
                 // enabled stations, FhtList[nowFhtIndex] there throws, and the exception is caught
@@ -310,9 +310,9 @@ namespace WarehouseControlSystem.Bel
                 }
 
                 var data = wCS.Read(DeviceID, (ushort) tsj.FirstLevelPlc, 1);
-                var str = data[0];
-                SetTips(tsj.LiftUpgradeNo, str.ToString(), "提升机出口状态正常", true, "", EMsgType.TsjXc);
-                ssHttpState = SendHttp(tsj.Url, "0", ref msg, 1, str.ToString());
+                var exitValue = data[0];
+                SetTips(tsj.LiftUpgradeNo, exitValue.ToString(), "提升机出口状态正常", true, "", EMsgType.TsjXc);
+                ssHttpState = SendHttp(tsj.Url, "0", ref msg, 1, exitValue.ToString());
                 if (ssHttpState != ETsjHttpState.Ok && ssHttpState != ETsjHttpState.Empty)
                 {
                     SetTips(tsj.LiftUpgradeNo, "发生异常", "HTTP返回异常：" + msg, false, "", EMsgType.TsjXc);
@@ -477,13 +477,13 @@ namespace WarehouseControlSystem.Bel
                 {
                     if (vs[i] != 0)
                     {
-                        var len = jkStart + i;
+                        var addr = jkStart + i;
                         // A nonzero register inside the block must have a YjJkTable row, or
                         // .Remark throws and the catch below reports the exception.
-                        var re = YjJkList.FirstOrDefault(d => d.Plc == len.ToString()).Remark;
+                        var remark = YjJkList.FirstOrDefault(d => d.Plc == addr.ToString()).Remark;
                         // A value of 1 is shown as a fault. Any other nonzero value is shown as
                         // stopped.
-                        msg += re + (vs[i] == 1 ? "发生故障;" : "已停止");
+                        msg += remark + (vs[i] == 1 ? "发生故障;" : "已停止");
                     }
                 }
 
@@ -895,10 +895,10 @@ namespace WarehouseControlSystem.Bel
                         } while (fhtdState == 1 && ++tries < fhtNum);
                     }
 
-                    int fhintfhtd;
+                    int fhtNo;
                     // The station number is written to a PLC register, so it must be numeric. A
                     // non-numeric station leaves ResultCode empty and nothing is written.
-                    if (!int.TryParse(fhtd,out fhintfhtd))
+                    if (!int.TryParse(fhtd,out fhtNo))
                     {
                         SetTips(smq.SmqSerialNo, "发生异常", smq.SmqSerialNo + "号扫码器对应复核台编号必须是数字",
                             false,
