@@ -283,7 +283,7 @@ namespace WarehouseControlSystem.Bel
                                             // Checks that every target port parses before the
                                             // int.Parse in the Any below, which would throw on the
                                             // first non-numeric Tckid.
-                                            flag &= int.TryParse(d.Tckid, out int a);
+                                            flag &= int.TryParse(d.Tckid, out _);
                                         });
                                         if (flag == false)
                                         {
@@ -401,16 +401,16 @@ namespace WarehouseControlSystem.Bel
                                         {
                                             toRow = strReceiveData.Substring(1, 2);
                                         }
-                                        // If TryParse fails, toRow1 is 0, so a code with no r or b
+                                        // If TryParse fails, toRowNo is 0, so a code with no r or b
                                         // prefix goes to 2 unless the mapped port is 0.
-                                        int.TryParse(toRow, out int toRow1);
+                                        int.TryParse(toRow, out int toRowNo);
 
                                         //“R_toRow_”面单不完好 “R_ycrow_”箱子到了错误的入库口
 
                                         string msg = "99";
                                         // 1 means the box is at its intended inbound row;
                                         // otherwise 2 sends it on.
-                                        if (fbk == toRow1)
+                                        if (fbk == toRowNo)
                                         {
                                             msg = "1";
                                         }
@@ -568,12 +568,12 @@ namespace WarehouseControlSystem.Bel
         {
             // Each entry gets a millisecond timestamp and is queued for the main form to display,
             // so worker threads never touch UI controls themselves.
-            string tips1 = "--" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss.fff") + "\r\n";
-            tips1 += "--" + tips + "\r\n\r\n";
+            string text = "--" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss.fff") + "\r\n";
+            text += "--" + tips + "\r\n\r\n";
             QueTips.Tips.Enqueue(new QueueModel()
             {
                 Type = 0,
-                Msg = tips1
+                Msg = text
             });
         }
     }

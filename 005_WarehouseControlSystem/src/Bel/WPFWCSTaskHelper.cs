@@ -531,16 +531,16 @@ namespace WarehouseControlSystem.Bel
                                 var yuanshi = Encoding.ASCII.GetString(buffer);
                                 var strReceiveData = yuanshi.Replace("\0", "").Replace("\r", "").Replace("\n", "");
                                 // strReceiveData keeps the frame markers for the display text, and
-                                // strReceiveData1 is the bare code list passed to the procedures.
-                                var strReceiveData1 = strReceiveData.Replace("{[<", "").Replace(">]}", ",");
-                                if (strReceiveData1.EndsWith(","))
+                                // codes is the bare code list passed to the procedures.
+                                var codes = strReceiveData.Replace("{[<", "").Replace(">]}", ",");
+                                if (codes.EndsWith(","))
                                 {
-                                    strReceiveData1 = strReceiveData1.Substring(0, strReceiveData1.Length - 1);
+                                    codes = codes.Substring(0, codes.Length - 1);
                                 }
 
                                 // A read that held only markers, line ends or padding is skipped
                                 // without any PLC write.
-                                if (strReceiveData1 == "")
+                                if (codes == "")
                                 {
                                     continue;
                                 }
@@ -549,7 +549,7 @@ namespace WarehouseControlSystem.Bel
                                 // socket errors in the outer catch close it and reconnect.
                                 try
                                 {
-                                    DoMsg(strReceiveData, strReceiveData1, smq);
+                                    DoMsg(strReceiveData, codes, smq);
                                 }
                                 catch (Exception ex)
                                 {
@@ -607,7 +607,7 @@ namespace WarehouseControlSystem.Bel
             if (type == ElroLia.WCSModel.EFbkType.派箱)
             {
                 var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
-                string outValue1 = "";
+                string result = "";
                 // @out_Zzx is an output parameter. Its value is read only after ExecuteCommand
                 // returns.
                 var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
@@ -616,10 +616,10 @@ namespace WarehouseControlSystem.Bel
                         ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
                         : smq.Proc, new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
                     outValue);
-                outValue1 = outValue.Value?.ToString();
+                result = outValue.Value?.ToString();
 
                 var tips = "";
-                switch (outValue1)
+                switch (result)
                 {
                     case "888":
                         tips = "没有扫到箱子;";
@@ -645,7 +645,7 @@ namespace WarehouseControlSystem.Bel
                 guocheng = "派箱结果【" + tips + "】";
                 // Only "000" sends 1 to the PLC. "001" is shown as a normal dispatch, but it sends
                 // 0 like the error codes.
-                if (outValue1.Trim() == "000")
+                if (result.Trim() == "000")
                 {
                     ResultCode = "1";
                 }
@@ -676,19 +676,19 @@ namespace WarehouseControlSystem.Bel
                 else
                 {
                     var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
-                    string outValue1 = "";
+                    string result = "";
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         string.IsNullOrWhiteSpace(smq.Proc)
                             ? ElroLia.WCSModel.SmqProcDic.Instence.smqProc[smq.FbkType]
                             : smq.Proc, new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
                         outValue);
-                    outValue1 = outValue.Value?.ToString();
+                    result = outValue.Value?.ToString();
                     // A result of "3" means right transfer, "1" means transfer, and anything else,
                     // null included, means straight on.
-                    guocheng = "获得结果是【" + outValue1 + "】," + (outValue1 == "3" ? "右移载" : outValue1 == "1" ? "移载" : "直行");
-                    zzzDisPath = (outValue1 == "3" ? "右移载" : outValue1 == "1" ? "移载" : "直行") ?? "";
-                    ResultCode = outValue1;
+                    guocheng = "获得结果是【" + result + "】," + (result == "3" ? "右移载" : result == "1" ? "移载" : "直行");
+                    zzzDisPath = (result == "3" ? "右移载" : result == "1" ? "移载" : "直行") ?? "";
+                    ResultCode = result;
                 }
             }
 
@@ -712,16 +712,16 @@ namespace WarehouseControlSystem.Bel
                 else
                 {
                     var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
-                    string outValue1 = "";
+                    string result = "";
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         procName,
                         new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
                         outValue);
-                    outValue1 = outValue.Value?.ToString();
-                    guocheng = "获得结果是【" + outValue1 + "】,将去往【" + outValue1 + "】号复核台";
-                    zzzDisPath = "【" + outValue1 + "】号台";
-                    ResultCode = outValue1;
+                    result = outValue.Value?.ToString();
+                    guocheng = "获得结果是【" + result + "】,将去往【" + result + "】号复核台";
+                    zzzDisPath = "【" + result + "】号台";
+                    ResultCode = result;
                 }
             }
 
@@ -743,7 +743,7 @@ namespace WarehouseControlSystem.Bel
                 else
                 {
                     var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
-                    string outValue1 = "";
+                    string result = "";
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         string.IsNullOrWhiteSpace(smq.Proc)
@@ -751,10 +751,10 @@ namespace WarehouseControlSystem.Bel
                             : smq.Proc,
                         new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
                         outValue);
-                    outValue1 = outValue.Value?.ToString();
-                    guocheng = "获得结果是【" + outValue1 + "】," + (outValue1 == "3" ? "右移载" : outValue1 == "1" ? "移载" : "直行");
-                    zzzDisPath = (outValue1 == "3" ? "右移载" : outValue1 == "1" ? "移载" : "直行") ?? "";
-                    ResultCode = outValue1;
+                    result = outValue.Value?.ToString();
+                    guocheng = "获得结果是【" + result + "】," + (result == "3" ? "右移载" : result == "1" ? "移载" : "直行");
+                    zzzDisPath = (result == "3" ? "右移载" : result == "1" ? "移载" : "直行") ?? "";
+                    ResultCode = result;
                 }
             }
             
@@ -775,7 +775,7 @@ namespace WarehouseControlSystem.Bel
                 else
                 {
                     var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
-                    string outValue1 = "";
+                    string result = "";
                     var outValue = new SqlSugar.SugarParameter("@out_Zzx", null, true);
                     db.Ado.UseStoredProcedure().ExecuteCommand(
                         string.IsNullOrWhiteSpace(smq.Proc)
@@ -783,10 +783,10 @@ namespace WarehouseControlSystem.Bel
                             : smq.Proc,
                         new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo), new SqlSugar.SugarParameter("@ZZXID", strReceiveData),
                         outValue);
-                    outValue1 = outValue.Value?.ToString();
-                    guocheng = "获得结果是【" + outValue1 + "】," + (outValue1 == "3" ? "右移载" : outValue1 == "1" ? "移载" : "直行");
-                    zzzDisPath = (outValue1 == "3" ? "右移载" : outValue1 == "1" ? "移载" : "直行") ?? "";
-                    ResultCode = outValue1;
+                    result = outValue.Value?.ToString();
+                    guocheng = "获得结果是【" + result + "】," + (result == "3" ? "右移载" : result == "1" ? "移载" : "直行");
+                    zzzDisPath = (result == "3" ? "右移载" : result == "1" ? "移载" : "直行") ?? "";
+                    ResultCode = result;
                 }
             }
 
@@ -833,7 +833,7 @@ namespace WarehouseControlSystem.Bel
                 else
                 {
                     var db = new SqlSugar.SqlSugarClient(CreateConnection.CreateFromConfig());
-                    string outValue1 = "";
+                    string result = "";
 
                     // The indexer throws if Remark does not name a scanner registered at Start
                     // with FbkType 5.
@@ -848,10 +848,10 @@ namespace WarehouseControlSystem.Bel
                         outValue);
                     // The weight is cleared after use, so the next box does not reuse it.
                     DzcValueDic[smq.Remark] = "";
-                    outValue1 = outValue.Value?.ToString();
-                    guocheng = "获得结果是【" + outValue1 + "】,去往【" + outValue1 + "】号集货口";
-                    zzzDisPath = outValue1 + "号口";
-                    ResultCode = outValue1;
+                    result = outValue.Value?.ToString();
+                    guocheng = "获得结果是【" + result + "】,去往【" + result + "】号集货口";
+                    zzzDisPath = result + "号口";
+                    ResultCode = result;
                 }
             }
 
@@ -957,7 +957,7 @@ namespace WarehouseControlSystem.Bel
 
                     var zl = weight.ToString();
 
-                    string outValue1 = "";
+                    string result = "";
                     // Several codes in one read are de-duplicated in first-seen order, so "A,B,A"
                     // queries A and then B.
                     string[] codeArr = strReceiveData.Split(',');
@@ -982,18 +982,18 @@ namespace WarehouseControlSystem.Bel
                             new SqlSugar.SugarParameter("@SMQ", smq.SmqSerialNo),
                             new SqlSugar.SugarParameter("@ZZXZL", string.IsNullOrWhiteSpace(zl)?"0":zl),
                             outValue);
-                        outValue1 = outValue.Value?.ToString();
-                        listStr.Add(outValue1);
+                        result = outValue.Value?.ToString();
+                        listStr.Add(result);
                     }
 
                 // Results are joined in code order. The PLC write below sends each part separately
                 // to the same register.
-                outValue1 = string.Join(",", listStr);
-                    guocheng = "获得结果是【" + outValue1 + "】,去往【" + outValue1 + "】号集货口";
-                    zzzDisPath = outValue1 + "号口";
+                result = string.Join(",", listStr);
+                    guocheng = "获得结果是【" + result + "】,去往【" + result + "】号集货口";
+                    zzzDisPath = result + "号口";
                     // The weight is appended to the displayed code, as in "A,B=12.34".
                     strReceiveData += "=" + zl;
-                    ResultCode = outValue1;
+                    ResultCode = result;
                 }
             }
 
