@@ -160,7 +160,7 @@ namespace WarehouseControlSystem.Bel
                     // Scanners with FbkType 5 get a weight slot keyed by their SMQXh. Scanners of
                     // type 登高集货口查询1 read the slot named in their Remark, so that Remark must match
                     // one of these keys.
-                    if (smq.FbkType == 5)
+                    if (smq.FbkType == (int)EFbkType.TCP电子秤)
                     {
                         DzcValueDic.Add(smq.SmqSerialNo, "");
                     }
