@@ -158,7 +158,7 @@ namespace WarehouseControlSystem.Bel
                     ThreadList.Add(thread);
                     SMQNeedRestartList.Add(smq);
                     // Scanners with FbkType 5 get a weight slot keyed by their SMQXh. Scanners of
-                    // type 登高集货口查询1 read the slot named in their Remark, so that Remark must match
+                    // type TCP电子秤集货口 read the slot named in their Remark, so that Remark must match
                     // one of these keys.
                     if (smq.FbkType == (int)EFbkType.TCP电子秤)
                     {
@@ -807,7 +807,7 @@ namespace WarehouseControlSystem.Bel
                 }
                 else
                 {
-                    // Only the latest weight is stored for this scanner. A later 登高集货口查询1 scanner
+                    // Only the latest weight is stored for this scanner. A later TCP电子秤集货口 scanner
                     // reads it through its Remark and clears it.
                     DzcValueDic[smq.SmqSerialNo] = strReceiveData;
                     SetTips(smq.SmqSerialNo, "【称重中...】", smq.SmqSerialNo + "号称重器正在称重",

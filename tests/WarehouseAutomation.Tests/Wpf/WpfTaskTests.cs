@@ -118,7 +118,7 @@ namespace WarehouseAutomation.Tests.Wpf
             // 集货口: the box's port, none -> 99
             Assert.Equal(8, jh.Scan(plc, 13, "{[<B1>]}"));
             Assert.Equal(99, jh.Scan(plc, 13, "{[<B7>]}"));
-            // 登高集货口查询1 takes the weight its scale (Remark) holds: none yet -> 99; weighed -> the port
+            // TCP电子秤集货口 takes the weight its scale (Remark) holds: none yet -> 99; weighed -> the port
             Assert.Equal(99, dg.Scan(plc, 16, "{[<B1>]}"));
             cz.Send("{[<12.5>]}");
             Assert.True(WcsFixture.WaitFor(() => Tips().Contains("3号称重器正在称重")), Tips());
