@@ -345,13 +345,9 @@ namespace WarehouseControlSystem
                     while ((txt = r.ReadLine()) != null)
                     {
                         Match match = reg.Match(txt);
-                        var index = match.Groups[1].Value;
-                        var _port = match.Groups[2].Value;
-                        var _ip = match.Groups[3].Value;
-                        var _deviceId = match.Groups[4].Value;
-                        ip = _ip;
-                        port = int.Parse(_port);
-                        deviceId = _deviceId;
+                        ip = match.Groups[3].Value;
+                        port = int.Parse(match.Groups[2].Value);
+                        deviceId = match.Groups[4].Value;
                         break;
                     }
                     taskHelper.IP = ip;
