@@ -169,7 +169,7 @@ namespace WarehouseControlSystem
                 // interval, that is usually once a day.
                 if(DateTime.Now.Hour==12)
                 {//中午做一次日志清理
-                    DateTime pairtTime = DateTime.Now.AddDays(-3);
+                    DateTime cutoffTime = DateTime.Now.AddDays(-3);
                     string basePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", "WCS");
                     if (System.IO.Directory.Exists(basePath))
                     {
@@ -180,7 +180,7 @@ namespace WarehouseControlSystem
                             // as yyyy-MM-dd so it can be parsed. Folders three or more days old
                             // are deleted with their contents. A folder name in any other shape
                             // makes the parse throw.
-                            if(Convert.ToDateTime(d.Name.Substring(0,4)+"-"+d.Name.Substring(4,2)+"-"+d.Name.Substring(6))<=pairtTime)
+                            if(Convert.ToDateTime(d.Name.Substring(0,4)+"-"+d.Name.Substring(4,2)+"-"+d.Name.Substring(6))<=cutoffTime)
                             {
                                 d.Delete(true);
                             }
