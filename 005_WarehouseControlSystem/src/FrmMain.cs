@@ -267,9 +267,9 @@ namespace WarehouseControlSystem
                     string content = System.IO.File.ReadAllText("TaskLink");
                     if (!string.IsNullOrEmpty(content))
                     {
-                        var teskLink = JsonConvert.DeserializeObject<CalvaRia.Del.LempTaskLink>(content);
-                        LempLink = teskLink.LempLink;
-                        TaskLink = teskLink.TaskLink;
+                        var lempTaskLink = JsonConvert.DeserializeObject<CalvaRia.Del.LempTaskLink>(content);
+                        LempLink = lempTaskLink.LempLink;
+                        TaskLink = lempTaskLink.TaskLink;
 
                         CreateConnection.TaskSqlIsOracle = TaskLink.LinkType == "Oracle";
                         CreateConnection.LempSqlIsOracle = LempLink.LinkType == "Oracle";
