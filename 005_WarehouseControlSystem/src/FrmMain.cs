@@ -169,7 +169,7 @@ namespace WarehouseControlSystem
                 // interval, that is usually once a day.
                 if(DateTime.Now.Hour==12)
                 {//中午做一次日志清理
-                    DateTime pairtTime = DateTime.Now.AddDays(-3);
+                    DateTime cutoffTime = DateTime.Now.AddDays(-3);
                     string basePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", "WCS");
                     if (System.IO.Directory.Exists(basePath))
                     {
@@ -180,7 +180,7 @@ namespace WarehouseControlSystem
                             // as yyyy-MM-dd so it can be parsed. Folders three or more days old
                             // are deleted with their contents. A folder name in any other shape
                             // makes the parse throw.
-                            if(Convert.ToDateTime(d.Name.Substring(0,4)+"-"+d.Name.Substring(4,2)+"-"+d.Name.Substring(6))<=pairtTime)
+                            if(Convert.ToDateTime(d.Name.Substring(0,4)+"-"+d.Name.Substring(4,2)+"-"+d.Name.Substring(6))<=cutoffTime)
                             {
                                 d.Delete(true);
                             }
@@ -267,9 +267,9 @@ namespace WarehouseControlSystem
                     string content = System.IO.File.ReadAllText("TaskLink");
                     if (!string.IsNullOrEmpty(content))
                     {
-                        var teskLink = JsonConvert.DeserializeObject<CalvaRia.Del.LempTaskLink>(content);
-                        LempLink = teskLink.LempLink;
-                        TaskLink = teskLink.TaskLink;
+                        var lempTaskLink = JsonConvert.DeserializeObject<CalvaRia.Del.LempTaskLink>(content);
+                        LempLink = lempTaskLink.LempLink;
+                        TaskLink = lempTaskLink.TaskLink;
 
                         CreateConnection.TaskSqlIsOracle = TaskLink.LinkType == "Oracle";
                         CreateConnection.LempSqlIsOracle = LempLink.LinkType == "Oracle";
@@ -345,13 +345,9 @@ namespace WarehouseControlSystem
                     while ((txt = r.ReadLine()) != null)
                     {
                         Match match = reg.Match(txt);
-                        var index = match.Groups[1].Value;
-                        var _port = match.Groups[2].Value;
-                        var _ip = match.Groups[3].Value;
-                        var _deviceId = match.Groups[4].Value;
-                        ip = _ip;
-                        port = int.Parse(_port);
-                        deviceId = _deviceId;
+                        ip = match.Groups[3].Value;
+                        port = int.Parse(match.Groups[2].Value);
+                        deviceId = match.Groups[4].Value;
                         break;
                     }
                     taskHelper.IP = ip;
