@@ -20,7 +20,7 @@ namespace CalvaRia.Bel
         /// status flags to both databases. Every pass ends by resetting sqlLock to 0, even after an
         /// exception.
         /// </summary>
-        private void ce()
+        private void RunTaskPass()
         {
             //dzbq_hz需要使用的
             //    带领明细添加之前 处理

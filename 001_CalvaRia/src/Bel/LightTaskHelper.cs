@@ -766,7 +766,7 @@ namespace CalvaRia.Bel
             // not held up. Whatever runs there has to set the flag back to 0, or no later tick
             // will ever fetch again.
             if (Interlocked.Exchange(ref sqlLock, 1) == 1) return;
-            Task.Factory.StartNew(ce);
+            Task.Factory.StartNew(RunTaskPass);
         }
 
         private void tiTaskQueue_Tick(object obj)
