@@ -431,7 +431,7 @@ namespace CalvaRia
             this.亮灯ToolStripMenuItem.Name = "亮灯ToolStripMenuItem";
             this.亮灯ToolStripMenuItem.Size = new System.Drawing.Size(250, 34);
             this.亮灯ToolStripMenuItem.Text = "亮灯1, 1, 11, 223";
-            this.亮灯ToolStripMenuItem.Click += new System.EventHandler(this.ggggToolStripMenuItem_Click);
+            this.亮灯ToolStripMenuItem.Click += new System.EventHandler(this.亮灯ToolStripMenuItem_Click);
             // 
             // 灭灯ToolStripMenuItem
             // 

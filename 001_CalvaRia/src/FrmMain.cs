@@ -540,7 +540,7 @@ namespace CalvaRia
         /// <summary>
         /// Test light-up with fixed sample text on gateway 1.
         /// </summary>
-        private void ggggToolStripMenuItem_Click(object sender, EventArgs e)
+        private void 亮灯ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Bel.LightTaskHelper.LED.AB_AT70P(1, 1, 1, 1, "LB01-01-01", "阿莫西林胶囊冲击颗粒",
                 "20丽x3版x10盒", "云南白药制药厂有限公司", "PH01010101", "盒", "2023-01-12", 10000);
