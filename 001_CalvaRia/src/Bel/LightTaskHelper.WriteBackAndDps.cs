@@ -61,7 +61,7 @@ namespace CalvaRia.Bel
                             SetJPSTips($"开始处理明细Job_no:{job.Job_No},Djbh:{job.djbh},Djsn{job.dj_sn}回写任务");
                         }
                             //处理任务
-                            var sqlTask = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
+                            var sqlLemp = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
                         // bqmx is the same object as job, not a copy. Setting jkbs to 2 here
                         // mutates the queued item itself.
                         var bqmx = job;
@@ -136,7 +136,7 @@ namespace CalvaRia.Bel
                                     Shpgg = bqmx.Shpgg,
                                     yxqz = bqmx.yxqz
                                 }));
-                                sqlTask.Updateable(updates).ExecuteCommand();
+                                sqlLemp.Updateable(updates).ExecuteCommand();
 
                     }
                     else if (obj is FenZuTask)
@@ -152,8 +152,8 @@ namespace CalvaRia.Bel
                         }
 
                         //处理任务
-                        var sqlTask = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
-                        SqlSugarClient slTask = new SqlSugarClient(CreateConnection.CreateFromConfig());
+                        var sqlLemp = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
+                        SqlSugarClient sqlTask = new SqlSugarClient(CreateConnection.CreateFromConfig());
                         var dzbqMxs = fenzu.Details.Select(d => (dzbq_mx)d).ToList();
                         var taskXx = taskHz.FirstOrDefault(d => d.Job_No == fenzu.Job_No);
                         if (taskXx == null)
@@ -219,7 +219,7 @@ namespace CalvaRia.Bel
                                 if (GetTaskType == 2 && LanZiType == 0)
                                 {
                                     //复核台扫描篮子
-                                    var lzhs = sqlTask.Queryable<JianHuoLanZiHao>().Where(d => d.Job_No == dzbqhz.Job_No&&d.bendian==GlobalSetting.bendian).ToList();
+                                    var lzhs = sqlLemp.Queryable<JianHuoLanZiHao>().Where(d => d.Job_No == dzbqhz.Job_No&&d.bendian==GlobalSetting.bendian).ToList();
                                     if (lzhs == null || lzhs.Count == 0)
                                     {
                                         unReturnDataQueue.Enqueue(obj);
@@ -239,7 +239,7 @@ namespace CalvaRia.Bel
                                     // The basket insert runs outside the transaction below. A
                                     // later failure re-queues the summary, and a retry would
                                     // insert these basket rows again.
-                                    slTask.Insertable<zzsk_wms_jhlzh>(zzsk).ExecuteCommand();
+                                    sqlTask.Insertable<zzsk_wms_jhlzh>(zzsk).ExecuteCommand();
 
                                 }
 
@@ -251,10 +251,10 @@ namespace CalvaRia.Bel
                                 }
                                 // Detail lines and the summary are updated in one transaction, so
                                 // a failure leaves neither half written.
-                                slTask.Ado.UseTran(() =>
+                                sqlTask.Ado.UseTran(() =>
                                 {
-                                    slTask.Updateable(dzbqMx).ExecuteCommand();
-                                    slTask.Updateable(dzbqhz).ExecuteCommand();
+                                    sqlTask.Updateable(dzbqMx).ExecuteCommand();
+                                    sqlTask.Updateable(dzbqhz).ExecuteCommand();
                                 });
 
                                 // Marked 9 only after the transaction succeeds, so an exception
@@ -336,8 +336,8 @@ namespace CalvaRia.Bel
         {
             try
             {
-                var sqlTask = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
-                var dzks = sqlTask.Queryable<LempContectTable>().Where(d => (d.TaskType == 6 || d.TaskType == 7) && d.bendian == GlobalSetting.bendian).ToList();
+                var sqlLemp = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
+                var dzks = sqlLemp.Queryable<LempContectTable>().Where(d => (d.TaskType == 6 || d.TaskType == 7) && d.bendian == GlobalSetting.bendian).ToList();
                 dzks.ForEach(d =>
                 {
                     lempList.Add(d);
