@@ -35,8 +35,8 @@ namespace CalvaRia.Bel
 
                 // ToList takes a snapshot, so taskHz.Remove inside the loop does not break the
                 // enumeration.
-                var bqid = taskHz.Where(d => d.jkbs == 9).ToList();
-                foreach (var item in bqid)
+                var writtenBack = taskHz.Where(d => d.jkbs == 9).ToList();
+                foreach (var item in writtenBack)
                 {
                     List<dzbq_hz> hzIsOver = sqlTask.Queryable<dzbq_hz>()
                     .Where(d => d.Job_No == item.Job_No && d.bendian == GlobalSetting.bendian )
@@ -132,8 +132,8 @@ namespace CalvaRia.Bel
                         {
                             // Skips jobs that are already in the pool, so one Job_No is never
                             // added twice.
-                            var task = taskHz.All(s => s.Job_No != d.Job_No);
-                            if (task)
+                            var notInPool = taskHz.All(s => s.Job_No != d.Job_No);
+                            if (notInPool)
                             {
                                 if (mxs == null)
                                 {
@@ -179,16 +179,16 @@ namespace CalvaRia.Bel
                                     else
                                     {
                                         //映射表里获取的东西
-                                        var lemp = cjmx.First();
+                                        var firstMx = cjmx.First();
                                         //获取机械手带领映射
-                                        var formpbqmx = lempList.FirstOrDefault(s => s.Jwh == lemp.jwh)?.FenZu;
+                                        var fenzu = lempList.FirstOrDefault(s => s.Jwh == firstMx.jwh)?.FenZu;
                                         // The job's group comes from the shelf position of its
                                         // first detail only. Without a mapping, the job is logged
                                         // and left out of the pool, and its cache row keeps jkbs
                                         // 1.
-                                        if (formpbqmx == null)
+                                        if (fenzu == null)
                                         {
-                                            SetJPSTips("架位号" + lemp.jwh + "未找到映射信息");
+                                            SetJPSTips("架位号" + firstMx.jwh + "未找到映射信息");
                                         }
                                         else
                                         {
@@ -197,8 +197,8 @@ namespace CalvaRia.Bel
                                                 Job_No = d.Job_No,
                                                 ID = d.ID,
                                                 jkbs = 1,
-                                                Lzh = lemp.lzh,
-                                                Fenzu = formpbqmx,
+                                                Lzh = firstMx.lzh,
+                                                Fenzu = fenzu,
                                                 dzbqHz = new dzbq_hz()
                                                 {
                                                     bgyrq = d.bgyrq,
@@ -258,8 +258,8 @@ namespace CalvaRia.Bel
                             {
                                 //不在正在处理中的单据中
 
-                                var task = taskHz.All(s => s.Job_No != d.Job_No);
-                                if (task)
+                                var notInPool = taskHz.All(s => s.Job_No != d.Job_No);
+                                if (notInPool)
                                 {
                                     SetJPSTips("Job_no：" + d.Job_No + "加入任务池");
                                     var cjmx = bqmx.Where(s => s.Job_No == d.Job_No).Select(s => new dzbq_mx
@@ -318,15 +318,15 @@ namespace CalvaRia.Bel
 
                                         });
                                         //映射表里获取的东西
-                                        var lemp = cjmx.First();
+                                        var firstMx = cjmx.First();
                                         //获取机械手带领映射
-                                        var formpbqmx = lempList.FirstOrDefault(s => s.Jwh == lemp.jwh)?.FenZu;
+                                        var fenzu = lempList.FirstOrDefault(s => s.Jwh == firstMx.jwh)?.FenZu;
                                         // With no group mapping, the header and details are still
                                         // marked 1 and inserted into the cache, but the job does
                                         // not enter the pool.
-                                        if (formpbqmx == null)
+                                        if (fenzu == null)
                                         {
-                                            SetJPSTips("架位号" + lemp.jwh + "未找到映射信息");
+                                            SetJPSTips("架位号" + firstMx.jwh + "未找到映射信息");
                                         }
                                         else
                                         {
@@ -335,8 +335,8 @@ namespace CalvaRia.Bel
                                                 Job_No = d.Job_No,
                                                 ID = d.ID,
                                                 jkbs = 1,//出库状态 
-                                                Lzh = lemp.lzh,
-                                                Fenzu = formpbqmx,
+                                                Lzh = firstMx.lzh,
+                                                Fenzu = fenzu,
                                                 dzbqHz = new dzbq_hz()
                                                 {
                                                     bgyrq = d.bgyrq,
@@ -442,8 +442,8 @@ namespace CalvaRia.Bel
                                     // several groups.
                                     foreach (var m in list)
                                     {
-                                        // tag is true for a line that still has to be picked.
-                                        bool tag = m.jkbs == 1;
+                                        // toPick is true for a line that still has to be picked.
+                                        bool toPick = m.jkbs == 1;
                                         JobMx jobmx = new JobMx
                                         {
                                             shans = m.shans,
@@ -481,7 +481,7 @@ namespace CalvaRia.Bel
                                         {
                                             // Lines that are already picked are sent with State
                                             // true, so only open lines light up.
-                                            jobmx.State = !tag;
+                                            jobmx.State = !toPick;
                                             jobmx.Lemp = lemp;
                                             GroupId = lemp.FenZu;
 
@@ -504,7 +504,7 @@ namespace CalvaRia.Bel
                                                     if (jobMx == null)
                                                     {
                                                         t.Details.Add(jobmx);
-                                                        if (tag)
+                                                        if (toPick)
                                                         {
                                                             t.MxCount += 1;
                                                         }
@@ -532,7 +532,7 @@ namespace CalvaRia.Bel
                                                         jkbs = item.jkbs,
                                                         tms = item.dzbqHz.tms,
                                                         up_bj = item.dzbqHz.up_bj,
-                                                        MxCount = tag ? 1 : 0,
+                                                        MxCount = toPick ? 1 : 0,
                                                         TaskState = EFzTState.Default,
                                                         Details = new List<JobMx>() { jobmx }
                                                     });
@@ -553,7 +553,7 @@ namespace CalvaRia.Bel
                                                     jkbs = item.jkbs,
                                                     tms = item.dzbqHz.tms,
                                                     up_bj = item.dzbqHz.up_bj,
-                                                    MxCount = tag ? 1 : 0,
+                                                    MxCount = toPick ? 1 : 0,
                                                     TaskState = EFzTState.Default,
                                                     Details = new List<JobMx>() { jobmx }
                                                 } });
