@@ -230,18 +230,18 @@ namespace CalvaRia.Bel
                         if (Last_FM == 1)
                         {
                             ///末位复核拍开始蜂鸣声
-                            LempMieData tiem2 = LastFenZuLemp[fenzu];
+                            LempMieData lastLemp = LastFenZuLemp[fenzu];
                             //优先分配灭复核台类型的灯具
                             LempLiangData tempdata = new LempLiangData()
                             {
-                                GatewayID = tiem2.GatewayID,
-                                NodeAddr = tiem2.NodeAddr,
+                                GatewayID = lastLemp.GatewayID,
+                                NodeAddr = lastLemp.NodeAddr,
                                 IsFmq = true,
                                 FmqState = 2,
                                 Ldbs = "O",
                                 Interval = 0,DwSign=null,
-                                DdxsqStr="", ThirdAddr = tiem2.ThirdAddr,
-                                Information = $"最后一个标签启动蜂鸣器:{fenzu}=G:{tiem2.GatewayID}N:{tiem2.NodeAddr}"
+                                DdxsqStr="", ThirdAddr = lastLemp.ThirdAddr,
+                                Information = $"最后一个标签启动蜂鸣器:{fenzu}=G:{lastLemp.GatewayID}N:{lastLemp.NodeAddr}"
                             };
                             // The beeper frame is also kept in LastFmAddr so that it can be
                             // switched off when the checking station is pressed. Without it, the
@@ -258,7 +258,7 @@ namespace CalvaRia.Bel
                     }
                     else if (temptask.TaskState == EFzTState.PaiMieFht)
                     {
-                        LempMieData tieme = LastFenZuLemp[fenzu];
+                        LempMieData lastLemp = LastFenZuLemp[fenzu];
                         //灯联特殊逻辑补货区分，分拣直接灭灯，优先灭灯，便于确认不显示后进行下一步
                         if (GetTaskType == 2)
                         {
@@ -269,18 +269,18 @@ namespace CalvaRia.Bel
                             List<JianHuoLanZiHao> jianhuoList = Client.Queryable<JianHuoLanZiHao>().Where<JianHuoLanZiHao>(d => d.Job_No == chaxun.Job_No && d.bendian == GlobalSetting.bendian).ToList();
                             if (jianhuoList == null || jianhuoList.Count == 0)//不存在未激活的货位
                             {
-                                if (GateLemp[tieme.GatewayID.ToString() + "_" + tieme.NodeAddr].State == 0 && !LiangDengDataQueue.Any(d => d.GatewayID == tieme.GatewayID && d.NodeAddr == tieme.NodeAddr))//拍灭后只补亮一次
+                                if (GateLemp[lastLemp.GatewayID.ToString() + "_" + lastLemp.NodeAddr].State == 0 && !LiangDengDataQueue.Any(d => d.GatewayID == lastLemp.GatewayID && d.NodeAddr == lastLemp.NodeAddr))//拍灭后只补亮一次
                                 LiangDengDataQueue.Enqueue(new LempLiangData()
                                 {
-                                    GatewayID = tieme.GatewayID,
-                                    NodeAddr = tieme.NodeAddr,
+                                    GatewayID = lastLemp.GatewayID,
+                                    NodeAddr = lastLemp.NodeAddr,
                                     IsFmq = false,
                                     CaseUnit = chaxun.fhtbh.Split('-')[0],
                                     PieceUnit = int.Parse(chaxun.fhtbh.Split('-')[1]),
                                     Ldbs = "F",
                                     Interval = 0,DwSign=null,
-                                    DdxsqStr = chaxun.fhtbh, ThirdAddr = tieme.ThirdAddr,
-                                    Information = $"拍灯任务完成F，区域内全部电子标签显示复核台编号{fenzu}=G:{tieme.GatewayID}N:{tieme.NodeAddr}"
+                                    DdxsqStr = chaxun.fhtbh, ThirdAddr = lastLemp.ThirdAddr,
+                                    Information = $"拍灯任务完成F，区域内全部电子标签显示复核台编号{fenzu}=G:{lastLemp.GatewayID}N:{lastLemp.NodeAddr}"
                                 });
                                 continue;
                             }
@@ -289,9 +289,9 @@ namespace CalvaRia.Bel
                         temptask.TaskState = EFzTState.TaskOver;
                             // The result of Trans is queued for reporting instead of the live
                             // JPSFactory entry.
-                            FenZuTask tempTask = ElroLia.Model.TransClass<FenZuTask, FenZuTask>.Trans(temptask);
+                            FenZuTask backTask = ElroLia.Model.TransClass<FenZuTask, FenZuTask>.Trans(temptask);
 
-                            backDataQueue.Enqueue(tempTask);
+                            backDataQueue.Enqueue(backTask);
 
                             // FhtShowBs chooses how the finish is shown. With 1, every label in
                             // the group is switched off. With 2, the checking station number is
@@ -324,35 +324,35 @@ namespace CalvaRia.Bel
                             {
                                 LiangDengDataQueue.Enqueue(new LempLiangData()
                                 {
-                                    GatewayID = tieme.GatewayID,
-                                    NodeAddr = tieme.NodeAddr,
+                                    GatewayID = lastLemp.GatewayID,
+                                    NodeAddr = lastLemp.NodeAddr,
                                     CaseUnit = temptask.fhtbh.Split('-')[0],
                                     PieceUnit =int.Parse( temptask.fhtbh.Split('-')[1]),
                                     Ldbs = "F",
                                     Interval = -3,
                                     DdxsqStr="",DwSign=null,
-                                    ThirdAddr = tieme.ThirdAddr,
-                                    Information = $"拍灭复核台后，灭掉其他显示复核台的标签:{fenzu}=G:{tieme.GatewayID}N:{tieme.NodeAddr}"
+                                    ThirdAddr = lastLemp.ThirdAddr,
+                                    Information = $"拍灭复核台后，灭掉其他显示复核台的标签:{fenzu}=G:{lastLemp.GatewayID}N:{lastLemp.NodeAddr}"
                                 });
                             }
                             if (FhtShowBs == 3)
                             {
                                 if (this.fenzuBjLemp.ContainsKey(fenzu))
                                 {
-                                    foreach (var hh in this.fenzuBjLemp[fenzu])
+                                    foreach (var bjLemp in this.fenzuBjLemp[fenzu])
                                     {
                                         LiangDengDataQueue.Enqueue(new LempLiangData()
                                         {
-                                            GatewayID = hh.GatewayID,
-                                            NodeAddr = int.Parse(hh.NodeAddr),
+                                            GatewayID = bjLemp.GatewayID,
+                                            NodeAddr = int.Parse(bjLemp.NodeAddr),
                                             CaseUnit = temptask.fhtbh.Split('-')[0],
                                             PieceUnit = int.Parse(temptask.fhtbh.Split('-')[1]),
                                             Ldbs = "F",
                                             Interval = -3,
                                             DwSign=null,
                                             DdxsqStr="",
-                                            ThirdAddr = hh.ThirdAddr,
-                                            Information = $"拍灭复核台后，灭掉其他显示复核台的标签:{fenzu}=G:{hh.GatewayID}N:{hh.NodeAddr}"
+                                            ThirdAddr = bjLemp.ThirdAddr,
+                                            Information = $"拍灭复核台后，灭掉其他显示复核台的标签:{fenzu}=G:{bjLemp.GatewayID}N:{bjLemp.NodeAddr}"
                                         });
                                     }
                                 }
@@ -377,8 +377,8 @@ namespace CalvaRia.Bel
                                         Ldbs = "M",
                                         Interval = -3,DwSign=null,
                                         DdxsqStr="",
-                                        ThirdAddr = tieme.ThirdAddr,
-                                        Information = $"拍灭复核台后，灭掉订单显示器:{fenzu}=G:{tieme.GatewayID}N:{tieme.NodeAddr}"
+                                        ThirdAddr = lastLemp.ThirdAddr,
+                                        Information = $"拍灭复核台后，灭掉订单显示器:{fenzu}=G:{lastLemp.GatewayID}N:{lastLemp.NodeAddr}"
                                     });
                                     if (FrmMain.isShowMx == 1) SetJPSTips("灭掉蜂鸣器:" + selectTemp.GatewayID.ToString() + "--" + selectTemp.NodeAddr + "=" + 0.ToString());
                                     LiangDengDataQueue.Enqueue(new LempLiangData()
@@ -390,8 +390,8 @@ namespace CalvaRia.Bel
                                         Ldbs = "M",
                                         Interval = -3,DwSign=null,
                                         DdxsqStr="",
-                                        ThirdAddr = tieme.ThirdAddr,
-                                        Information = $"拍灭复核台后，灭掉蜂鸣器:{fenzu}=G:{tieme.GatewayID}N:{tieme.NodeAddr}"
+                                        ThirdAddr = lastLemp.ThirdAddr,
+                                        Information = $"拍灭复核台后，灭掉蜂鸣器:{fenzu}=G:{lastLemp.GatewayID}N:{lastLemp.NodeAddr}"
                                     });
                                 }
                             }
@@ -418,7 +418,7 @@ namespace CalvaRia.Bel
                                             FmqState = 0,
                                             Ldbs = "M",
                                             Interval = -3,DwSign=null,
-                                            ThirdAddr = tieme.ThirdAddr,
+                                            ThirdAddr = lastLemp.ThirdAddr,
                                             DdxsqStr="",
                                             Information = $"拍灭复核台后，灭掉蜂鸣器:{fenzu}=G:{temp.GatewayID}N:{temp.NodeAddr}"
                                         });
@@ -432,7 +432,7 @@ namespace CalvaRia.Bel
                             {
                                 // Without a recorded address no beeper frame can be built, so this
                                 // case is only logged.
-                                SetJPSTips($"拍灭显示复核台的标签{fenzu}=G:{tieme.GatewayID}N:{tieme.NodeAddr}后，灭掉蜂鸣器发生异常:蜂鸣器地址未记录到当前分组");
+                                SetJPSTips($"拍灭显示复核台的标签{fenzu}=G:{lastLemp.GatewayID}N:{lastLemp.NodeAddr}后，灭掉蜂鸣器发生异常:蜂鸣器地址未记录到当前分组");
                             }
                         }
 
@@ -472,34 +472,34 @@ namespace CalvaRia.Bel
                     if (mx.Lemp.LempType == 6)
                     {
                         // Type 6 labels show at most three digits, so the quantity is sent as a
-                        // run of frames of at most 999 each. For shl = 2500, b goes 1501, then
+                        // run of frames of at most 999 each. For shl = 2500, rest goes 1501, then
                         // 502, then -497, and the frames carry 999, 999 and 502 (502 = -497 +
-                        // 999), which add up to 2500. For shl = 999, b is 0 and one frame of 999
-                        // is sent. For shl = 0, b is -999 and a single frame of 0 is sent. The
+                        // 999), which add up to 2500. For shl = 999, rest is 0 and one frame of 999
+                        // is sent. For shl = 0, rest is -999 and a single frame of 0 is sent. The
                         // do-while always sends at least one frame.
-                        int a = 999;
-                        int b = mx.shl;
+                        int qty = 999;
+                        int rest = mx.shl;
                         do
                         {
-                            b = (b - a);
-                            // a changes only on the last pass, when the remainder is below 999.
+                            rest = (rest - qty);
+                            // qty changes only on the last pass, when the remainder is below 999.
                             // That final frame carries the remainder instead of a full 999.
-                            if (b < 0) { a = b + a; }
+                            if (rest < 0) { qty = rest + qty; }
                             LiangDengDataQueue.Enqueue(new LempLiangData()
                             {
                                 GatewayID = mx.Lemp.GatewayID,
                                 NodeAddr = int.Parse(mx.Lemp.NodeAddr),
                                 CaseUnit = "",
-                                PieceUnit = a,
+                                PieceUnit = qty,
                                 Ldbs = "N",
                                 Interval = 0,
                                 DdxsqStr = mx.jwh,
                                 DwSign = mx.dw,
                                 ThirdAddr = mx.Lemp.ThirdAddr,
-                                Information = $"3位一窗标签亮N-拣货任务-任务{fenzu}=G:{mx.Lemp.GatewayID}N:{mx.Lemp.NodeAddr}Job:{mx.Job_No},ID{mx.ID}数量{a}",
+                                Information = $"3位一窗标签亮N-拣货任务-任务{fenzu}=G:{mx.Lemp.GatewayID}N:{mx.Lemp.NodeAddr}Job:{mx.Job_No},ID{mx.ID}数量{qty}",
                                 ID = mx.ID
                             });
-                        } while (b > 0);
+                        } while (rest > 0);
                     }
                     ///为新逻辑，新表支持的，集成商家的物料数量，货位号，批号，复核台编号全标签显示
                     else if (mx.Lemp.LempType == 8 || mx.Lemp.LempType == 10)
