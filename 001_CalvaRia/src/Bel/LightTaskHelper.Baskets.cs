@@ -123,7 +123,7 @@ namespace CalvaRia.Bel
                         SetJPSTips("存在未回写单据，已回写！" + backTask.Job_No);
                     }
 
-                    // The zone accepts a new basket only once its current task is 整理完成 or the zone
+                    // The zone accepts a new basket only once its current task is TaskOver or the zone
                     // has no entry. Otherwise the labels show "E" plus the current basket number
                     // and the scan is refused.
                     if (OnlyOne.Intence.JPSFactory.ContainsKey(fenzu) && OnlyOne.Intence.JPSFactory[fenzu].TaskState != EFzTState.TaskOver)
@@ -349,7 +349,7 @@ namespace CalvaRia.Bel
                     // where the zone does not take it.
                     matchTaskData.jkbs = 4;
 
-                    // An existing zone takes the task only when it is 整理完成; a zone not yet in
+                    // An existing zone takes the task only when it is TaskOver; a zone not yet in
                     // JPSFactory always takes it. AddTask is expected to create the entry, since
                     // TaskState is set on it straight after.
                     if (OnlyOne.Intence.JPSFactory.ContainsKey(fenzu))
@@ -394,8 +394,8 @@ namespace CalvaRia.Bel
                     }
                 }
 
-                // Mode 2 records the basket only while the zone's task is active, neither 整理完成 nor
-                // 等待整理; otherwise the method returns before the basket number is shown.
+                // Mode 2 records the basket only while the zone's task is active, neither TaskOver nor
+                // Default; otherwise the method returns before the basket number is shown.
                 if (GetTaskType == 2)
                 {
                     if (!OnlyOne.Intence.JPSFactory.ContainsKey(fenzu) ||

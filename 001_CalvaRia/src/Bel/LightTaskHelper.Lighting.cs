@@ -215,7 +215,7 @@ namespace CalvaRia.Bel
 
                         // The state moves on only after all frames are queued. Each task is lit
                         // once, not on every tick. If an exception is thrown before this line, the
-                        // state stays Start and the whole group is queued again on the next tick.
+                        // state stays NeedSendToWork and the whole group is queued again on the next tick.
                         temptask.TaskState = EFzTState.SendToWork;
 
 
@@ -223,7 +223,7 @@ namespace CalvaRia.Bel
 
                     }
                     // This is a separate if rather than an else if, so a group whose state becomes
-                    // LightFht is handled on the same pass.
+                    // ToShowFht is handled on the same pass.
                     if (temptask.TaskState == EFzTState.ToShowFht)
                     {
                         //发初始化亮灯回报

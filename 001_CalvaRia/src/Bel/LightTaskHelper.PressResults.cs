@@ -535,15 +535,15 @@ namespace CalvaRia.Bel
                                 //拍灭该分组最后一个项
                                 lemp.ThirdAddr = readLemp.ThirdAddr;
                                 // The last pressed tag is kept per group, with ThirdAddr taken
-                                // from the configured tag, before the group moves to TagClear. The
-                                // return skips the LedState check below.
+                                // from the configured tag, before the group moves to ToShowFht. The
+                                // return skips the ShowFht check below.
                                 LastFenZuLemp.AddOrUpdate(fenzu, lemp, (string s, LempMieData c) => lemp);
                                 OnlyOne.Intence.JPSFactory[fenzu].TaskState = EFzTState.ToShowFht;
                                 return;
                             }
                         }
-                        // Any other accepted press on a group still in LedState moves it to
-                        // SnedOver.
+                        // Any other accepted press on a group still in ShowFht moves it to
+                        // PaiMieFht.
                         if (OnlyOne.Intence.JPSFactory[fenzu].TaskState == EFzTState.ShowFht)
                         {
                             OnlyOne.Intence.JPSFactory[fenzu].TaskState = EFzTState.PaiMieFht;

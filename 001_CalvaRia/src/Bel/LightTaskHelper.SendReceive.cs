@@ -70,7 +70,7 @@ namespace CalvaRia.Bel
                     {
                         SetJPSTips("依据当前任务实例发送亮灯任务时发生异常：分组内部标签列表中不包含分组" + fenzu);
                         // The task is left unfinished when the group has no tag list, so its state
-                        // does not reach EOver.
+                        // does not reach ShowFht.
                         return;
                     }
                     foreach (var item in fenzuLemp[fenzu])

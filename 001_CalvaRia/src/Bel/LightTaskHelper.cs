@@ -623,7 +623,7 @@ namespace CalvaRia.Bel
                     }
                 }
                 // flag stays true only when every detail already has State true. In that case the
-                // lights are cleared and the state becomes 重取灭灯, instead of resending the
+                // lights are cleared and the state becomes ToShowFht, instead of resending the
                 // unfinished lines.
                 if (flag)
                 {
@@ -726,7 +726,7 @@ namespace CalvaRia.Bel
                      {
                          ((MXSHOW)d).State = false;
                      });
-                    // Setting the state back to 备货任务 lets the lighting side treat the reset
+                    // Setting the state back to NeedSendToWork lets the lighting side treat the reset
                     // details as a fresh task.
                     OnlyOne.Intence.JPSFactory[fenzu].TaskState = TSKSTATE.NeedSendToWork;
                 }
