@@ -76,7 +76,7 @@ namespace CalvaRia.Bel
                     TaskDataModel backTask = taskHz.FirstOrDefault(d => d.dzbqMx.All(a => a.jkbs == 2) && d.Fenzu == fenzu);
                     if (backTask != null)
                     {
-                        List<JobMx> temp = backTask.dzbqMx.Select(m => new JobMx
+                        List<JobMx> backDetails = backTask.dzbqMx.Select(m => new JobMx
                         {
                             shans = m.shans,
                             shl = m.shl,
@@ -115,7 +115,7 @@ namespace CalvaRia.Bel
                                 up_bj = backTask.dzbqHz.up_bj,
                                 MxCount = backTask.dzbqMx.Count,
                                 TaskState = EFzTState.Default,
-                                Details = temp
+                                Details = backDetails
                             }
                         );
                         // Write-back does not stop the scan; the method goes on to check the zone
@@ -163,16 +163,16 @@ namespace CalvaRia.Bel
                     // A task with some lines at jkbs 2 and some not is partly picked. Only the
                     // basket that owns it may continue; any other basket is refused and "E" plus
                     // that basket number is shown.
-                    TaskDataModel JHTask2 = taskHz.FirstOrDefault(d =>
+                    TaskDataModel partTask = taskHz.FirstOrDefault(d =>
                     d.Fenzu == fenzu &&
                     d.dzbqMx.Any(s => s.jkbs == 2) &&
                     d.dzbqMx.Any(s => s.jkbs != 2));
 
-                    if (JHTask2 != null)
+                    if (partTask != null)
                     {
-                        if (JHTask2.Lzh == lz.Lzh)
+                        if (partTask.Lzh == lz.Lzh)
                         {
-                            matchTaskData = JHTask2;
+                            matchTaskData = partTask;
                         }
                         else
                         {
@@ -191,14 +191,14 @@ namespace CalvaRia.Bel
                                             Ldbs = "0",
                                             Interval = 0,
                                             DwSign = null,
-                                            DdxsqStr = "E"+JHTask2.Lzh,
+                                            DdxsqStr = "E"+partTask.Lzh,
                                             ThirdAddr = dzbq.ThirdAddr,
-                                            Information = string.Format("分组{0}存在未完成的任务:{1}=G:{2}N:{3}，篮子号{4}", fenzu, lz.FenZu, dzbq.GatewayID, dzbq.NodeAddr, JHTask2.Lzh)
+                                            Information = string.Format("分组{0}存在未完成的任务:{1}=G:{2}N:{3}，篮子号{4}", fenzu, lz.FenZu, dzbq.GatewayID, dzbq.NodeAddr, partTask.Lzh)
                                         });
                                     }
                                 }
                             }
-                            SetJPSTips("分组" + fenzu + "存在篮子号" + JHTask2.Lzh + "未完成的任务");
+                            SetJPSTips("分组" + fenzu + "存在篮子号" + partTask.Lzh + "未完成的任务");
                             return;
                         }
                     }
@@ -208,18 +208,18 @@ namespace CalvaRia.Bel
                         // With no partly picked task, only tasks of this basket with no line at
                         // jkbs 2 qualify. Tasks of this basket in other zones are kept so their
                         // zone code can be shown.
-                        List<TaskDataModel> lanAka = taskHz.Where(d => d.Lzh == lz.Lzh && d.dzbqMx.All(s => s.jkbs != 2)).ToList();
-                        if (lanAka.Count == 0)
+                        List<TaskDataModel> basketTasks = taskHz.Where(d => d.Lzh == lz.Lzh && d.dzbqMx.All(s => s.jkbs != 2)).ToList();
+                        if (basketTasks.Count == 0)
                         {
                             matchTaskData = null;//fzh=00
                         }
                         else
                         {
-                            matchTaskData = lanAka.FirstOrDefault(d => d.Fenzu == fenzu);
+                            matchTaskData = basketTasks.FirstOrDefault(d => d.Fenzu == fenzu);
                             // When the basket has no task here, the labels show the zone of its
                             // first remaining task plus "0000", for example zone "03" shows
                             // "030000", pointing the picker to that zone.
-                            nextFzh = lanAka.FirstOrDefault()?.Fenzu;
+                            nextFzh = basketTasks.FirstOrDefault()?.Fenzu;
                             if (nextFzh == null)
                                 nextFzh = "00";
                         }
@@ -405,20 +405,20 @@ namespace CalvaRia.Bel
                         return;
                     }
 
-                    FenZuTask dzCat = OnlyOne.Intence.JPSFactory[fenzu];
+                    FenZuTask zoneTask = OnlyOne.Intence.JPSFactory[fenzu];
 
-                    JianHuoLanZiHao db = new JianHuoLanZiHao
+                    JianHuoLanZiHao lanzi = new JianHuoLanZiHao
                     {
                         createtime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-                        fhtbh = dzCat.fhtbh.Split('-')[0],
-                        zcwbh = dzCat.fhtbh.Split('-')[1],
+                        fhtbh = zoneTask.fhtbh.Split('-')[0],
+                        zcwbh = zoneTask.fhtbh.Split('-')[1],
                         zt = 0,
-                        Job_No = dzCat.Job_No,
+                        Job_No = zoneTask.Job_No,
                         lzh = lz.Lzh,
                         is_qr = "否"
                     };
 
-                    backDataQueue.Enqueue(db);
+                    backDataQueue.Enqueue(lanzi);
 
                 }
 
