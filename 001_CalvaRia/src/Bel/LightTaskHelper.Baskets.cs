@@ -263,8 +263,6 @@ namespace CalvaRia.Bel
 
 
                     List<JobMx> details = new List<JobMx>();
-                    // getLzh receives the last line's Job_No but is not read afterwards.
-                    string getLzh = "";
                     foreach (dzbq_mx m in matchTaskData.dzbqMx)
                     {
                         JobMx jobm = new JobMx
@@ -324,7 +322,6 @@ namespace CalvaRia.Bel
                         }
                         else
                             details.Add(jobm);
-                        getLzh = m.Job_No;
                     }
                     //处理分区任务
 

@@ -174,7 +174,6 @@ namespace CalvaRia.Bel
                         try
                         {
                             // Tags are keyed "GatewayID_NodeAddr".
-                            var gatekey = item.GatewayID.ToString() + "_" + item.NodeAddr.ToString();
                             if (!GateLemp.ContainsKey(item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()))
                             {
                                 // The lock is released before this early return. Without that, the

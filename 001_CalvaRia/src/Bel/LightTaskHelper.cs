@@ -286,7 +286,6 @@ namespace CalvaRia.Bel
                                 // gateway 1 node 23 apart from gateway 12 node 3. The first
                                 // mapping row for a given key is the one kept in
                                 // GateLemp.
-                                string key = d.GatewayID + "_" + d.NodeAddr;
                                 if (!GateLemp.ContainsKey(d.GatewayID + "_" + d.NodeAddr))
                                 {
                                     GateLemp.TryAdd(d.GatewayID + "_" + d.NodeAddr, new LempContectData
