@@ -141,31 +141,31 @@ namespace CalvaRia.Bel
                     }
                     else if (obj is FenZuTask)
                     {
-                        var fenzu = obj as FenZuTask;
-                        // Implicit conversions yield the summary record for this database (bh)
+                        var task = obj as FenZuTask;
+                        // Implicit conversions yield the summary record for this database (cacheHz)
                         // and, below, the dzbq_hz record (dzbqhz). Both are marked jkbs 2 before
                         // writing.
-                        BiaoQianHcHz bh = fenzu;
+                        BiaoQianHcHz cacheHz = task;
                         if (FrmMain.isShowMx == 1)
                         {
-                            SetJPSTips("开始处理汇总Job_no:" + fenzu.Job_No + ",fhtbh:" + bh.fhtbh + "回写任务");
+                            SetJPSTips("开始处理汇总Job_no:" + task.Job_No + ",fhtbh:" + cacheHz.fhtbh + "回写任务");
                         }
 
                         //处理任务
                         var sqlLemp = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
                         SqlSugarClient sqlTask = new SqlSugarClient(CreateConnection.CreateFromConfig());
-                        var dzbqMxs = fenzu.Details.Select(d => (dzbq_mx)d).ToList();
-                        var taskXx = taskHz.FirstOrDefault(d => d.Job_No == fenzu.Job_No);
+                        var dzbqMxs = task.Details.Select(d => (dzbq_mx)d).ToList();
+                        var taskXx = taskHz.FirstOrDefault(d => d.Job_No == task.Job_No);
                         if (taskXx == null)
                         {
-                            SetJPSTips(fenzu.Job_No + "未找到汇总");
+                            SetJPSTips(task.Job_No + "未找到汇总");
                             return;
                         }
 
 
-                        dzbq_hz dzbqhz = fenzu;
+                        dzbq_hz dzbqhz = task;
                         dzbqhz.jkbs = 2;
-                                bh.jkbs = 2;
+                                cacheHz.jkbs = 2;
 
                                 List<dzbq_mx> dzbqMx = new List<dzbq_mx>();
 
@@ -546,13 +546,13 @@ namespace CalvaRia.Bel
                                             int lzh = GetBzw(id);
 
                                             //通过设备号和盒子信息绑定，进行发送
-                                            var lemp = LongRasterModelToFhts.FirstOrDefault(d => d.Gsh == gsh && d.Lzh == lzh);
-                                            if (lemp == null)
+                                            var fht = LongRasterModelToFhts.FirstOrDefault(d => d.Gsh == gsh && d.Lzh == lzh);
+                                            if (fht == null)
                                             {
                                                 SetDPSTips($"未找到光栅{gsh}的对应信息");
                                                 continue;
                                             }
-                                            SendSocketClient(lemp.Jwh, false);
+                                            SendSocketClient(fht.Jwh, false);
                                         }
                                     }
                                 }
@@ -707,7 +707,7 @@ namespace CalvaRia.Bel
         private void SendSocketClient(string rData,bool isLamp)
         {
             IPAddress ip = null;
-            Socket ss = null;
+            Socket client = null;
             try
             {
                 foreach (var item in IPTable)
@@ -727,33 +727,33 @@ namespace CalvaRia.Bel
 
 
                 IPEndPoint ipEndPoint = new IPEndPoint(ip, ClientPort);
-                ss = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
              
                 if (FrmMain.isShowMx == 1)
                     SetDPSTips("发送【" + ipEndPoint.Address.ToString() + "】按键:【" + $"{rData}${isLamp}" + "】");
 
 
-                ss.Connect(ipEndPoint);
-                if (ss.Connected)
+                client.Connect(ipEndPoint);
+                if (client.Connected)
                 {
                     //send 数据
                     byte[] sends = Encoding.Unicode.GetBytes($"{rData}${isLamp}");
 
-                    if (ss != null)
+                    if (client != null)
                     {
-                        ss.Send(sends);       //发送数据
+                        client.Send(sends);       //发送数据
                     }
                     byte[] recevice = new byte[1024];
-                    ss.Receive(recevice);
+                    client.Receive(recevice);
                     // The reply is decoded as UTF-16 from the whole 1024-byte buffer. The unused
                     // zero bytes become null characters, which are then stripped.
                     string strRevice = Encoding.Unicode.GetString(recevice);
                     strRevice = strRevice.Replace("\0", "");
 
                     if (FrmMain.isShowMx == 1)
-                        SetDPSTips("接收【" + ss.RemoteEndPoint.ToString() + "】回复:【" + strRevice + "】");
-                    ss.Close();
+                        SetDPSTips("接收【" + client.RemoteEndPoint.ToString() + "】回复:【" + strRevice + "】");
+                    client.Close();
                 }
             }
             catch (SocketException ex)
@@ -768,7 +768,7 @@ namespace CalvaRia.Bel
             }
             finally
             {
-                ss?.Close();
+                client?.Close();
             }
         }
     }
