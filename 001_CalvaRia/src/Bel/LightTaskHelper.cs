@@ -176,16 +176,16 @@ namespace CalvaRia.Bel
                 try
                 {
                     SqlSugarClient db = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
-                    List<LempFenZuTable> list = db.Queryable<LempFenZuTable>().Where((LempFenZuTable d) => d.bendian == GlobalSetting.bendian)
+                    List<LempFenZuTable> fenzuList = db.Queryable<LempFenZuTable>().Where((LempFenZuTable d) => d.bendian == GlobalSetting.bendian)
                         .OrderBy((LempFenZuTable d) => d.XuHao, OrderByType.Asc)
                         .ToList();
-                    if (list == null || list.Count == 0)
+                    if (fenzuList == null || fenzuList.Count == 0)
                     {
                         SetJPSTips("未获取到分组信息,请先维护分组");
                     }
                     else
                     {
-                        list.ForEach(delegate (LempFenZuTable d)
+                        fenzuList.ForEach(delegate (LempFenZuTable d)
                         {
                             fenzuConCurrent.Add(d);
                         });
@@ -322,18 +322,18 @@ namespace CalvaRia.Bel
                             }
                             if (lempsInWarehouse.Any((LempContectTable d) => d.IsRfid))
                             {
-                                List<RfidBindHumanTable> list2 = db.Queryable<RfidBindHumanTable>().Where((RfidBindHumanTable d) => d.bendian == GlobalSetting.bendian)
+                                List<RfidBindHumanTable> pickers = db.Queryable<RfidBindHumanTable>().Where((RfidBindHumanTable d) => d.bendian == GlobalSetting.bendian)
                                     .ToList();
-                                if (list2 == null || list2.Count == 0)
+                                if (pickers == null || pickers.Count == 0)
                                 {
                                     SetJPSTips("未获取到拣货员信息,请先维护拣货员");
                                     // This return stops startup before any driver or timer is
                                     // started, whenever RFID tags exist but no picker is on file.
                                     return;
                                 }
-                                foreach (RfidBindHumanTable item2 in list2)
+                                foreach (RfidBindHumanTable picker in pickers)
                                 {
-                                    DzyNameList.TryAdd(item2.UID, item2.DzyName);
+                                    DzyNameList.TryAdd(picker.UID, picker.DzyName);
                                 }
                             }
                             if (GlobalSetting.cj == EBqCj.ShangShang)
@@ -341,19 +341,19 @@ namespace CalvaRia.Bel
                                 var wgList = (from d in lempsInWarehouse
                                               where d.LempType == 10
                                               select new { d.GatewayID, d.NodeAddr }).Distinct().ToList();
-                                foreach (var item3 in wgList)
+                                foreach (var pageTag in wgList)
                                 {
                                     // NodeAddr is stored as a string and must parse as an integer.
                                     // One bad value throws and ends startup through the catch
                                     // below.
-                                    LED.LoadPage(item3.GatewayID, int.Parse(item3.NodeAddr));
+                                    LED.LoadPage(pageTag.GatewayID, int.Parse(pageTag.NodeAddr));
                                 }
                                 var rfidList = (from d in lempsInWarehouse
                                                 where d.IsRfid
                                                 select new { d.GatewayID, d.NodeAddr }).Distinct().ToList();
-                                foreach (var item4 in rfidList)
+                                foreach (var rfidTag in rfidList)
                                 {
-                                    LED.AB_TAG_RFID(item4.GatewayID, int.Parse(item4.NodeAddr), 1);
+                                    LED.AB_TAG_RFID(rfidTag.GatewayID, int.Parse(rfidTag.NodeAddr), 1);
                                 }
                                 if (Last_FM == 1)
                                 {
@@ -361,11 +361,11 @@ namespace CalvaRia.Bel
                                 }
                                 if (Jyzcj)
                                 {
-                                    foreach (LempContectTable item5 in lempsInWarehouse)
+                                    foreach (LempContectTable lemp in lempsInWarehouse)
                                     {
-                                        if (item5.LempType == 0 || item5.LempType == 4 || item5.LempType == 5 || item5.LempType == 6)
+                                        if (lemp.LempType == 0 || lemp.LempType == 4 || lemp.LempType == 5 || lemp.LempType == 6)
                                         {
-                                            LED.AB_TAG_mode(item5.GatewayID, int.Parse(item5.NodeAddr));
+                                            LED.AB_TAG_mode(lemp.GatewayID, int.Parse(lemp.NodeAddr));
                                         }
                                     }
                                 }
@@ -586,7 +586,7 @@ namespace CalvaRia.Bel
                 // This throws if the zone has no current task. The catch below only reports that
                 // as a resend error.
                 FenZuTask fZTask = OnlyOne.Intence.JPSFactory[fenzu];
-                bool flag = true;
+                bool allPicked = true;
                 // Each detail whose State is false gets an "off" request, and anything still
                 // waiting for its tag is dropped. That way the resend does not light the tag
                 // twice.
@@ -594,7 +594,7 @@ namespace CalvaRia.Bel
                                        where !((MXSHOW)d).State
                                        select d)
                 {
-                    flag = false;
+                    allPicked = false;
                     LiangDengDataQueue.Enqueue(new LempLiangData
                     {
                         GatewayID = item.Lemp.GatewayID,
@@ -621,42 +621,42 @@ namespace CalvaRia.Bel
                         while (result != null);
                     }
                 }
-                // flag stays true only when every detail already has State true. In that case the
+                // allPicked stays true only when every detail already has State true. In that case the
                 // lights are cleared and the state becomes ToShowFht, instead of resending the
                 // unfinished lines.
-                if (flag)
+                if (allPicked)
                 {
                     if (hasOrderShine)
                     {
                         if (FenOrderShine.ContainsKey(fenzu))
                         {
-                            foreach (LempContectTable item2 in FenOrderShine[fenzu])
+                            foreach (LempContectTable orderLemp in FenOrderShine[fenzu])
                             {
                                 LiangDengDataQueue.Enqueue(new LempLiangData
                                 {
-                                    GatewayID = item2.GatewayID,
-                                    NodeAddr = int.Parse(item2.NodeAddr),
+                                    GatewayID = orderLemp.GatewayID,
+                                    NodeAddr = int.Parse(orderLemp.NodeAddr),
                                     IsFmq = false,
                                     PieceUnit = 0,
                                     Ldbs = "M",
                                     Interval = -3,
                                     DdxsqStr = "",
                                     DwSign = null,
-                                    ThirdAddr = item2.ThirdAddr,
-                                    Information = $"重启任务，订单显示器显示灭灯{fenzu}=G:{item2.GatewayID}N:{item2.NodeAddr}",
+                                    ThirdAddr = orderLemp.ThirdAddr,
+                                    Information = $"重启任务，订单显示器显示灭灯{fenzu}=G:{orderLemp.GatewayID}N:{orderLemp.NodeAddr}",
                                 });
                                 LiangDengDataQueue.Enqueue(new LempLiangData
                                 {
-                                    GatewayID = item2.GatewayID,
-                                    NodeAddr = int.Parse(item2.NodeAddr),
+                                    GatewayID = orderLemp.GatewayID,
+                                    NodeAddr = int.Parse(orderLemp.NodeAddr),
                                     IsFmq = true,
                                     FmqState = 0,
                                     Ldbs = "M",
                                     Interval = -3,
-                                    ThirdAddr = item2.ThirdAddr,
+                                    ThirdAddr = orderLemp.ThirdAddr,
                                     DdxsqStr = "",
                                     DwSign = null,
-                                    Information = $"重启任务，蜂鸣器停掉{fenzu}=G:{item2.GatewayID}N:{item2.NodeAddr}"
+                                    Information = $"重启任务，蜂鸣器停掉{fenzu}=G:{orderLemp.GatewayID}N:{orderLemp.NodeAddr}"
                                 });
                             }
                         }
@@ -669,20 +669,20 @@ namespace CalvaRia.Bel
                         {
                             SetJPSTips("依据当前任务实例发送亮灯任务时发生异常：分组内部标签列表中不包含分组" + fenzu);
                         }
-                        foreach (LempContectTable item3 in fenzuLemp[fenzu])
+                        foreach (LempContectTable lemp in fenzuLemp[fenzu])
                         {
                             LiangDengDataQueue.Enqueue(new LempLiangData
                             {
-                                GatewayID = item3.GatewayID,
-                                NodeAddr = int.Parse(item3.NodeAddr),
+                                GatewayID = lemp.GatewayID,
+                                NodeAddr = int.Parse(lemp.NodeAddr),
                                 CaseUnit = ((FZHC)fZTask).fhtbh.Split('-')[0],
                                 PieceUnit = int.Parse(((FZHC)fZTask).fhtbh.Split('-')[1]),
                                 Ldbs = "M",
                                 Interval = -3,
                                 DdxsqStr = "",
                                 DwSign = null,
-                                ThirdAddr = item3.ThirdAddr,
-                                Information = $"重启任务，区域内全部电子标签灭掉{fenzu}=G:{item3.GatewayID}N:{item3.NodeAddr}",
+                                ThirdAddr = lemp.ThirdAddr,
+                                Information = $"重启任务，区域内全部电子标签灭掉{fenzu}=G:{lemp.GatewayID}N:{lemp.NodeAddr}",
                             });
                         }
                     }
@@ -692,20 +692,20 @@ namespace CalvaRia.Bel
                         {
                             SetJPSTips("依据当前任务实例发送亮灯任务时发生异常：分组内部标签列表中不包含分组" + fenzu);
                         }
-                        foreach (LempContectTable item4 in fenzuBjLemp[fenzu])
+                        foreach (LempContectTable bjLemp in fenzuBjLemp[fenzu])
                         {
                             LiangDengDataQueue.Enqueue(new LempLiangData
                             {
-                                GatewayID = item4.GatewayID,
-                                NodeAddr = int.Parse(item4.NodeAddr),
+                                GatewayID = bjLemp.GatewayID,
+                                NodeAddr = int.Parse(bjLemp.NodeAddr),
                                 CaseUnit = ((FZHC)fZTask).fhtbh.Split('-')[0],
                                 PieceUnit = int.Parse(((FZHC)fZTask).fhtbh.Split('-')[1]),
                                 Ldbs = "M",
                                 Interval = -3,
                                 DdxsqStr = "",
                                 DwSign = null,
-                                ThirdAddr = item4.ThirdAddr,
-                                Information = $"重启任务，区域内标记的电子标签灭掉{fenzu}=G:{item4.GatewayID}N:{item4.NodeAddr}",
+                                ThirdAddr = bjLemp.ThirdAddr,
+                                Information = $"重启任务，区域内标记的电子标签灭掉{fenzu}=G:{bjLemp.GatewayID}N:{bjLemp.NodeAddr}",
                             });
                         }
                     }
