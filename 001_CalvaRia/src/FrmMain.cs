@@ -236,8 +236,8 @@ namespace CalvaRia
                 }
                 if (text.Length > 8)
                 {
-                    bool.TryParse(text[8], out bool hj);
-                    ltHelper.Jyzcj = hj;
+                    bool.TryParse(text[8], out bool jyzcj);
+                    ltHelper.Jyzcj = jyzcj;
                 }
             }
 

@@ -42,13 +42,13 @@ namespace CalvaRia.Bel
                 bool isFhLight = FHTLempList.ContainsKey($"{lemp.GatewayID}_{lemp.NodeAddr}");
 
                 string xiangdao = readLemp.XiangDao;
-                int cctype = readLemp.TaskType;
+                int taskType = readLemp.TaskType;
                 string fenzu = readLemp.FenZu;
                 bool isRfidLoc = readLemp.IsRfid;
                 // On swipe-type tasks the tag sends a basket number instead of a quantity. It is
                 // handed to the basket queue with its group, and none of the status handling below
                 // runs for it.
-                if (IsSwipeType(cctype))
+                if (IsSwipeType(taskType))
                 {
                     //下架
                     if (string.IsNullOrWhiteSpace(lemp.Data))
@@ -235,7 +235,7 @@ namespace CalvaRia.Bel
                     // RwcsKjfs 2, the group is restarted and the tag is not relit. Any other value
                     // just relights the tag.
                     SetErrTips($"标签{lemp.GatewayID}-{lemp.NodeAddr}：接收到空拍信号");
-                    if (RwcsKjfs == 1 && hasOrderShine && IsOrderShowType(cctype))
+                    if (RwcsKjfs == 1 && hasOrderShine && IsOrderShowType(taskType))
                     {
                         RestartJPS(readLemp.FenZu);
                     }
@@ -310,7 +310,7 @@ namespace CalvaRia.Bel
                     LightDataRecord.GateLempData[lemp.GatewayID.ToString() + "_" + lemp.NodeAddr].Data = "M";
 
                     //订单完成时恢复订单显示器
-                    if (hasOrderShine && IsOrderShowType(cctype))
+                    if (hasOrderShine && IsOrderShowType(taskType))
                     {
                         // While the group still has open lines, the order display is lit again
                         // with the group's rwbs, so an early press on it does not leave it dark.
@@ -331,7 +331,7 @@ namespace CalvaRia.Bel
                             });
                         }
                     }
-                    if (IsLockTaskType(cctype) & isRfidLoc)//RFID锁定型拣货任务
+                    if (IsLockTaskType(taskType) & isRfidLoc)//RFID锁定型拣货任务
                     {
                         // One press on a locked RFID task confirms every open line in each aisle
                         // linked to this tag.
@@ -440,9 +440,9 @@ namespace CalvaRia.Bel
                                     m.jkbs = 2;
                                     // A quantity that does not parse leaves sjshl as it was, but
                                     // the line is still closed and counted.
-                                    bool f = Int32.TryParse(ccount, out int hj);
-                                    if (f)
-                                        m.sjshl = hj;
+                                    bool parsed = Int32.TryParse(ccount, out int qty);
+                                    if (parsed)
+                                        m.sjshl = qty;
                                     else
                                         SetJPSTips("回写实际拣货数量发生异常，结果是非数字型：lemp.Data-" + lemp.Data + ",data-" + ccount);
                                     m.jhwctime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
@@ -464,7 +464,7 @@ namespace CalvaRia.Bel
                             }//不管是不是本任务所有。表示这个是一个已拍灭标签的灭灯数据。
                         }
 
-                        if (IsPickType(cctype))
+                        if (IsPickType(taskType))
                         {
                             // The aisle counts as finished when every line of this group in the
                             // aisle has State set. An aisle with no lines counts as finished too.

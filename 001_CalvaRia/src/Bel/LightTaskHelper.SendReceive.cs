@@ -294,10 +294,10 @@ namespace CalvaRia.Bel
                                             {
                                                 if (LempType == 8)
                                                 {
-                                                    String stri = "";
+                                                    String text = "";
                                                     if (item.Ldbs == "F")
                                                     {
-                                                        stri = string.Format("{0}-{1},,,,,,,", item.CaseUnit, item.PieceUnit);//M0001-8,001,........；
+                                                        text = string.Format("{0}-{1},,,,,,,", item.CaseUnit, item.PieceUnit);//M0001-8,001,........；
                                                         // The stored text uses the same layout as the AtLed
                                                         // type-10 branch, so ReLightLemp can rebuild the
                                                         // command for either brand.
@@ -310,11 +310,11 @@ namespace CalvaRia.Bel
                                                         if (model != null)
                                                         {
                                                             //M0003,A0003,CP 0001 0 0.05 ,10,A;；
-                                                            stri = string.Format("{0},{1},{2},{3},{4},{5},{6},", model.jwh, model.spmch, model.Shpgg, model.shengccj, model.pihao, item.PieceUnit, model.dw);
+                                                            text = string.Format("{0},{1},{2},{3},{4},{5},{6},", model.jwh, model.spmch, model.Shpgg, model.shengccj, model.pihao, item.PieceUnit, model.dw);
                                                         }
                                                         LightDataRecord.GateLempData[item.GatewayID.ToString() + "_" + item.NodeAddr.ToString()].Data = item.Ldbs + item.PieceUnit.ToString();
                                                     }
-                                                    hsLed.ShowData_One(item.GatewayID, item.NodeAddr, item.Ldbs, item.Interval, stri);
+                                                    hsLed.ShowData_One(item.GatewayID, item.NodeAddr, item.Ldbs, item.Interval, text);
                                                 }
                                             }
                                         }
@@ -529,7 +529,7 @@ namespace CalvaRia.Bel
             try
             {
                 string data = LightDataRecord.GateLempData[gatewayID.ToString() + "_" + nodeAddr.ToString()].Data;
-                var typee = GateLemp[gatewayID.ToString() + "_" + nodeAddr.ToString()].LempType;
+                var lempType = GateLemp[gatewayID.ToString() + "_" + nodeAddr.ToString()].LempType;
                 data = data.Trim();
                 // The first character of the saved data is the display mode, and the rest is
                 // parsed according to that mode. A record whose Data is empty throws here, and the
@@ -539,7 +539,7 @@ namespace CalvaRia.Bel
                 // by default and 3 for lamp type 12, so every Substring below shifts with the tag
                 // type.
                 int n = 2;
-                if (typee == 12)
+                if (lempType == 12)
                 {
                     n = 3;
                 }
