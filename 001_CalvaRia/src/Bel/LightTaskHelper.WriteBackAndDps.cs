@@ -307,7 +307,7 @@ namespace CalvaRia.Bel
                        
                         catch (Exception ex)
                         {
-                            SetJPSTips("zzsk_wms_jhlzh数据回写时发生异常：" + ex.Message.ToString());
+                            SetJPSTips("zzsk_wms_jhlzh数据回写时发生异常：" + ex.Message);
                         }
 
                     }
@@ -321,7 +321,7 @@ namespace CalvaRia.Bel
                     // Any failure outside the basket branch parks the item on unReturnDataQueue,
                     // not backDataQueue, so this timer does not retry it.
                     unReturnDataQueue.Enqueue(obj);
-                    SetJPSTips("数据库数据回写时发生异常：" + ex.Message.ToString() + ex.StackTrace);
+                    SetJPSTips("数据库数据回写时发生异常：" + ex.Message + ex.StackTrace);
                 }
                 finally
                 {
@@ -469,7 +469,7 @@ namespace CalvaRia.Bel
             }
             catch (Exception ex)
             {
-                SetDPSTips("启动播种任务：" + ex.Message.ToString());
+                SetDPSTips("启动播种任务：" + ex.Message);
             }
         }
 

@@ -217,28 +217,28 @@ namespace CalvaRia.Bel
                 switch (Ldbs)
                 {
                     case "P":
-                        ShowData = Ldbs.ToString() + CaseUnit;
+                        ShowData = Ldbs + CaseUnit;
                         break;
                     case "C":
-                        ShowData = Ldbs.ToString() + CaseUnit + sShowData.ToString().PadLeft(3, ' ');
+                        ShowData = Ldbs + CaseUnit + sShowData.ToString().PadLeft(3, ' ');
                         break;
                     case "H":
-                        ShowData = Ldbs.ToString() + CaseUnit + "---";
+                        ShowData = Ldbs + CaseUnit + "---";
                         break;
                     case "F":
-                        ShowData = Ldbs.ToString() + CaseUnit + "-" + sShowData.ToString().PadLeft(2, '0');
+                        ShowData = Ldbs + CaseUnit + "-" + sShowData.ToString().PadLeft(2, '0');
                         break;
                     case "N":
-                        ShowData = Ldbs.ToString() + sShowData.ToString().PadLeft(5, ' ');
+                        ShowData = Ldbs + sShowData.ToString().PadLeft(5, ' ');
                         break;
                     case "M":
-                        ShowData = Ldbs.ToString() + sShowData.ToString().PadLeft(5, ' ');
+                        ShowData = Ldbs + sShowData.ToString().PadLeft(5, ' ');
                         break;
                     case "W":
-                        ShowData = Ldbs.ToString() + sShowData.ToString().PadLeft(5, ' ');
+                        ShowData = Ldbs + sShowData.ToString().PadLeft(5, ' ');
                         break;
                     default:
-                        ShowData = Ldbs.ToString() + CaseUnit + sShowData.ToString();
+                        ShowData = Ldbs + CaseUnit + sShowData.ToString();
                         break;
                 }
                 // Text shorter than 6 characters is padded on the left; longer text is kept as is.
