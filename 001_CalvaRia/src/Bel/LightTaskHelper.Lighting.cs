@@ -133,56 +133,56 @@ namespace CalvaRia.Bel
                         // this block finds no lanes and lights no lock labels.
                         if (hasLockTask && RFIDLockTask == 1)
                         {
-                            List<LempContectTable> looksLemp = new List<LempContectTable>();
+                            List<LempContectTable> lockLemps = new List<LempContectTable>();
                             SetJPSTips("巷道数：" + orderQuyu.Count.ToString());
                             foreach (string quyu in orderQuyu)
                             {
                                 if (this.LockTaskList.ContainsKey(quyu))
                                 {
                                     ConcurrentBag<LempContectTable> temp = this.LockTaskList[quyu];
-                                    foreach (var select in temp)
+                                    foreach (var lockLemp in temp)
                                     {
-                                        SetJPSTips("找到RFDI：" + select.GatewayID.ToString() + "_" + select.NodeAddr);
+                                        SetJPSTips("找到RFDI：" + lockLemp.GatewayID.ToString() + "_" + lockLemp.NodeAddr);
 
                                         // One lock label can serve several lanes. It is lit once,
                                         // matched on gateway and node, but every lane it serves is
                                         // still recorded below.
-                                        if (looksLemp.All(d => d.GatewayID != select.GatewayID || d.NodeAddr != select.NodeAddr))
+                                        if (lockLemps.All(d => d.GatewayID != lockLemp.GatewayID || d.NodeAddr != lockLemp.NodeAddr))
                                         {
-                                            looksLemp.Add(select);
-                                            SetJPSTips("添加RFDI：" + select.GatewayID.ToString() + "_" + select.NodeAddr);
+                                            lockLemps.Add(lockLemp);
+                                            SetJPSTips("添加RFDI：" + lockLemp.GatewayID.ToString() + "_" + lockLemp.NodeAddr);
                                         }
                                         // LockTaskXiangDaoList is keyed "GatewayID_NodeAddr" and
                                         // collects the lane part of each quyu without duplicates,
                                         // so the lanes behind a lock label are known when it is
                                         // pressed.
-                                        if (this.LockTaskXiangDaoList.ContainsKey(select.GatewayID.ToString() + "_" + select.NodeAddr))
+                                        if (this.LockTaskXiangDaoList.ContainsKey(lockLemp.GatewayID.ToString() + "_" + lockLemp.NodeAddr))
                                         {
-                                            if (!this.LockTaskXiangDaoList[select.GatewayID.ToString() + "_" + select.NodeAddr].Contains(quyu.Split('X')[1])) this.LockTaskXiangDaoList[select.GatewayID.ToString() + "_" + select.NodeAddr].Add(quyu.Split('X')[1]);
+                                            if (!this.LockTaskXiangDaoList[lockLemp.GatewayID.ToString() + "_" + lockLemp.NodeAddr].Contains(quyu.Split('X')[1])) this.LockTaskXiangDaoList[lockLemp.GatewayID.ToString() + "_" + lockLemp.NodeAddr].Add(quyu.Split('X')[1]);
                                         }
                                         else
                                         {
-                                            this.LockTaskXiangDaoList.TryAdd(select.GatewayID.ToString() + "_" + select.NodeAddr, new ConcurrentBag<string>() { quyu.Split('X')[1] });
+                                            this.LockTaskXiangDaoList.TryAdd(lockLemp.GatewayID.ToString() + "_" + lockLemp.NodeAddr, new ConcurrentBag<string>() { quyu.Split('X')[1] });
                                         }
                                     }
                                 }
                             }
                             // Lock labels show the checking station number of the task, fhtbh,
                             // with Ldbs "O".
-                            foreach (LempContectTable looks in looksLemp)
+                            foreach (LempContectTable lockLemp in lockLemps)
                             {
                                 LiangDengDataQueue.Enqueue(new LempLiangData()
                                 {
-                                    GatewayID = looks.GatewayID,
-                                    NodeAddr = int.Parse(looks.NodeAddr),
+                                    GatewayID = lockLemp.GatewayID,
+                                    NodeAddr = int.Parse(lockLemp.NodeAddr),
                                     CaseUnit = temptask.fhtbh,
                                     PieceUnit = 0,
                                     Ldbs = "O",
                                     Interval = 0,
                                     DwSign=null,
-                                    ThirdAddr = looks.ThirdAddr,
-                                    DdxsqStr = looks.ThirdAddr.ToString(),
-                                    Information = $"锁定任务标签亮X-拣货任务-任务{fenzu}=G:{looks.GatewayID}N:{looks.NodeAddr}Job:{lastmx.Job_No},ID{lastmx.ID}",
+                                    ThirdAddr = lockLemp.ThirdAddr,
+                                    DdxsqStr = lockLemp.ThirdAddr.ToString(),
+                                    Information = $"锁定任务标签亮X-拣货任务-任务{fenzu}=G:{lockLemp.GatewayID}N:{lockLemp.NodeAddr}Job:{lastmx.Job_No},ID{lastmx.ID}",
 
                                 });
                             }
