@@ -198,8 +198,7 @@ namespace CalvaRia
                 //0逐个1组合
                 //表示作业方式_显示拼音_作业间隔_连灯方式_副号灯显示播种数
                 string[] text = File.ReadAllText("TaskType").Split('_');
-                string tp = text[0];
-                int.TryParse(tp, out ltHelper.GetTaskType);
+                int.TryParse(text[0], out ltHelper.GetTaskType);
                 if (text.Length > 1)
                 {
                     bool.TryParse(text[1], out ltHelper.ShowPihao);
@@ -315,8 +314,7 @@ namespace CalvaRia
             if (File.Exists("SocketSetting"))
             {
                 string[] text = File.ReadAllText("SocketSetting").Split('_');
-                string tp = text[0];
-                int.TryParse(tp, out ltHelper.ServerPort);
+                int.TryParse(text[0], out ltHelper.ServerPort);
                 if (text.Length > 1)
                 {
                     int.TryParse(text[1], out ltHelper.ClientPort);
