@@ -160,9 +160,9 @@ namespace SocketServer
         {
             if (File.Exists("CALRILINHelper"))
             {
-                var jsonStr = File.ReadAllText("CALRILINHelper");
-                IP = jsonStr.Split(':')[0];
-                Port = jsonStr.Split(':')[1];
+                var ipPort = File.ReadAllText("CALRILINHelper");
+                IP = ipPort.Split(':')[0];
+                Port = ipPort.Split(':')[1];
             }
             if (serverSocket != null)
             {
