@@ -82,35 +82,35 @@ namespace CalvaRia.Bel
                     // other type are ignored.
                     if (item.LempType == 4)
                     {
-                        var device1 = new Ptl.Device.Ptl900U();
-                        device1.Tag = item.GatewayID;
+                        var device = new Ptl.Device.Ptl900U();
+                        device.Tag = item.GatewayID;
                         // NodeAddr is text and must parse to 0-255. Anything else throws and
                         // aborts registration in the same way.
-                        device1.Address = byte.Parse(item.NodeAddr);
-                        device1.Pressed += Ptl900_Pressed;
-                        device1.PressedWithoutDisplay += Ptl900_PressedWithoutDisplay;
-                        byte Num1 = byte.Parse(item.ThirdAddr.ToString());
+                        device.Address = byte.Parse(item.NodeAddr);
+                        device.Pressed += Ptl900_Pressed;
+                        device.PressedWithoutDisplay += Ptl900_PressedWithoutDisplay;
+                        byte channel = byte.Parse(item.ThirdAddr.ToString());
                         // Gates is indexed by GatewayID taken from the database. A row whose
                         // gateway was never added through xGatesAdd throws KeyNotFoundException
                         // and stops registration.
-                        Gates[item.GatewayID].Buses[Num1].Devices.AddOrUpdate(device1);
+                        Gates[item.GatewayID].Buses[channel].Devices.AddOrUpdate(device);
                     }
                     else if(item.LempType == 2)
                     {
-                        var device2 = new Ptl.Device.PtlMXP1O5();
-                        device2.Tag = item.GatewayID;
-                        device2.Address = byte.Parse(item.NodeAddr);
-                        device2.Scanner.EnableCollect = true;
-                        byte Num2 = byte.Parse(item.ThirdAddr.ToString());
-                        Gates[item.GatewayID].Buses[Num2].Devices.AddOrUpdate(device2);
+                        var device = new Ptl.Device.PtlMXP1O5();
+                        device.Tag = item.GatewayID;
+                        device.Address = byte.Parse(item.NodeAddr);
+                        device.Scanner.EnableCollect = true;
+                        byte channel = byte.Parse(item.ThirdAddr.ToString());
+                        Gates[item.GatewayID].Buses[channel].Devices.AddOrUpdate(device);
                     }
                     else if (item.LempType == 3)
                     {
-                        var device3 = new Ptl.Device.PtlMXP1O5();
-                        device3.Tag = item.GatewayID;
-                        device3.Address = byte.Parse(item.NodeAddr);
-                        byte Num3 = byte.Parse(item.ThirdAddr.ToString());
-                        Gates[item.GatewayID].Buses[Num3].Devices.AddOrUpdate(device3);
+                        var device = new Ptl.Device.PtlMXP1O5();
+                        device.Tag = item.GatewayID;
+                        device.Address = byte.Parse(item.NodeAddr);
+                        byte channel = byte.Parse(item.ThirdAddr.ToString());
+                        Gates[item.GatewayID].Buses[channel].Devices.AddOrUpdate(device);
                     }
 
                 }
