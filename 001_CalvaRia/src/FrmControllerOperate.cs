@@ -86,9 +86,9 @@ namespace CalvaRia
                                 // reuse the first row's result.
                                 if (!Bel.LightTaskHelper.GatewayState.ContainsKey(id))
                                 {
-                                    var state0 = Bel.LightTaskHelper.LED.Dap_Open(id);
+                                    var openState = Bel.LightTaskHelper.LED.Dap_Open(id);
 
-                                    switch (state0)
+                                    switch (openState)
                                     {
                                         case 1:
                                             dr.Cells[dgvcState.Name].Value = "正在检查控制器状态";
@@ -106,12 +106,12 @@ namespace CalvaRia
 
                                     // The status is asked only of an opened gateway; a failed
                                     // open keeps its own text and its code is cached.
-                                    var state = state0 == 1 ? Bel.LightTaskHelper.LED.GetGWStatus(id) : state0;
+                                    var state = openState == 1 ? Bel.LightTaskHelper.LED.GetGWStatus(id) : openState;
                                     // Only code 7 counts as connected. Any other value, for
                                     // example -2, is shown with the code appended.
                                     if (state == 7)
                                         dr.Cells[dgvcState.Name].Value = "控制器连接成功";
-                                    else if (state0 == 1)
+                                    else if (openState == 1)
                                         dr.Cells[dgvcState.Name].Value = "控制器状态异常：返回状态码是" + state;
 
                                     // Add is reached only when the key is absent, so it cannot hit
@@ -215,8 +215,8 @@ namespace CalvaRia
                 row.Cells[dgvcState.Name].Value = "正在连接";
                 if (Bel.GlobalSetting.cj == Bel.EBqCj.ShangShang)
                 {
-                    var state0 = Bel.LightTaskHelper.LED.Dap_Open(id);
-                    switch (state0)
+                    var openState = Bel.LightTaskHelper.LED.Dap_Open(id);
+                    switch (openState)
                     {
                         case 1:
                             row.Cells[dgvcState.Name].Value = "正在检查控制器状态";
@@ -231,10 +231,10 @@ namespace CalvaRia
                             row.Cells[dgvcState.Name].Value = "发生严重异常";
                             break;
                     }
-                    var state = state0 == 1 ? Bel.LightTaskHelper.LED.GetGWStatus(id) : state0;
+                    var state = openState == 1 ? Bel.LightTaskHelper.LED.GetGWStatus(id) : openState;
                     if (state == 7)
                         row.Cells[dgvcState.Name].Value = "控制器连接成功";
-                    else if (state0 == 1)
+                    else if (openState == 1)
                         row.Cells[dgvcState.Name].Value = "控制器状态异常：返回状态码是" + state;
 
                     // The indexer overwrites the cached code, so the button always reopens and
