@@ -71,8 +71,7 @@ namespace CalvaRia.Bel
             }
 
             // The pattern matches one or more digits and nothing else.
-            string text = "^\\d+$";
-            return Regex.IsMatch(str, text);
+            return Regex.IsMatch(str, "^\\d+$");
         }
 
         public void SetJPSTips(string str)
