@@ -386,7 +386,7 @@ namespace CalvaRia.Bel
                         string reStr = lemp.Data;
                         string ccount = "";
                         // A plain integer reply is the picked quantity itself.
-                        if (Int32.TryParse(reStr, out int intm))
+                        if (Int32.TryParse(reStr, out _))
                         {
                             ccount = reStr;
                         }
