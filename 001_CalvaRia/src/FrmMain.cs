@@ -198,8 +198,7 @@ namespace CalvaRia
                 //0逐个1组合
                 //表示作业方式_显示拼音_作业间隔_连灯方式_副号灯显示播种数
                 string[] text = File.ReadAllText("TaskType").Split('_');
-                string tp = text[0];
-                int.TryParse(tp, out ltHelper.GetTaskType);
+                int.TryParse(text[0], out ltHelper.GetTaskType);
                 if (text.Length > 1)
                 {
                     bool.TryParse(text[1], out ltHelper.ShowPihao);
@@ -236,8 +235,8 @@ namespace CalvaRia
                 }
                 if (text.Length > 8)
                 {
-                    bool.TryParse(text[8], out bool hj);
-                    ltHelper.Jyzcj = hj;
+                    bool.TryParse(text[8], out bool jyzcj);
+                    ltHelper.Jyzcj = jyzcj;
                 }
             }
 
@@ -315,8 +314,7 @@ namespace CalvaRia
             if (File.Exists("SocketSetting"))
             {
                 string[] text = File.ReadAllText("SocketSetting").Split('_');
-                string tp = text[0];
-                int.TryParse(tp, out ltHelper.ServerPort);
+                int.TryParse(text[0], out ltHelper.ServerPort);
                 if (text.Length > 1)
                 {
                     int.TryParse(text[1], out ltHelper.ClientPort);
@@ -540,7 +538,7 @@ namespace CalvaRia
         /// <summary>
         /// Test light-up with fixed sample text on gateway 1.
         /// </summary>
-        private void ggggToolStripMenuItem_Click(object sender, EventArgs e)
+        private void 亮灯ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Bel.LightTaskHelper.LED.AB_AT70P(1, 1, 1, 1, "LB01-01-01", "阿莫西林胶囊冲击颗粒",
                 "20丽x3版x10盒", "云南白药制药厂有限公司", "PH01010101", "盒", "2023-01-12", 10000);

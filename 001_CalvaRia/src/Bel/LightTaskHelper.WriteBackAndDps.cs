@@ -61,7 +61,7 @@ namespace CalvaRia.Bel
                             SetJPSTips($"开始处理明细Job_no:{job.Job_No},Djbh:{job.djbh},Djsn{job.dj_sn}回写任务");
                         }
                             //处理任务
-                            var sqlTask = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
+                            var sqlLemp = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
                         // bqmx is the same object as job, not a copy. Setting jkbs to 2 here
                         // mutates the queued item itself.
                         var bqmx = job;
@@ -136,36 +136,36 @@ namespace CalvaRia.Bel
                                     Shpgg = bqmx.Shpgg,
                                     yxqz = bqmx.yxqz
                                 }));
-                                sqlTask.Updateable(updates).ExecuteCommand();
+                                sqlLemp.Updateable(updates).ExecuteCommand();
 
                     }
                     else if (obj is FenZuTask)
                     {
-                        var fenzu = obj as FenZuTask;
-                        // Implicit conversions yield the summary record for this database (bh)
+                        var task = obj as FenZuTask;
+                        // Implicit conversions yield the summary record for this database (cacheHz)
                         // and, below, the dzbq_hz record (dzbqhz). Both are marked jkbs 2 before
                         // writing.
-                        BiaoQianHcHz bh = fenzu;
+                        BiaoQianHcHz cacheHz = task;
                         if (FrmMain.isShowMx == 1)
                         {
-                            SetJPSTips("开始处理汇总Job_no:" + fenzu.Job_No + ",fhtbh:" + bh.fhtbh + "回写任务");
+                            SetJPSTips("开始处理汇总Job_no:" + task.Job_No + ",fhtbh:" + cacheHz.fhtbh + "回写任务");
                         }
 
                         //处理任务
-                        var sqlTask = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
-                        SqlSugarClient slTask = new SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
-                        var dzbqMxs = fenzu.Details.Select(d => (dzbq_mx)d).ToList();
-                        var taskXx = taskHz.FirstOrDefault(d => d.Job_No == fenzu.Job_No);
+                        var sqlLemp = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
+                        SqlSugarClient sqlTask = new SqlSugarClient(CreateConnection.CreateTaskSqlConfig());
+                        var dzbqMxs = task.Details.Select(d => (dzbq_mx)d).ToList();
+                        var taskXx = taskHz.FirstOrDefault(d => d.Job_No == task.Job_No);
                         if (taskXx == null)
                         {
-                            SetJPSTips(fenzu.Job_No + "未找到汇总");
+                            SetJPSTips(task.Job_No + "未找到汇总");
                             return;
                         }
 
 
-                        dzbq_hz dzbqhz = fenzu;
+                        dzbq_hz dzbqhz = task;
                         dzbqhz.jkbs = 2;
-                                bh.jkbs = 2;
+                                cacheHz.jkbs = 2;
 
                                 List<dzbq_mx> dzbqMx = new List<dzbq_mx>();
 
@@ -219,7 +219,7 @@ namespace CalvaRia.Bel
                                 if (GetTaskType == 2 && LanZiType == 0)
                                 {
                                     //复核台扫描篮子
-                                    var lzhs = sqlTask.Queryable<JianHuoLanZiHao>().Where(d => d.Job_No == dzbqhz.Job_No&&d.bendian==GlobalSetting.bendian).ToList();
+                                    var lzhs = sqlLemp.Queryable<JianHuoLanZiHao>().Where(d => d.Job_No == dzbqhz.Job_No&&d.bendian==GlobalSetting.bendian).ToList();
                                     if (lzhs == null || lzhs.Count == 0)
                                     {
                                         unReturnDataQueue.Enqueue(obj);
@@ -239,7 +239,7 @@ namespace CalvaRia.Bel
                                     // The basket insert runs outside the transaction below. A
                                     // later failure re-queues the summary, and a retry would
                                     // insert these basket rows again.
-                                    slTask.Insertable<zzsk_wms_jhlzh>(zzsk).ExecuteCommand();
+                                    sqlTask.Insertable<zzsk_wms_jhlzh>(zzsk).ExecuteCommand();
 
                                 }
 
@@ -251,10 +251,10 @@ namespace CalvaRia.Bel
                                 }
                                 // Detail lines and the summary are updated in one transaction, so
                                 // a failure leaves neither half written.
-                                slTask.Ado.UseTran(() =>
+                                sqlTask.Ado.UseTran(() =>
                                 {
-                                    slTask.Updateable(dzbqMx).ExecuteCommand();
-                                    slTask.Updateable(dzbqhz).ExecuteCommand();
+                                    sqlTask.Updateable(dzbqMx).ExecuteCommand();
+                                    sqlTask.Updateable(dzbqhz).ExecuteCommand();
                                 });
 
                                 // Marked 9 only after the transaction succeeds, so an exception
@@ -307,7 +307,7 @@ namespace CalvaRia.Bel
                        
                         catch (Exception ex)
                         {
-                            SetJPSTips("zzsk_wms_jhlzh数据回写时发生异常：" + ex.Message.ToString());
+                            SetJPSTips("zzsk_wms_jhlzh数据回写时发生异常：" + ex.Message);
                         }
 
                     }
@@ -321,7 +321,7 @@ namespace CalvaRia.Bel
                     // Any failure outside the basket branch parks the item on unReturnDataQueue,
                     // not backDataQueue, so this timer does not retry it.
                     unReturnDataQueue.Enqueue(obj);
-                    SetJPSTips("数据库数据回写时发生异常：" + ex.Message.ToString() + ex.StackTrace);
+                    SetJPSTips("数据库数据回写时发生异常：" + ex.Message + ex.StackTrace);
                 }
                 finally
                 {
@@ -336,8 +336,8 @@ namespace CalvaRia.Bel
         {
             try
             {
-                var sqlTask = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
-                var dzks = sqlTask.Queryable<LempContectTable>().Where(d => (d.TaskType == 6 || d.TaskType == 7) && d.bendian == GlobalSetting.bendian).ToList();
+                var sqlLemp = new SqlSugarClient(CreateConnection.CreateSqlServerConfig());
+                var dzks = sqlLemp.Queryable<LempContectTable>().Where(d => (d.TaskType == 6 || d.TaskType == 7) && d.bendian == GlobalSetting.bendian).ToList();
                 dzks.ForEach(d =>
                 {
                     lempList.Add(d);
@@ -469,7 +469,7 @@ namespace CalvaRia.Bel
             }
             catch (Exception ex)
             {
-                SetDPSTips("启动播种任务：" + ex.Message.ToString());
+                SetDPSTips("启动播种任务：" + ex.Message);
             }
         }
 
@@ -546,13 +546,13 @@ namespace CalvaRia.Bel
                                             int lzh = GetBzw(id);
 
                                             //通过设备号和盒子信息绑定，进行发送
-                                            var lemp = LongRasterModelToFhts.FirstOrDefault(d => d.Gsh == gsh && d.Lzh == lzh);
-                                            if (lemp == null)
+                                            var fht = LongRasterModelToFhts.FirstOrDefault(d => d.Gsh == gsh && d.Lzh == lzh);
+                                            if (fht == null)
                                             {
                                                 SetDPSTips($"未找到光栅{gsh}的对应信息");
                                                 continue;
                                             }
-                                            SendSocketClient(lemp.Jwh, false);
+                                            SendSocketClient(fht.Jwh, false);
                                         }
                                     }
                                 }
@@ -707,7 +707,7 @@ namespace CalvaRia.Bel
         private void SendSocketClient(string rData,bool isLamp)
         {
             IPAddress ip = null;
-            Socket ss = null;
+            Socket client = null;
             try
             {
                 foreach (var item in IPTable)
@@ -727,33 +727,33 @@ namespace CalvaRia.Bel
 
 
                 IPEndPoint ipEndPoint = new IPEndPoint(ip, ClientPort);
-                ss = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
              
                 if (FrmMain.isShowMx == 1)
                     SetDPSTips("发送【" + ipEndPoint.Address.ToString() + "】按键:【" + $"{rData}${isLamp}" + "】");
 
 
-                ss.Connect(ipEndPoint);
-                if (ss.Connected)
+                client.Connect(ipEndPoint);
+                if (client.Connected)
                 {
                     //send 数据
                     byte[] sends = Encoding.Unicode.GetBytes($"{rData}${isLamp}");
 
-                    if (ss != null)
+                    if (client != null)
                     {
-                        ss.Send(sends);       //发送数据
+                        client.Send(sends);       //发送数据
                     }
                     byte[] recevice = new byte[1024];
-                    ss.Receive(recevice);
+                    client.Receive(recevice);
                     // The reply is decoded as UTF-16 from the whole 1024-byte buffer. The unused
                     // zero bytes become null characters, which are then stripped.
                     string strRevice = Encoding.Unicode.GetString(recevice);
                     strRevice = strRevice.Replace("\0", "");
 
                     if (FrmMain.isShowMx == 1)
-                        SetDPSTips("接收【" + ss.RemoteEndPoint.ToString() + "】回复:【" + strRevice + "】");
-                    ss.Close();
+                        SetDPSTips("接收【" + client.RemoteEndPoint.ToString() + "】回复:【" + strRevice + "】");
+                    client.Close();
                 }
             }
             catch (SocketException ex)
@@ -768,7 +768,7 @@ namespace CalvaRia.Bel
             }
             finally
             {
-                ss?.Close();
+                client?.Close();
             }
         }
     }
