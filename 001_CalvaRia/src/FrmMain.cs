@@ -1060,18 +1060,18 @@ namespace CalvaRia
                     ltHelper.LongRasterServerIP = frmLongRasterSetting.IP;
                     ltHelper.LongRasterServerPort = frmLongRasterSetting.Port;
                     Ini ini = new Ini(Application.StartupPath + "/LongRaster.ini");
-                    ini.Writue("LongRaster", "BzwNum", ltHelper.BzwNum.ToString());
-                    ini.Writue("LongRaster", "FhtNum", ltHelper.FhtNum.ToString());
+                    ini.WriteValue("LongRaster", "BzwNum", ltHelper.BzwNum.ToString());
+                    ini.WriteValue("LongRaster", "FhtNum", ltHelper.FhtNum.ToString());
                     foreach (var item in ltHelper.LongRasters)
                     {
-                        ini.Writue("LongRaster", "Max" + item.Lzh.ToString(), item.Max.ToString());
-                        ini.Writue("LongRaster", "Min" + item.Lzh.ToString(), item.Min.ToString());
+                        ini.WriteValue("LongRaster", "Max" + item.Lzh.ToString(), item.Max.ToString());
+                        ini.WriteValue("LongRaster", "Min" + item.Lzh.ToString(), item.Min.ToString());
                     }
-                    ini.Writue("LongRaster", "IP", ltHelper.LongRasterServerIP);
-                    ini.Writue("LongRaster", "Port", ltHelper.LongRasterServerPort.ToString());
+                    ini.WriteValue("LongRaster", "IP", ltHelper.LongRasterServerIP);
+                    ini.WriteValue("LongRaster", "Port", ltHelper.LongRasterServerPort.ToString());
                     foreach (var item in ltHelper.LongRasterModelToFhts)
                     {
-                        ini.Writue("LongRaster", "FHT" + item.Lzh.ToString() + "_" + item.Gsh, item.Jwh);
+                        ini.WriteValue("LongRaster", "FHT" + item.Lzh.ToString() + "_" + item.Gsh, item.Jwh);
                     }
                 };
                 frmLongRasterSetting.WindowState = FormWindowState.Maximized;

@@ -65,10 +65,10 @@ namespace WarehouseAutomation.Tests
         public void Ini003_WriteThenRead()
         {
             var ini = new ContectSQL.Class.Ini(Path.Combine(dir, "a.ini"));
-            ini.Writue("setting", "ip", "10.0.0.1");
-            ini.Writue("setting", "userid", "仓库");
-            ini.Writue("setting", "ip", "127.0.0.1");
-            ini.Writue("other", "ip", new string('x', 300));
+            ini.WriteValue("setting", "ip", "10.0.0.1");
+            ini.WriteValue("setting", "userid", "仓库");
+            ini.WriteValue("setting", "ip", "127.0.0.1");
+            ini.WriteValue("other", "ip", new string('x', 300));
             Assert.Equal("127.0.0.1", ini.ReadValue("SETTING", "ip"));
             Assert.Equal("仓库", ini.ReadValue("setting", "userid"));
             Assert.Equal("", ini.ReadValue("setting", "password"));
@@ -79,8 +79,8 @@ namespace WarehouseAutomation.Tests
         public void Ini002_WriteReadDelete()
         {
             var ini = new CalvaRia.Del.Ini(Path.Combine(dir, "b.ini"));
-            ini.Writue("LongRaster", "Ip", "192.168.1.5");
-            ini.Writue("LongRaster", "名称", "光幕");
+            ini.WriteValue("LongRaster", "Ip", "192.168.1.5");
+            ini.WriteValue("LongRaster", "名称", "光幕");
             Assert.Equal("192.168.1.5", ini.ReadValue("LongRaster", "Ip"));
             Assert.Equal("光幕", ini.ReadValue("LongRaster", "名称"));
             ini.DeleteKey("LongRaster", "Ip");
@@ -95,10 +95,10 @@ namespace WarehouseAutomation.Tests
             string path = Path.Combine(Application.StartupPath, "Setting.ini");
             bool had = File.Exists(path);
             var ini = new ContectSQL.Class.Ini(path);
-            ini.Writue("testdb", "ip", "127.0.0.1,41902");
-            ini.Writue("testdb", "database", "sugar_test");
-            ini.Writue("testdb", "userid", "sa");
-            ini.Writue("testdb", "password", "x");
+            ini.WriteValue("testdb", "ip", "127.0.0.1,41902");
+            ini.WriteValue("testdb", "database", "sugar_test");
+            ini.WriteValue("testdb", "userid", "sa");
+            ini.WriteValue("testdb", "password", "x");
             try
             {
                 var ex = Assert.Throws<Exception>(() => new SqlRun.SqlExec("testdb"));

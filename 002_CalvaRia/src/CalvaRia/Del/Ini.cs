@@ -19,7 +19,7 @@ namespace CalvaRia.Del
             sPath = path;
         }
         //写的方式
-        public void Writue(string section, string key, string value)
+        public void WriteValue(string section, string key, string value)
         {
             WritePrivateProfileString(section, key, value, this.sPath);
         }

@@ -51,7 +51,7 @@ namespace ContectSQL.Class
         /// <param name="section">项目名称</param>
         /// <param name="key">键</param>
         /// <param name="value">值</param>
-        public void Writue(string section, string key, string value)
+        public void WriteValue(string section, string key, string value)
         {
             //section=配置节，key=键名，value=值，path=路径
             WritePrivateProfileString(section, key, value, sPath);
