@@ -4,7 +4,7 @@ namespace WarehouseControlSystem.Bel
     public enum EMsgType
     {
         /// <summary>
-        /// Message source kinds: scanner, and conveyor variants.
+        /// Message source kinds: scanner, and lift (提升机) variants.
         /// </summary>
         Smq = 0,
         TsjSc = 1,
